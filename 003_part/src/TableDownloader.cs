@@ -1,0 +1,281 @@
+using System;
+using System.IO;
+using UnityEngine;
+using System.Collections;
+using System.Text.RegularExpressions;
+using System.Collections.Generic;
+using Boo.Lang;
+
+[System.Serializable]
+public class TableDownloader : MonoBehaviour {
+	public string[] tableList;
+	public byte[] tableData;
+	public bool isTableLoaded = true;
+	public bool isDecalLoaded = true;
+	public bool isListLoaded;
+	public bool errorLoading;
+	public int numOfdecals = 1;
+	public Texture2D retTexture;
+	public Texture2D retTexture2;
+	public int decalNumber;
+	public Texture2D noDecalImg;
+
+	string servername = "http://www.pinball-tables.example/Pinball/tables/tables.txt";
+	string tablePath = "http://www.pinball-tables.example/Pinball/tables/";
+	
+	string decalServer = "http://www.pinball-tables.example/Pinball/artwork/artwork.txt";
+	string decalPath = "http://www.pinball-tables.example/Pinball/artwork/";
+	string localDecalPath;
+	
+	WWW table;
+	bool isOffline;
+	WWW decalIMG;
+	string nameAux;
+	string[] indexes;
+	int i;
+	
+	public void Start () {
+		// Artwork is kept under the user's personal folder; every local read and write builds on
+		// this path.
+		localDecalPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) +"/Library/Application Support/Flipper Studio/Pinball/Artwork";
+		StartCoroutine(GetNumOfDecals());
+		tableList = new string[0];
+		StartCoroutine (GetTablesOnline ());
+		decalNumber = 0;
+	}
+
+	public IEnumerator GetNumOfDecals()
+	{
+		errorLoading=false;
+		isDecalLoaded = false;
+		WWW page = new WWW(decalServer);
+		yield return page;
+		if(!string.IsNullOrEmpty(page.error))
+		{
+			Debug.Log(page.error);
+			errorLoading=true;
+			MakeLocalList();
+			yield break;
+		}
+		
+		// A reply holding an HTML head is treated as a server error page rather than data, even
+		// when no transport error was reported.
+		if (page.text.Contains("<head>") || page.text.Contains("<HEAD>")) {
+			Debug.Log("Error downloading decal from the server");
+			errorLoading=true;
+			MakeLocalList();
+			yield break;
+		}
+		// The artwork index file holds a single integer; anything else makes int.Parse throw.
+		numOfdecals = int.Parse(page.text);
+		isDecalLoaded = true;
+	}
+
+	public void MakeLocalList()
+	{
+		isOffline = true;
+		string dirPath = localDecalPath;
+		string[] theFiles = Directory.GetFiles(dirPath, "TN*");
+		
+		// One file per TN thumbnail is found; the count is one less, so with 5 files numOfdecals
+		// is 4, matching offline index 0 being the no-decal slot.
+		numOfdecals = theFiles.Length-1;
+		indexes = new string[theFiles.Length];
+		for (i=0;i<theFiles.Length;++i)
+		{
+			theFiles[i] = theFiles[i].Replace("\\","/");
+			// Keeps only the file name after the last slash, after backslashes were turned into
+			// slashes so Windows paths split the same way.
+			theFiles[i] = theFiles[i].Substring(theFiles[i].LastIndexOf("/")+1);
+			theFiles[i] = theFiles[i].Remove(theFiles[i].IndexOf(".png"));
+			// Drops the "TN" prefix, so "TN007.png" gives index string "007", reused to build both
+			// the TN and AW names.
+			indexes[i] = theFiles[i].Substring(2);
+		}
+	}
+	
+	public IEnumerator GetTablesOnline()
+	{ 
+		isListLoaded = false;
+		errorLoading=false;
+		WWW page = new WWW(servername);
+		yield return page;
+		if(!string.IsNullOrEmpty(page.error))
+		{
+			Debug.Log(page.error);
+			errorLoading=true;
+			yield break;
+		}
+		if (page.text.Contains("<head>") || page.text.Contains("<HEAD>")) {
+			Debug.Log("Error downloading table list from the server");
+			errorLoading=true;
+			yield break;
+		}
+		tableList = Regex.Split (page.text,"\n");
+		isListLoaded = true;
+	}
+	
+	public IEnumerator DownloadTable(string tableName)
+	{
+		isTableLoaded = false;
+		errorLoading=false;
+		table = new WWW(tablePath + tableName.Replace(" ","%20") + ".pbt");
+		yield return table;
+		if(!string.IsNullOrEmpty(table.error))
+		{
+			Debug.Log(table.error);
+			errorLoading=true;
+			yield break;
+		}
+		if (table.text.Contains("<head>") || table.text.Contains("<HEAD>")) {
+			Debug.Log("Error downloading table from the server");
+			errorLoading=true;
+			yield break;
+		}
+		tableData = table.bytes;
+		isTableLoaded = true;
+	}
+	
+	public IEnumerator DownloadThumbNail(int decalIndex)
+	{
+		// Frees the previous thumbnail texture before replacing it, since Unity textures are not
+		// released by dropping the reference.
+		Destroy(retTexture);
+		retTexture=null;
+		nameAux = "TN";
+		// Pads the index to three digits: 7 gives "TN007.png", 42 gives "TN042.png", 100 and above
+		// are left as they are.
+		if (decalIndex<100) nameAux = nameAux+"0";
+		if (decalIndex<10) nameAux = nameAux+"0";
+		nameAux = nameAux + decalIndex + ".png";
+		
+		errorLoading=false;
+		isDecalLoaded = false;
+		decalIMG = new WWW(decalPath+nameAux);
+		yield return decalIMG;
+		
+		if(!string.IsNullOrEmpty(decalIMG.error))
+		{
+			Debug.Log(decalIMG.error);
+			retTexture=null;
+			errorLoading=true;
+			yield break;
+		}
+		if (decalIMG.text.Contains("<head>") || decalIMG.text.Contains("<HEAD>")) {
+			Debug.Log("Error downloading thumbnail from the server");
+			retTexture=null;
+			errorLoading=true;
+			yield break;
+		}
+		retTexture = decalIMG.texture;
+		// Saves the raw download under the same name so the offline path can load it later; this
+		// needs the artwork folder to exist.
+		File.WriteAllBytes(localDecalPath+"/"+nameAux,decalIMG.bytes);
+		isDecalLoaded = true;
+	}
+	
+	public IEnumerator DownloadDecal(int decalIndex)
+	{
+		Destroy(retTexture2);
+		retTexture2=null;
+		nameAux = "AW";
+		if (decalIndex<100) nameAux = nameAux + "0";
+		if (decalIndex<10) nameAux = nameAux + "0";
+		nameAux = nameAux + decalIndex + ".png";
+		
+		errorLoading=false;
+		isDecalLoaded = false;
+		decalIMG = new WWW(decalPath+nameAux);
+		yield return decalIMG;
+		
+		if(!string.IsNullOrEmpty(decalIMG.error))
+		{
+			Debug.Log(decalIMG.error);
+			retTexture2=null;
+			errorLoading=true;
+			yield break;
+		}
+		if (decalIMG.text.Contains("<head>") || decalIMG.text.Contains("<HEAD>")) {
+			Debug.Log("Error downloading decal from the server");
+			retTexture2=null;
+			errorLoading=true;
+			yield break;
+		}
+		retTexture2 = decalIMG.texture;
+		File.WriteAllBytes(localDecalPath+"/"+nameAux,decalIMG.bytes);
+		isDecalLoaded = true;
+	}
+	
+	public void GetLocalThumbNail(int decalIndex)
+	{
+		Destroy(retTexture);
+		retTexture=null;
+		// Index 0 always means no decal and returns a copy of noDecalImg, so destroying retTexture
+		// later never destroys the shared asset.
+		if (decalIndex==0) {
+			retTexture=(Texture2D)UnityEngine.Object.Instantiate(noDecalImg);
+			isDecalLoaded = true;
+			errorLoading=false;
+			return;
+		}
+		nameAux = "TN";
+		// Offline, decalIndex is a position in indexes from MakeLocalList, not the decal number
+		// itself.
+		if (isOffline) nameAux = nameAux + indexes[decalIndex]+".png";
+		else {
+			if (decalIndex<100) nameAux = nameAux+"0";
+			if (decalIndex<10) nameAux = nameAux+"0";
+			nameAux = nameAux + decalIndex + ".png";
+		}
+		
+		errorLoading=false;
+		isDecalLoaded = false;
+		
+		try
+		{
+			// The initial size is only a placeholder; LoadImage resizes the texture to the stored
+			// image.
+			retTexture = new Texture2D(64,128, TextureFormat.ARGB32, false);
+			retTexture.LoadImage(File.ReadAllBytes(localDecalPath+"/"+nameAux));
+			isDecalLoaded = true;
+		}
+		catch(Exception)
+		{
+			retTexture = null;
+			errorLoading = true;
+		}
+	}
+	
+	public void GetLocalDecal(int decalIndex)
+	{
+		Destroy(retTexture2);
+		retTexture2=null;
+		nameAux = "AW";
+		if (isOffline) {
+			// Offline, decalNumber is recovered from the file name, so position 3 may map to decal
+			// 12 if files are missing.
+			decalNumber = int.Parse(indexes[decalIndex]);
+			nameAux = nameAux + indexes[decalIndex]+".png";
+		}
+		else {
+			if (decalIndex<100) nameAux = nameAux + "0";
+			if (decalIndex<10) nameAux = nameAux + "0";
+			nameAux = nameAux + decalIndex + ".png";
+			decalNumber = decalIndex;
+		}
+		errorLoading=false;
+		isDecalLoaded = false;
+		
+		try
+		{
+			retTexture2=new Texture2D(512,1024, TextureFormat.ARGB32, false);
+			retTexture2.LoadImage(File.ReadAllBytes(localDecalPath+"/"+nameAux));
+			isDecalLoaded = true;
+		}
+		catch(Exception)
+		{
+			retTexture2=null;
+			errorLoading=true;
+		}
+	}
+}
