@@ -69,7 +69,7 @@ public class TubeRendering
 			for ( c=0;c<crossSegments;c++)
 			{
 				vertexIndex = p*crossSegments + c;
-				meshVertices[vertexIndex] = myVertices[p].pos + (myVertices[p].rot * crossPoints[c] *myVertices[p].myRadius);
+				meshVertices[vertexIndex] = myVertices[p].point + (myVertices[p].rot * crossPoints[c] *myVertices[p].radius);
 				uvs [vertexIndex] = new Vector2 ((0.0f+c)/crossSegments, (0.0f+p)/myVertices.Count);
 				colors[vertexIndex] = Color.white;
 				

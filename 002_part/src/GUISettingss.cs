@@ -329,7 +329,7 @@ public virtual void OnGUI() {
 			}
 			if(Application.platform == RuntimePlatform.LinuxPlayer) {
 				// The Linux player opens the link by running xdg-open.
-				Boo.Lang.Builtins.shell("xdg-open","http://www.pinball-updates.example/Pinball/downloads/Linux/Pinball.zip");
+				Shell.shell("xdg-open","http://www.pinball-updates.example/Pinball/downloads/Linux/Pinball.zip");
 			}
 		}
 	}

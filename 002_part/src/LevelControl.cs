@@ -618,11 +618,11 @@ public class LevelControl : MonoBehaviour
             StartCoroutine(tableDownloader.DownloadDecal(decalIndex));
             while (!tableDownloader.isDecalLoaded)
             {
-                if (tableDownloader.isErrorLoading)
+                if (tableDownloader.errorLoading)
                     break;
                 yield return null;
             }
-            if (tableDownloader.isErrorLoading)
+            if (tableDownloader.errorLoading)
             {
                 // A failed download falls back to the default texture. The game still starts
                 // afterwards.

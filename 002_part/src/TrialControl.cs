@@ -52,7 +52,7 @@ public class TrialControl : MonoBehaviour
 	
 	WWWForm myform = new WWWForm(); //here you create a new form connection
 	myform.AddField( "id", "null" ); //adding Key same as PHP
-	myform.AddField( "Key", PlayIntroSound.thecode ); //adding Key same as PHP
+	myform.AddField( "Key", (string)PlayIntroSound.thecode ); //adding Key same as PHP
 		
 	WWW macaddress_post = new WWW(GUIAbout.thepaddress,myform); //here we create a var called 'www' and we sync with our URL and the form
 	yield return macaddress_post; // we wait for the form to check the PHP file, so our games dont just hang ;D 
@@ -107,7 +107,7 @@ public class TrialControl : MonoBehaviour
 	
 	WWWForm pppform = new WWWForm(); //here you create a new form connection
 	pppform.AddField( "id", "null" ); //adding Key same as PHP
-	pppform.AddField( "Key", PlayIntroSound.thecode ); //adding Key same as PHP
+	pppform.AddField( "Key", (string)PlayIntroSound.thecode ); //adding Key same as PHP
 
 	macaddress_post = new WWW(GUIAbout.theppaddress,pppform); //here we create a var called 'www' and we sync with our URL and the form
 	yield return macaddress_post; // we wait for the form to check the PHP file, so our games dont just hang ;D 

@@ -37,7 +37,7 @@ public class TableDownloader : MonoBehaviour {
 	public void Start () {
 		// Artwork is kept under the user's personal folder; every local read and write builds on
 		// this path.
-		localDecalPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) +"/Library/Application Support/Flipper Studio/Pinball/Artwork";
+		localDecalPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal) +"/Library/Application Support/quabeTix Games/Pinball/Artwork";
 		StartCoroutine(GetNumOfDecals());
 		tableList = new string[0];
 		StartCoroutine (GetTablesOnline ());
