@@ -68,15 +68,16 @@ namespace UnityEngine
 		public void Apply(bool updateMipmaps) { }
 	}
 
+	// A placeholder video: it plays for its duration.
 	public class MovieTexture : Texture
 	{
 		public float duration = 0;
-		public bool isPlaying { get; private set; }
+		[NonSerialized] float endsAt = -1;
+		public bool isPlaying { get { return endsAt >= 0 && Time.time < endsAt; } }
 		public bool isReadyToPlay { get { return true; } }
-		public AudioClip audioClip;
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public void Play() { endsAt = Time.time + duration; }
+		public void Stop() { endsAt = -1; }
+		public void Pause() { endsAt = -1; }
 	}
 
 	public class AudioClip : Asset

@@ -62,6 +62,8 @@ namespace UnityEngine
 		}
 
 		public static bool quitRequested { get { return quit; } }
+		/// <summary>The scene's objects, in creation order.</summary>
+		public static GameObject[] Objects() { return SceneObjects().ToArray(); }
 
 		/// <summary>Destroys every object and clears all engine state: a fresh start.</summary>
 		public static void Reset()
@@ -267,7 +269,8 @@ namespace UnityEngine
 				if (!co.owner || !co.owner.gameObject.activeInHierarchy) { co.done = true; continue; }
 				object w = co.waitingFor;
 				if (w is WaitForSeconds && Time.gameTime < co.resumeAt) continue;
-				if (w is WWW && !((WWW)w).isDone) continue;
+				// The network answers within a frame: the loop runs faster than real time.
+				if (w is WWW) ((WWW)w).Wait();
 				if (w is Coroutine && !((Coroutine)w).done) continue;
 				Advance(co);
 			}
@@ -357,7 +360,7 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || (t == typeof(MonoBehaviour) && !f.IsPublic)) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || (t == typeof(MonoBehaviour) && !f.IsPublic)) continue;
 					if (engine || t.Assembly == typeof(Player).Assembly || f.IsPublic || f.IsDefined(typeof(SerializeField), false))
 						f.SetValue(to, Remap(f.GetValue(from), map));
 				}

@@ -1,5 +1,7 @@
 // Stand-in of the game engine's WWW: fetches in the background with HttpClient (GET, or POST of a
-// form's fields; http_proxy is honoured), or reads a file:// address from disk.
+// form's fields), or reads a file:// address from disk. Requests go through the proxy that
+// http_proxy names; without it they go to a closed loopback port and fail as when offline, so no
+// request ever leaves this machine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +19,18 @@ namespace UnityEngine
 
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+		static readonly HttpClient client = new HttpClient(new HttpClientHandler
+		{
+			Proxy = new LocalProxy(),
+			UseProxy = true
+		}) { Timeout = TimeSpan.FromSeconds(20) };
+
+		class LocalProxy : System.Net.IWebProxy
+		{
+			public System.Net.ICredentials Credentials { get; set; }
+			public Uri GetProxy(Uri destination) { return new Uri(Environment.GetEnvironmentVariable("http_proxy") ?? "http://127.0.0.1:9"); }
+			public bool IsBypassed(Uri host) { return false; }
+		}
 		readonly Task<byte[]> task;
 		string failure;
 		public readonly string url;
@@ -47,6 +60,7 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return task.IsCompleted; } }
+		internal void Wait() { task.Wait(); }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		/// <summary>Waits until the fetch is done (the engine's frames go on meanwhile).</summary>
 		byte[] Result { get { return task.Result; } }

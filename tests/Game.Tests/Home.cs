@@ -13,14 +13,33 @@ public abstract class Home : IDisposable
 
 	protected Home()
 	{
-		Directory.CreateDirectory(Path.Combine(home, "Documents"));
 		Environment.SetEnvironmentVariable("HOME", home);
-		Player.Reset();
+		Example.Program.Start();
+		// A new run of the game starts with no table lists.
+		GUISettingss.originalTableList = null;
+		GUISettingss.tableScores = null;
+		GUISettingss.tableName = "01_-_First_Table";
+		GUISettingss.tableType = GUISettingss.listIndex = 0;
+		host.output = screen;
+		Debug.logged = screen.WriteLine;
+	}
+
+	protected readonly Example.Host host = new Example.Host();
+	protected readonly StringWriter screen = new StringWriter();
+	protected string Documents { get { return Path.Combine(home, "Documents", "Library", "Application Support", "quabeTix Games", "Pinball"); } }
+
+	/// <summary>Starts a scene and runs input script lines; returns what the screen printed.</summary>
+	protected string Run(string scene, params string[] lines)
+	{
+		if (scene != null) Player.LoadScene(scene);
+		foreach (string line in lines) host.Run(line);
+		return screen.ToString();
 	}
 
 	public void Dispose()
 	{
 		Player.Reset();
+		Debug.logged = Console.WriteLine;
 		Environment.SetEnvironmentVariable("HOME", savedHome);
 		Directory.Delete(home, true);
 	}

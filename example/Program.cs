@@ -1,0 +1,133 @@
+// The host program: builds a scene, runs the frame loop, feeds the input script and prints what
+// the screen would show.
+//   dotnet run --project example -- <Scene> [input script] [--store] [--lite] [--seconds N]
+//   dotnet run --project example -- make-samples
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Example
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			List<string> rest = args.ToList();
+			Scenes.store = Take(rest, "--store");
+			Scenes.lite = Take(rest, "--lite");
+			float seconds = 60;
+			int at = rest.IndexOf("--seconds");
+			if (at >= 0) { seconds = float.Parse(rest[at + 1]); rest.RemoveRange(at, 2); }
+			if (rest.Count == 0) { Console.WriteLine("usage: <Scene> [input script] [--store] [--lite] [--seconds N] | make-samples"); return 2; }
+			if (rest[0] == "make-samples") { Samples.Make(Path.Combine("example", "data")); return 0; }
+
+			Start();
+			Host host = new Host();
+			Player.LoadScene(rest[0]);
+			string[] script = rest.Count > 1 ? File.ReadAllLines(rest[1]) : new[] { "wait " + seconds };
+			foreach (string line in script)
+			{
+				host.Run(line);
+				if (Player.quitRequested) break;
+			}
+			PlayerPrefs.Save();
+			return 0;
+		}
+
+		static bool Take(List<string> args, string flag) { return args.Remove(flag); }
+
+		/// <summary>What the engine's runtime sets up: the user's documents folder, where the scripts keep their files.</summary>
+		public static void Start()
+		{
+			Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify) + "/Documents");
+			Player.Reset();
+			Scenes.Register();
+		}
+	}
+
+	/// <summary>Runs input script lines and prints the screen each time it changes.</summary>
+	public class Host
+	{
+		string lastScreen = "";
+		int heard;
+		public TextWriter output = Console.Out;
+
+		public Host() { Player.afterGUI = Print; }
+
+		void Print()
+		{
+			for (; heard < AudioSource.played.Count; heard++) output.WriteLine("sound: " + AudioSource.played[heard]);
+			string screen = Screen();
+			if (screen == lastScreen) return;
+			lastScreen = screen;
+			output.WriteLine("--- screen at " + Time.time.ToString("0.00") + " s (" + Application.loadedLevelName + ") ---");
+			output.Write(screen);
+		}
+
+		public static string Screen()
+		{
+			return string.Concat(GUI.shown.Where(e => e.kind != "Texture" || e.image != null).Select(e => "  " + e + "\n"));
+		}
+
+		public void Run(string line)
+		{
+			string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0 || w[0].StartsWith("#")) return;
+			string rest = line.Trim().Substring(w[0].Length).Trim();
+			switch (w[0])
+			{
+				case "wait": Frames((int)Math.Round(float.Parse(rest) / (1f / 60f))); break;
+				case "frames": Frames(int.Parse(rest)); break;
+				case "down": Player.SetKey(rest, true); break;
+				case "up": Player.SetKey(rest, false); break;
+				case "axis": Player.SetAxis(rest.Split('=')[0].Trim(), float.Parse(rest.Split('=')[1])); break;
+				case "mouse": Player.SetMouse(float.Parse(w[1]), float.Parse(w[2])); break;
+				case "click": GUI.Click(float.Parse(w[1]), float.Parse(w[2])); break;
+				case "drag": GUI.Drag(float.Parse(w[1]), float.Parse(w[2])); break;
+				case "pref": PlayerPrefs.SetString(rest.Split('=')[0].Trim(), rest.Substring(rest.IndexOf('=') + 1)); PlayerPrefs.Save(); break;
+				case "send": Player.Send(Find(w[1]), w[2]); break;
+				case "collide": Collide(w[1], Between(rest, "with"), rest.Contains(" stay") ? "OnCollisionStay" : rest.Contains(" exit") ? "OnCollisionExit" : "OnCollisionEnter"); break;
+				case "trigger": Player.Send(Find(w[1]), "OnTriggerEnter", Find(Between(rest, "with")).GetComponent<Collider>()); break;
+				case "move": Find(w[1]).transform.position = new Vector3(float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4])); break;
+				case "print": output.Write(Screen()); break;
+				default: throw new ArgumentException("unknown input line: " + line);
+			}
+		}
+
+		static string Between(string rest, string word)
+		{
+			string after = rest.Substring(rest.IndexOf(" " + word + " ") + word.Length + 2).Trim();
+			return after.Split(' ')[0];
+		}
+
+		/// <summary>The scene object with that name or path; the newest one when several share it.</summary>
+		public static GameObject Find(string name)
+		{
+			GameObject found = GameObject.Find(name);
+			GameObject[] all = Player.Objects().Where(g => g.name == name).ToArray();
+			return all.Length > 0 ? all.Last() : found;
+		}
+
+		/// <summary>Stands in for collision detection: the object is hit by the other, moving at its velocity.</summary>
+		public static void Collide(string target, string other, string message)
+		{
+			GameObject t = Find(target), o = Find(other);
+			Rigidbody body = o.GetComponent<Rigidbody>();
+			Vector3 normal = (o.transform.position - t.transform.position).normalized;
+			Collision c = new Collision
+			{
+				gameObject = o,
+				relativeVelocity = body ? body.velocity : Vector3.zero,
+				contacts = new[] { new ContactPoint { point = o.transform.position, normal = normal } },
+			};
+			Player.Send(t, message, c);
+		}
+
+		public void Frames(int count)
+		{
+			for (int i = 0; i < count && !Player.quitRequested; i++) Player.Frame();
+		}
+	}
+}

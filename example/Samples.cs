@@ -1,0 +1,47 @@
+// Makes the sample tables with the game's own PinballTable code: the originals that Splash
+// installs and a custom one.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Example
+{
+	public static class Samples
+	{
+		static GameObject Piece(string name, float x, float z, float turn)
+		{
+			GameObject go = new GameObject(name);
+			go.transform.position = new Vector3(x, 0, z);
+			go.transform.eulerAngles = new Vector3(0, turn, 0);
+			return go;
+		}
+
+		static void Save(string folder, string name, string author, int tableIndex, int decal, params GameObject[] pieces)
+		{
+			PinballTable table = new PinballTable(name, PinballTable.ORIGINAL_TYPE);
+			table.author = author;
+			table.tableIndex = tableIndex;
+			table.decalIndex = decal;
+			table.imageData = File.ReadAllBytes(Path.Combine(Scenes.data, "images", "table.png"));
+			table.SetElements(pieces, pieces.Select(p => 0).ToArray());
+			table.SetLights(Enumerable.Range(0, 10).Select(i => Piece("Light", -9 + 2 * i, 10, 0)).ToArray());
+			// The table code saves into the user's folders; the sample is moved beside the example.
+			table.SaveCustomTable();
+			string saved = Path.Combine(table.GetCustomDirectoryPath(), name + ".pbt");
+			Directory.CreateDirectory(folder);
+			File.Copy(saved, Path.Combine(folder, name + ".pbt"), true);
+			File.Delete(saved);
+		}
+
+		public static void Make(string data)
+		{
+			Scenes.data = data;
+			Program.Start();
+			string tables = Path.Combine(data, "tables"), custom = Path.Combine(data, "custom");
+			Save(tables, "001_-_Stars", "quabeTix", 0, 0, Piece("Bumper+0+1", -4, 6, 0), Piece("Bumper+0+2", 4, 6, 0), Piece("Block+1+3", 0, 0, 45));
+			Save(tables, "002_-_Moon", "quabeTix", 1, 0, Piece("Block+1+1", -6, 2, 0), Piece("Bumper+0+2", 0, 8, 0));
+			Save(tables, "003_-_Future", "quabeTix", 2, 0, Piece("Bumper+0+1", 0, 6, 0), Piece("Laser+99+2", 0, 0, 0));
+			Save(custom, "My_Table", "Me", 3, 0, Piece("Bumper+0+1", 2, 2, 0), Piece("Block+1+2", -3, -4, 90));
+		}
+	}
+}
