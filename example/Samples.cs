@@ -1,5 +1,5 @@
 // Makes the sample tables with the game's own PinballTable code: the originals that Splash
-// installs and a custom one.
+// installs, a custom one and the online ones that the server stand-in serves.
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -38,10 +38,13 @@ namespace Example
 			Scenes.data = data;
 			Program.Start();
 			string tables = Path.Combine(data, "tables"), custom = Path.Combine(data, "custom");
+			string online = Path.Combine(data, "..", "server", "Pinball", "tables");
 			Save(tables, "001_-_Stars", "quabeTix", 0, 0, Piece("Bumper+0+1", -4, 6, 0), Piece("Bumper+0+2", 4, 6, 0), Piece("Block+1+3", 0, 0, 45));
-			Save(tables, "002_-_Moon", "quabeTix", 1, 0, Piece("Block+1+1", -6, 2, 0), Piece("Bumper+0+2", 0, 8, 0));
+			Save(tables, "002_-_Moon", "quabeTix", 1, 1, Piece("Block+1+1", -6, 2, 0), Piece("Bumper+0+2", 0, 8, 0));
 			Save(tables, "003_-_Future", "quabeTix", 2, 0, Piece("Bumper+0+1", 0, 6, 0), Piece("Laser+99+2", 0, 0, 0));
 			Save(custom, "My_Table", "Me", 3, 0, Piece("Bumper+0+1", 2, 2, 0), Piece("Block+1+2", -3, -4, 90));
+			Save(online, "001_-_Comet", "Ann", 2, 2, Piece("Bumper+0+1", 0, 4, 0), Piece("Block+1+2", 3, -2, 0));
+			Save(online, "002_-_Orbit", "Bob", 4, 0, Piece("Block+1+1", -2, 5, 30));
 		}
 	}
 }

@@ -319,7 +319,7 @@ public virtual void OnGUI() {
 
 	// The update button appears only when the version numbers differ, and never when
 	// GUIAbout.macappstore is set.
-	if ( PlayIntroSound.publmayorversion != PlayIntroSound.mayorversion && !GUIAbout.macappstore ) {
+	if ( (string)PlayIntroSound.publmayorversion != (string)PlayIntroSound.mayorversion && !GUIAbout.macappstore ) {
 		if( GUI.Button( new Rect( limitedWidth/2 - 120, limitedHeight - 60, 240, 60 ),"Download New Version" ) ) {
 			if( Application.platform == RuntimePlatform.OSXPlayer) {
 				Application.OpenURL("http://www.pinball-updates.example/Pinball/downloads/MacOSX/Pinball.zip");

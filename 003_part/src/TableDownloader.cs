@@ -250,24 +250,26 @@ public class TableDownloader : MonoBehaviour {
 	{
 		Destroy(retTexture2);
 		retTexture2=null;
-		nameAux = "AW";
-		if (isOffline) {
-			// Offline, decalNumber is recovered from the file name, so position 3 may map to decal
-			// 12 if files are missing.
-			decalNumber = int.Parse(indexes[decalIndex]);
-			nameAux = nameAux + indexes[decalIndex]+".png";
-		}
-		else {
-			if (decalIndex<100) nameAux = nameAux + "0";
-			if (decalIndex<10) nameAux = nameAux + "0";
-			nameAux = nameAux + decalIndex + ".png";
-			decalNumber = decalIndex;
-		}
 		errorLoading=false;
 		isDecalLoaded = false;
 		
 		try
 		{
+			// A decal with no local copy (offline, an index past the stored ones) counts as
+			// missing, like a file that cannot be read.
+			nameAux = "AW";
+			if (isOffline) {
+				// Offline, decalNumber is recovered from the file name, so position 3 may map to decal
+				// 12 if files are missing.
+				decalNumber = int.Parse(indexes[decalIndex]);
+				nameAux = nameAux + indexes[decalIndex]+".png";
+			}
+			else {
+				if (decalIndex<100) nameAux = nameAux + "0";
+				if (decalIndex<10) nameAux = nameAux + "0";
+				nameAux = nameAux + decalIndex + ".png";
+				decalNumber = decalIndex;
+			}
 			retTexture2=new Texture2D(512,1024, TextureFormat.ARGB32, false);
 			retTexture2.LoadImage(File.ReadAllBytes(localDecalPath+"/"+nameAux));
 			isDecalLoaded = true;

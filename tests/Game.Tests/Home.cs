@@ -20,6 +20,7 @@ public abstract class Home : IDisposable
 		GUISettingss.tableScores = null;
 		GUISettingss.tableName = "01_-_First_Table";
 		GUISettingss.tableType = GUISettingss.listIndex = 0;
+		GUIAbout.macappstore = false;
 		host.output = screen;
 		Debug.logged = screen.WriteLine;
 	}
@@ -36,8 +37,26 @@ public abstract class Home : IDisposable
 		return screen.ToString();
 	}
 
+	Microsoft.AspNetCore.Builder.WebApplication server;
+
+	/// <summary>Starts the server stand-in on a loopback port and points the scripts' hosts at it.</summary>
+	protected void Serve(string root = null)
+	{
+		GameServer.requests.Clear();
+		server = GameServer.Start("--urls", "http://127.0.0.1:0", "--root", root ?? Path.Combine(AppContext.BaseDirectory, "server"));
+		Environment.SetEnvironmentVariable("http_proxy", System.Linq.Enumerable.First(server.Urls));
+	}
+
+	protected void StopServing()
+	{
+		if (server != null) server.StopAsync().Wait();
+		server = null;
+		Environment.SetEnvironmentVariable("http_proxy", null);
+	}
+
 	public void Dispose()
 	{
+		StopServing();
 		Player.Reset();
 		Debug.logged = Console.WriteLine;
 		Environment.SetEnvironmentVariable("HOME", savedHome);

@@ -1,0 +1,168 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The online jobs through the server stand-in: tables, artwork, ratings, scores, versions, music, licence.
+public class OnlineTests : Home
+{
+	string Online { get { return Documents + "/Online Tables"; } }
+
+	// A server data folder holding one file.
+	string Root(string file, string text)
+	{
+		string root = Path.Combine(home, "server");
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, file)));
+		File.WriteAllText(Path.Combine(root, file), text);
+		return root;
+	}
+
+	[Fact]
+	public void TheOnlineTabListsDownloadsStoresAndRedownloadsTables()
+	{
+		Serve();
+		Run("Splash", "frames 1");
+		Run("Settings", "wait 0.2", "click 300 310", "wait 0.5");
+		Assert.Equal(new[] { "001 - Comet", "002 - Orbit" }, GUISettingss.onlineTableList);
+		Assert.Contains("Label \"by: Ann\"", Example.Host.Screen());
+		Assert.True(File.Exists(Online + "/001_-_Comet.pbt"));
+
+		File.Delete(Online + "/001_-_Comet.pbt");
+		Run(null, "down r", "frames 1", "up r", "wait 0.5");
+		Assert.True(File.Exists(Online + "/001_-_Comet.pbt"));
+	}
+
+	[Fact]
+	public void WithTheServerDownTheStoredOnlineTablesAreListed()
+	{
+		Serve();
+		Run("Splash", "frames 1");
+		Run("Settings", "wait 0.2", "click 300 310", "wait 0.5");
+		StopServing();
+		Run("Settings", "wait 0.2", "click 300 310", "wait 0.5");
+		Assert.Equal(new[] { "001 - Comet" }, GUISettingss.onlineTableList);
+		Assert.Contains("Label \"001 - Comet\"", Example.Host.Screen());
+	}
+
+	[Fact]
+	public void AnErrorPageOrAMissingTableIsAnError()
+	{
+		Serve(Root("Pinball/tables/tables.txt", "<html><head><title>Oops</title></head></html>"));
+		Run("Settings", "frames 2");
+		TableDownloader downloader = GameObject.Find("Menu").GetComponent<TableDownloader>();
+		Assert.True(downloader.errorLoading);
+		Assert.False(downloader.isListLoaded);
+		downloader.StartCoroutine(downloader.DownloadTable("Nowhere"));
+		Run(null, "frames 2");
+		Assert.True(downloader.errorLoading);
+		Assert.False(downloader.isTableLoaded);
+	}
+
+	[Fact]
+	public void AnOnlineTableDownloadsWithItsDecalAndSendsRatingAndScore()
+	{
+		Serve();
+		Run("Splash", "pref TableType=1", "pref TableName=001 - Comet", "pref TableScores=001 - Comet|500", "wait 12");
+		Assert.True(File.Exists(Online + "/001_-_Comet.pbt"));
+		Assert.True(File.Exists(Documents + "/Artwork/AW002.png"));
+		Assert.True(GameObject.Find("Table/Table_New/Table Decal").renderer.enabled);
+		Assert.Contains("/Pinball/GetRating.php", GameServer.requests);
+
+		for (int i = 0; i < 10; i++) GUIGame.obstaclesIDs.Add(i);
+		string shown = Run(null, "frames 2");
+		Assert.Contains("Label \"Rate this Table\"", shown);
+		Run(null, "click 580 385", "frames 2");
+		Assert.Contains("Label \"Table Rating\"", Example.Host.Screen());
+		Assert.Contains("/Pinball/SetRating.php", GameServer.requests);
+		Assert.Contains("001 - Comet", GUISettingss.ratedTables.Cast<object>());
+
+		Run(null, "click 590 385", "frames 2");
+		Assert.Contains("Label \"All Players Best: 500\"", Example.Host.Screen());
+	}
+
+	[Fact]
+	public void WithTheServerDownAStoredOnlineTableStartsWithoutItsDecal()
+	{
+		Serve();
+		Run("Splash", "pref TableType=1", "pref TableName=001 - Comet", "wait 4");
+		StopServing();
+		Run("Splash", "wait 12");
+		Assert.False(GameObject.Find("Table/Table_New/Table Decal").renderer.enabled);
+		Assert.True(LevelControl.isReadyToPlay);
+	}
+
+	[Fact]
+	public void ACustomTableSendsNoScore()
+	{
+		Serve();
+		Run("Splash", "frames 1");
+		File.Copy(Path.Combine(Example.Scenes.data, "custom", "My_Table.pbt"), Documents + "/Custom Tables/My_Table.pbt");
+		Run("Settings", "frames 2", "click 300 370", "wait 0.2", "click 640 310", "wait 8", "move Ball(Clone) 0 0.6 -21", "wait 2");
+		Assert.Contains("Label \"Game Over\"", Example.Host.Screen());
+		Assert.DoesNotContain("/Pinball/GetScore.php", GameServer.requests);
+	}
+
+	[Fact]
+	public void ANewMajorVersionOffersTheDownloadThroughTheOpener()
+	{
+		string bin = Path.Combine(home, "bin"), opened = Path.Combine(home, "opened.txt");
+		Directory.CreateDirectory(bin);
+		File.WriteAllText(bin + "/xdg-open", "#!/bin/sh\necho \"$1\" > " + opened + "\n");
+		File.SetUnixFileMode(bin + "/xdg-open", (UnixFileMode)Convert.ToInt32("755", 8));
+		string path = Environment.GetEnvironmentVariable("PATH");
+		Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+		try
+		{
+			Serve();
+			Run("Splash", "wait 2");
+			Assert.Equal("12", PlayIntroSound.publmayorversion);
+			Run("Settings", "frames 2", "click 640 690", "frames 1");
+			Assert.Contains("Button \"Download New Version\"", Example.Host.Screen());
+			Assert.Equal("http://www.pinball-updates.example/Pinball/downloads/Linux/Pinball.zip\n", File.ReadAllText(opened));
+		}
+		finally { Environment.SetEnvironmentVariable("PATH", path); }
+	}
+
+	[Fact]
+	public void TheSameMajorVersionOffersNoDownload()
+	{
+		Serve(Root("Pinball/downloads/mayorversion.txt", "11"));
+		Run("Splash", "wait 2");
+		Run("Settings", "frames 2");
+		Assert.DoesNotContain("Download New Version", Example.Host.Screen());
+	}
+
+	[Fact]
+	public void MusicIsFetchedStoredInvertedPlayedAndPlayedOfflineLater()
+	{
+		Serve();
+		Run("Splash", "frames 1");
+		Run("Settings", "wait 80");
+		string songs = Documents + "/Songs";
+		foreach (string name in new[] { "NightDrive", "SkyLine" })
+		{
+			byte[] served = File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "server", "audio", "songs", name + ".ogg"));
+			Assert.Equal(served.Select(b => (byte)~b), File.ReadAllBytes(songs + "/" + name + ".ogg"));
+		}
+		Assert.Contains(AudioSource.played, s => s.EndsWith(".ogg"));
+
+		StopServing();
+		Player.Reset();
+		Example.Scenes.Register();
+		AudioSource.played.Clear();
+		Run("Splash", "frames 1");
+		Run("Settings", "wait 10");
+		Assert.Contains(AudioSource.played, s => s.StartsWith("Temp"));
+	}
+
+	[Fact]
+	public void AKeyThatDoesNotMatchSendsNothingToTheLicenceServer()
+	{
+		Serve();
+		Run("Splash", "pref Email=player@mail.example", "pref KeyCode=NOT-A-VALID-KEY", "wait 2");
+		Assert.Contains("Email or KeyCode is not correct.", screen.ToString());
+		Assert.DoesNotContain(GameServer.requests, r => r.Contains("Check") || r.Contains("Charge"));
+		Assert.Contains("/Pinball/downloads/version.txt", GameServer.requests);
+	}
+}
