@@ -58,7 +58,8 @@ namespace Example
 
 		void Print()
 		{
-			for (; heard < AudioSource.played.Count; heard++) output.WriteLine("sound: " + AudioSource.played[heard]);
+			for (; heard < AudioSource.played.Count; heard++)
+				if (heard == 0 || AudioSource.played[heard] != AudioSource.played[heard - 1]) output.WriteLine("sound: " + AudioSource.played[heard]);
 			string screen = Screen();
 			if (screen == lastScreen) return;
 			lastScreen = screen;
@@ -87,40 +88,54 @@ namespace Example
 				case "click": GUI.Click(float.Parse(w[1]), float.Parse(w[2])); break;
 				case "drag": GUI.Drag(float.Parse(w[1]), float.Parse(w[2])); break;
 				case "pref": PlayerPrefs.SetString(rest.Split('=')[0].Trim(), rest.Substring(rest.IndexOf('=') + 1)); PlayerPrefs.Save(); break;
-				case "send": Player.Send(Find(w[1]), w[2]); break;
-				case "collide": Collide(w[1], Between(rest, "with"), rest.Contains(" stay") ? "OnCollisionStay" : rest.Contains(" exit") ? "OnCollisionExit" : "OnCollisionEnter"); break;
-				case "trigger": Player.Send(Find(w[1]), "OnTriggerEnter", Find(Between(rest, "with")).GetComponent<Collider>()); break;
-				case "move": Find(w[1]).transform.position = new Vector3(float.Parse(w[2]), float.Parse(w[3]), float.Parse(w[4])); break;
+				case "send": Player.Send(Find(Before(rest, w.Length - 1)), w[w.Length - 1]); break;
+				case "collide": Collide(Target(rest), Other(rest), rest.EndsWith(" stay") ? "OnCollisionStay" : rest.EndsWith(" exit") ? "OnCollisionExit" : "OnCollisionEnter"); break;
+				case "trigger": Player.Send(Find(Target(rest)), "OnTriggerEnter", Find(Other(rest)).GetComponent<Collider>()); break;
+				case "move": Move(Find(Before(rest, w.Length - 3)), new Vector3(float.Parse(w[w.Length - 3]), float.Parse(w[w.Length - 2]), float.Parse(w[w.Length - 1]))); break;
 				case "print": output.Write(Screen()); break;
 				default: throw new ArgumentException("unknown input line: " + line);
 			}
 		}
 
-		static string Between(string rest, string word)
+		// Object names may hold spaces: "<object> with <other> [stay|exit]", "<object> <x> <y> <z>".
+		static string Target(string rest) { return rest.Substring(0, rest.IndexOf(" with ")); }
+		static string Other(string rest)
 		{
-			string after = rest.Substring(rest.IndexOf(" " + word + " ") + word.Length + 2).Trim();
-			return after.Split(' ')[0];
+			string other = rest.Substring(rest.IndexOf(" with ") + 6);
+			return other.EndsWith(" stay") || other.EndsWith(" exit") ? other.Substring(0, other.Length - 5) : other;
 		}
+		static string Before(string rest, int words) { return string.Join(" ", rest.Split(' ').Take(words - 1)); }
 
-		/// <summary>The scene object with that name or path; the newest one when several share it.</summary>
+		/// <summary>The scene object with that name (the newest when several share it), or "name/child/...".</summary>
 		public static GameObject Find(string name)
 		{
-			GameObject found = GameObject.Find(name);
-			GameObject[] all = Player.Objects().Where(g => g.name == name).ToArray();
-			return all.Length > 0 ? all.Last() : found;
+			string[] parts = name.Split(new[] { '/' }, 2);
+			if (parts.Length > 1 && GameObject.Find(name)) return GameObject.Find(name);
+			GameObject found = Player.Objects().LastOrDefault(g => g.name == parts[0]);
+			if (found == null || parts.Length == 1) return found;
+			Transform child = found.transform.Find(parts[1]);
+			return child == null ? null : child.gameObject;
 		}
 
-		/// <summary>Stands in for collision detection: the object is hit by the other, moving at its velocity.</summary>
+		/// <summary>Stands in for physics: puts the object there, at rest.</summary>
+		public static void Move(GameObject go, Vector3 position)
+		{
+			go.transform.position = position;
+			Rigidbody body = go.GetComponent<Rigidbody>();
+			if (body) body.velocity = body.angularVelocity = Vector3.zero;
+		}
+
+		/// <summary>Stands in for collision detection: the object is hit by the other. The contact normal
+		/// points from the other into the object; the relative velocity is the other's less the object's.</summary>
 		public static void Collide(string target, string other, string message)
 		{
 			GameObject t = Find(target), o = Find(other);
-			Rigidbody body = o.GetComponent<Rigidbody>();
-			Vector3 normal = (o.transform.position - t.transform.position).normalized;
+			Rigidbody tb = t.GetComponent<Rigidbody>(), ob = o.GetComponent<Rigidbody>();
 			Collision c = new Collision
 			{
 				gameObject = o,
-				relativeVelocity = body ? body.velocity : Vector3.zero,
-				contacts = new[] { new ContactPoint { point = o.transform.position, normal = normal } },
+				relativeVelocity = (ob ? ob.velocity : Vector3.zero) - (tb ? tb.velocity : Vector3.zero),
+				contacts = new[] { new ContactPoint { point = o.transform.position, normal = (t.transform.position - o.transform.position).normalized } },
 			};
 			Player.Send(t, message, c);
 		}

@@ -111,36 +111,166 @@ namespace Example
 		/// <summary>Element prefabs by the index a table file names (objectsIntances).</summary>
 		public static Func<Transform, GameObject>[] elements =
 		{
-			Bumper,
-			Block,
+			Bumper, Block, Door, LightPiece, Ramp, Roller, Saucer1, Saucer2, Seesaw, Slingshot, Spinner,
+			Target1, Target2, Target3, Teleport, Vortex, PipeVortexPiece, Whirlwind, Pusher, Wall,
 		};
 
-		static GameObject Element(string name, Transform assets)
+		// An element: a root with ObstacleControl and its selection cube, and a body "Obstacle".
+		static GameObject Element(string name, Transform assets, out GameObject body, params Type[] bodyComponents)
 		{
 			GameObject e = Make(name, assets, typeof(BoxCollider));
 			e.tag = "PinballElement";
 			Shape("CubeSelect", e.transform);
+			body = Shape("Obstacle", e.transform, bodyComponents);
+			if (body.GetComponent<Collider>() == null) body.AddComponent<BoxCollider>();
+			ObstacleControl o = e.AddComponent<ObstacleControl>();
+			o.renderers = new[] { body.renderer };
 			return e;
 		}
 
 		static GameObject Bumper(Transform assets)
 		{
-			GameObject e = Element("Bumper", assets);
-			ObstacleControl o = e.AddComponent<ObstacleControl>();
-			GameObject body = Shape("Obstacle", e.transform, typeof(AudioSource));
-			Light light = Make("Light", body.transform, typeof(Light)).GetComponent<Light>();
-			BumperControl b = body.AddComponent<BumperControl>();
-			b.mySound = Sound("bumper"); b.myLight = light;
-			o.renderers = new Renderer[] { body.renderer };
+			GameObject body, e = Element("Bumper", assets, out body, typeof(AudioSource), typeof(BumperControl));
+			BumperControl b = body.GetComponent<BumperControl>();
+			b.mySound = Sound("bumper");
+			b.myLight = Make("Light", body.transform, typeof(Light)).GetComponent<Light>();
+			return e;
+		}
+		static GameObject Block(Transform assets) { GameObject body; return Element("Block", assets, out body); }
+		static GameObject Door(Transform assets) { GameObject body; return Element("Door", assets, out body, typeof(Rigidbody), typeof(DoorControl)); }
+		static GameObject LightPiece(Transform assets)
+		{
+			GameObject body, e = Element("Light", assets, out body, typeof(AudioSource), typeof(LightControl));
+			body.GetComponent<Collider>().isTrigger = true;
+			LightControl l = body.GetComponent<LightControl>();
+			l.mySound = Sound("light"); l.textLightOn = Image("light on", 8, 8); l.textLightOff = Image("light off", 8, 8);
+			return e;
+		}
+		static GameObject Ramp(Transform assets)
+		{
+			GameObject body, e = Element("Ramp", assets, out body, typeof(RampControl));
+			body.GetComponent<RampControl>().mainMaterials = Materials("ramp", 5);
+			body.GetComponent<RampControl>().transMaterials = Materials("ramp glass", 5);
+			Make("Entry", body.transform, typeof(BoxCollider), typeof(RampCol)).GetComponent<Collider>().isTrigger = true;
+			return e;
+		}
+		static GameObject Roller(Transform assets)
+		{
+			GameObject body, e = Element("Roller", assets, out body);
+			RollerControl r = Make("Rollers", body.transform, typeof(BoxCollider), typeof(RollerControl)).GetComponent<RollerControl>();
+			r.roller1 = Shape("Roller 1", r.transform).transform;
+			r.roller2 = Shape("Roller 2", r.transform).transform;
+			return e;
+		}
+		static GameObject Saucer1(Transform assets) { GameObject body; return Element("Saucer_01", assets, out body, typeof(Saucer1Control)); }
+		// Two saucers: a ball in the first launches the reserve ball held in the second.
+		static GameObject Saucer2(Transform assets)
+		{
+			GameObject body, e = Element("Saucer_02", assets, out body);
+			Saucer2Control first = Shape("Saucer A", body.transform, typeof(SphereCollider), typeof(Rigidbody), typeof(AudioSource), typeof(Saucer2Control)).GetComponent<Saucer2Control>();
+			Saucer2Control second = Shape("Saucer B", body.transform, typeof(SphereCollider), typeof(Rigidbody), typeof(AudioSource), typeof(Saucer2Control)).GetComponent<Saucer2Control>();
+			second.transform.localPosition = new Vector3(2, 0, 0);
+			first.child = second;
+			foreach (Saucer2Control s in new[] { first, second }) { s.enterSound = Sound("saucer in"); s.exitSound = Sound("saucer out"); }
+			Ball("Ball", second.transform).tag = "SupBall";
+			return e;
+		}
+		static GameObject Seesaw(Transform assets) { GameObject body; return Element("Seesaw", assets, out body, typeof(Rigidbody), typeof(SesawControl)); }
+		static GameObject Slingshot(Transform assets)
+		{
+			GameObject body, e = Element("Slingshot", assets, out body, typeof(AudioSource), typeof(SlingshotControl));
+			Shape("SubObstacle", body.transform);
+			body.GetComponent<SlingshotControl>().mySound = Sound("slingshot");
+			body.GetComponent<SlingshotControl>().secondSound = Sound("slingshot back");
+			return e;
+		}
+		static GameObject Spinner(Transform assets) { GameObject body; return Element("Spinner", assets, out body, typeof(Rigidbody), typeof(SpinnerControl)); }
+		static GameObject Target1(Transform assets)
+		{
+			GameObject body, e = Element("Target_01", assets, out body, typeof(AudioSource), typeof(Target1Control));
+			body.GetComponent<Target1Control>().exitSound = Sound("target out");
+			return e;
+		}
+		static GameObject Target2(Transform assets)
+		{
+			GameObject body, e = Element("Target_02", assets, out body);
+			Target2Control t = Shape("SubObstacle", body.transform, typeof(BoxCollider), typeof(AudioSource), typeof(Target2Control)).GetComponent<Target2Control>();
+			t.yLimits = new[] { 1f, 1.2f }; t.downSound = Sound("target down"); t.upSound = Sound("target up");
+			t.myCollider = t.transform;
+			t.colPos = new[] { Vector3.zero, Vector3.zero }; t.colRot = new[] { Vector3.zero, Vector3.zero }; t.colSca = new[] { Vector3.one, Vector3.one };
+			return e;
+		}
+		static GameObject Target3(Transform assets)
+		{
+			GameObject body, e = Element("Target_03", assets, out body);
+			Target3Control t = Shape("SubObstacle", body.transform, typeof(BoxCollider), typeof(Rigidbody), typeof(Target3Control)).GetComponent<Target3Control>();
+			t.myCollider = t.GetComponent<BoxCollider>();
+			t.colPos = new[] { Vector3.zero, Vector3.zero }; t.colSca = new[] { Vector3.one, Vector3.one };
+			return e;
+		}
+		// A connecting floor pair: the entry and its "Hole_Out" exit, each with a teleport and a vortex.
+		static GameObject Teleport(Transform assets)
+		{
+			GameObject entry = FloorPiece("Teleport", assets), exit = FloorPiece("Hole_Out", entry.transform);
+			exit.transform.localPosition = new Vector3(0, 0, 4);
+			return entry;
+		}
+		static GameObject FloorPiece(string name, Transform parent)
+		{
+			GameObject e = Make(name, parent, typeof(BoxCollider));
+			e.tag = "PinballElement";
+			Shape("CubeSelect", e.transform);
+			Shape("Cap", e.transform);
+			FloorControl f = e.AddComponent<FloorControl>();
+			f.isConnecting = true;
+			f.renderers = new Renderer[0];
+			TeleportControl t = Make("Teleport", e.transform, typeof(SphereCollider), typeof(AudioSource), typeof(TeleportControl)).GetComponent<TeleportControl>();
+			t.myAudio = t.GetComponent<AudioSource>(); t.enterSound = Sound("teleport in"); t.exitSound = Sound("teleport out");
+			Make("Vortex", e.transform);
+			Transform points = Make("ComparePoints", e.transform).transform;
+			for (int i = 1; i <= 4; i++)
+				Make("P" + i, points, typeof(HoleControl)).transform.localPosition = new Vector3(i % 2 == 0 ? 1 : -1, 0, i > 2 ? 1 : -1);
+			return e;
+		}
+		static GameObject Vortex(Transform assets)
+		{
+			GameObject body, e = Element("Vortex", assets, out body, typeof(SphereCollider), typeof(VortexControl));
+			body.GetComponent<Collider>().isTrigger = true;
+			return e;
+		}
+		static GameObject PipeVortexPiece(Transform assets)
+		{
+			GameObject body, e = Element("Pipe_Vortex", assets, out body, typeof(SphereCollider), typeof(PipeVortex));
+			body.GetComponent<Collider>().isTrigger = true;
+			body.transform.localPosition = new Vector3(0, 2, 0);
+			return e;
+		}
+		static GameObject Whirlwind(Transform assets)
+		{
+			GameObject body, e = Element("Whirlwind", assets, out body, typeof(AudioSource), typeof(WhirlwindControl));
+			body.GetComponent<AudioSource>().clip = Sound("whirlwind");
+			return e;
+		}
+		static GameObject Pusher(Transform assets)
+		{
+			GameObject body, e = Element("Ball_Pusher", assets, out body, typeof(MeshCollider), typeof(BallPusher));
+			body.GetComponent<BallPusher>().expulsionForce = 5;
+			return e;
+		}
+		// A straight wall: the ball's collision with its body plays the wall's sound.
+		static GameObject Wall(Transform assets)
+		{
+			GameObject body, e = Element("S_Wall", assets, out body, typeof(AudioSource), typeof(WallSound));
+			body.GetComponent<WallSound>().mySound = Sound("wall");
 			return e;
 		}
 
-		static GameObject Block(Transform assets)
+		static GameObject Ball(string name, Transform parent)
 		{
-			GameObject e = Element("Block", assets);
-			ObstacleControl o = e.AddComponent<ObstacleControl>();
-			o.renderers = new Renderer[] { Shape("Obstacle", e.transform, typeof(BoxCollider)).renderer };
-			return e;
+			GameObject ball = Shape(name, parent, typeof(SphereCollider), typeof(Rigidbody), typeof(AudioSource), typeof(BallControl));
+			BallControl ballControl = ball.GetComponent<BallControl>();
+			ballControl.normalRollSound = Sound("roll"); ballControl.highRollSound = Sound("high roll"); ballControl.lowRollSound = Sound("low roll");
+			return ball;
 		}
 
 		static void Game()
@@ -152,7 +282,22 @@ namespace Example
 			Make("Floor", table.transform);
 			Make("Obstacles", table.transform);
 			GameObject tableNew = Make("Table_New", table.transform);
-			GameObject body = Shape("Table", tableNew.transform);
+			GameObject body = Shape("Table", tableNew.transform, typeof(MeshCollider), typeof(AudioSource), typeof(TableSound));
+			body.GetComponent<TableSound>().hitSound = Sound("table hit");
+			GameObject plunger = Shape("Plunger", table.transform, typeof(BoxCollider), typeof(Rigidbody), typeof(ConfigurableJoint), typeof(AudioSource), typeof(PlungerControl));
+			plunger.transform.localPosition = new Vector3(11, 0, -18.3f);
+			PlungerControl plungerControl = plunger.GetComponent<PlungerControl>();
+			plungerControl.theSpring = Shape("Spring", plunger.transform).transform;
+			plungerControl.myAudio = plunger.GetComponent<AudioSource>();
+			plungerControl.myAudio.clip = Sound("plunger pull");
+			plungerControl.releaseSound = Sound("plunger release"); plungerControl.compressSound = Sound("plunger compress"); plungerControl.hitSound = Sound("plunger hit");
+			foreach (bool left in new[] { true, false })
+			{
+				GameObject flipper = Shape(left ? "Left Flipper" : "Right Flipper", table.transform, typeof(BoxCollider), typeof(Rigidbody), typeof(AudioSource), typeof(FlipperControl));
+				flipper.transform.localPosition = new Vector3(left ? -3 : 3, 0, -16);
+				FlipperControl f = flipper.GetComponent<FlipperControl>();
+				f.isLeftFlipper = left; f.flipperUpSound = Sound("flipper up"); f.flipperDownSound = Sound("flipper down"); f.contactSound = Sound("flipper hit");
+			}
 			GameObject decal = Shape("Table Decal", tableNew.transform);
 			DecalControl decalControl = decal.AddComponent<DecalControl>();
 			decalControl.baseImg = Image("base decal", 512, 1024);
@@ -168,16 +313,21 @@ namespace Example
 			GameCamera gameCamera = cam.GetComponent<GameCamera>();
 			gameCamera.target = target.transform; gameCamera.constDegrees = 40; gameCamera.camSpeed = 1;
 
-			for (int i = 0; i < 10; i++) Shape("Percentage Light " + i, null).tag = "Percentage";
+			for (int i = 0; i < 10; i++)
+			{
+				GameObject light = Shape("Percentage Light " + i, null, typeof(SphereCollider), typeof(AudioSource), typeof(LightIndicator));
+				light.tag = "Percentage";
+				light.GetComponent<Collider>().isTrigger = true;
+				LightIndicator indicator = light.GetComponent<LightIndicator>();
+				indicator.mySound = Sound("indicator"); indicator.textLightOn = Image("indicator on", 8, 8); indicator.textLightOff = Image("indicator off", 8, 8);
+			}
 			GameObject mainLight = Make("Main Light", null, typeof(Light));
 			Make("Billboard", null, typeof(Billboard)).GetComponent<Billboard>().loadingText = new GUIStyle();
 
 			GameObject tile = Shape("Floor_01", assets, typeof(BoxCollider), typeof(TileControl));
 			tile.GetComponent<TileControl>().myMaterials = Materials("floor", 5);
-			GameObject ball = Shape("Ball", assets, typeof(SphereCollider), typeof(Rigidbody), typeof(AudioSource), typeof(BallControl));
+			GameObject ball = Ball("Ball", assets);
 			ball.tag = "Ball";
-			BallControl ballControl = ball.GetComponent<BallControl>();
-			ballControl.normalRollSound = Sound("roll"); ballControl.highRollSound = Sound("high roll"); ballControl.lowRollSound = Sound("low roll");
 			GameObject spare = Shape("Spare Ball", assets, typeof(SphereCollider), typeof(Rigidbody), typeof(LifeBallControl));
 
 			GameObject manager = Make("Manager", null, typeof(AudioSource), typeof(TableDownloader), typeof(LevelControl), typeof(GUIGame), typeof(TrialControl));

@@ -246,11 +246,11 @@ namespace UnityEngine
 		public void Play()
 		{
 			endsAt = Time.time + (clip == null ? 0 : clip.length);
-			played.Add(clip == null ? "(none)" : clip.name);
+			if (clip != null) played.Add(clip.name);
 		}
 		public void Stop() { endsAt = -1; }
 		public void Pause() { endsAt = -1; }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
-		public void PlayOneShot(AudioClip c, float volumeScale) { played.Add(c == null ? "(none)" : c.name); }
+		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) played.Add(c.name); }
 	}
 }

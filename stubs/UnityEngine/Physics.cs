@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity;
 		public bool isKinematic, useGravity = true, freezeRotation;
-		public float mass = 1f, drag, angularDrag = 0.05f;
+		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
@@ -25,6 +25,7 @@ namespace UnityEngine
 		{
 			if (isKinematic) return;
 			angularVelocity += Change(torque, mode);
+			if (angularVelocity.magnitude > maxAngularVelocity) angularVelocity = angularVelocity.normalized * maxAngularVelocity;
 		}
 		Vector3 Change(Vector3 v, ForceMode mode)
 		{
