@@ -84,15 +84,25 @@ namespace Example
 				case "down": Player.SetKey(rest, true); break;
 				case "up": Player.SetKey(rest, false); break;
 				case "axis": Player.SetAxis(rest.Split('=')[0].Trim(), float.Parse(rest.Split('=')[1])); break;
-				case "mouse": Player.SetMouse(float.Parse(w[1]), float.Parse(w[2])); break;
+				case "mouse":
+					float x;
+					if (float.TryParse(w[1], out x)) Player.SetMouse(x, float.Parse(w[2]));
+					else { Vector3 p = Camera.main.WorldToScreenPoint(Find(rest).transform.position); Player.SetMouse(p.x, p.y); }
+					break;
 				case "click": GUI.Click(float.Parse(w[1]), float.Parse(w[2])); break;
 				case "drag": GUI.Drag(float.Parse(w[1]), float.Parse(w[2])); break;
 				case "pref": PlayerPrefs.SetString(rest.Split('=')[0].Trim(), rest.Substring(rest.IndexOf('=') + 1)); PlayerPrefs.Save(); break;
-				case "send": Player.Send(Find(Before(rest, w.Length - 1)), w[w.Length - 1]); break;
+				case "send":
+					if (rest.Contains(" = ")) Player.Send(Find(Before(rest, w.Length - 3)), w[w.Length - 3], float.Parse(w[w.Length - 1]));
+					else Player.Send(Find(Before(rest, w.Length - 1)), w[w.Length - 1]);
+					break;
 				case "collide": Collide(Target(rest), Other(rest), rest.EndsWith(" stay") ? "OnCollisionStay" : rest.EndsWith(" exit") ? "OnCollisionExit" : "OnCollisionEnter"); break;
 				case "trigger": Player.Send(Find(Target(rest)), "OnTriggerEnter", Find(Other(rest)).GetComponent<Collider>()); break;
 				case "move": Move(Find(Before(rest, w.Length - 3)), new Vector3(float.Parse(w[w.Length - 3]), float.Parse(w[w.Length - 2]), float.Parse(w[w.Length - 1]))); break;
+				case "new": New(int.Parse(w[1])); break;
+				case "save": Save(rest); break;
 				case "print": output.Write(Screen()); break;
+				case "show": Show(rest); break;
 				default: throw new ArgumentException("unknown input line: " + line);
 			}
 		}
@@ -106,12 +116,13 @@ namespace Example
 		}
 		static string Before(string rest, int words) { return string.Join(" ", rest.Split(' ').Take(words - 1)); }
 
-		/// <summary>The scene object with that name (the newest when several share it), or "name/child/...".</summary>
+		/// <summary>The scene object with that name (the newest when several share it; editor pieces also by the
+		/// part of their name before "*"), or "name/child/...".</summary>
 		public static GameObject Find(string name)
 		{
 			string[] parts = name.Split(new[] { '/' }, 2);
 			if (parts.Length > 1 && GameObject.Find(name)) return GameObject.Find(name);
-			GameObject found = Player.Objects().LastOrDefault(g => g.name == parts[0]);
+			GameObject found = Player.Objects().LastOrDefault(g => g.name == parts[0] || g.name.StartsWith(parts[0] + "*"));
 			if (found == null || parts.Length == 1) return found;
 			Transform child = found.transform.Find(parts[1]);
 			return child == null ? null : child.gameObject;
@@ -138,6 +149,39 @@ namespace Example
 				contacts = new[] { new ContactPoint { point = o.transform.position, normal = (t.transform.position - o.transform.position).normalized } },
 			};
 			Player.Send(t, message, c);
+		}
+
+		int made;
+
+		/// <summary>The editor's toolbar: a new piece from the prefab with that index, selected; it follows the mouse while the button is held.</summary>
+		public void New(int index)
+		{
+			GameObject piece = (GameObject)UnityEngine.Object.Instantiate(Scenes.editorPieces[index]);
+			piece.name = Scenes.editorPieces[index].name + "+" + index + "+" + (++made);
+			GUISettingss.selectedObjects.Clear();
+			GUISettingss.selectedObjects.Add(piece);
+		}
+
+		/// <summary>The editor's save: the placed pieces and the lights, stored as a custom table.</summary>
+		public static void Save(string name)
+		{
+			GameObject[] pieces = GameObject.FindGameObjectsWithTag("PinballElement");
+			PinballTable table = new PinballTable(name, PinballTable.CUSTOM_TYPE);
+			table.author = Environment.UserName;
+			table.tableIndex = GUISettingss.tableIndex;
+			table.imageData = File.ReadAllBytes(Path.Combine(Scenes.data, "images", "table.png"));
+			table.SetElements(pieces, pieces.Select(p => p.GetComponent<ObstacleControl>() ? p.GetComponent<ObstacleControl>().myType : p.GetComponent<FloorControl>().myType).ToArray());
+			table.SetLights(GameObject.FindGameObjectsWithTag("Percentage"));
+			table.SaveCustomTable();
+		}
+
+		/// <summary>Prints the table's pieces (or the camera) whose names start with the text: where they stand and how they are turned.</summary>
+		void Show(string prefix)
+		{
+			foreach (GameObject g in Player.Objects().Where(g => g.name.StartsWith(prefix) && (g.GetComponent<Camera>() || (g.transform.parent != null && g.transform.parent.name == "Obstacles"))))
+				output.WriteLine("  " + g.name + " at " + g.transform.position + " turned " + g.transform.eulerAngles.y.ToString("0.#")
+					+ (g.GetComponent<Camera>() ? " looking down " + g.transform.eulerAngles.x.ToString("0.#") + (g.GetComponent<Camera>().orthographic ? " (map view)" : "") : "")
+					+ (GUISettingss.selectedObjects.Cast<object>().Contains(g) ? " (selected)" : ""));
 		}
 
 		public void Frames(int count)

@@ -101,10 +101,29 @@ namespace Example
 			Make("About", null, typeof(GUIAbout));
 		}
 
-		public static Action<Transform> editorContent;
+		/// <summary>The editor's pieces, by the index a table file names; the host places them as its toolbar would.</summary>
+		public static GameObject[] editorPieces;
+
 		static void Editor()
 		{
-			if (editorContent != null) editorContent(null);
+			Make("GUIEditor", null, typeof(GUIEditor)).GetComponent<GUIEditor>().sets = Materials("set", 5);
+			Transform assets = Player.MakeAsset(Make("Prefabs", null)).transform;
+			editorPieces = elements.Select(make => make(assets)).ToArray();
+			Table(assets);
+			Lights();
+			GameObject target = Make("Camera Target", null);
+			GameObject cam = Make("Main Camera", null, typeof(Camera), typeof(EditorCamera));
+			cam.tag = "MainCamera";
+			EditorCamera editorCamera = cam.GetComponent<EditorCamera>();
+			editorCamera.target = target.transform; editorCamera.constDegrees = 40; editorCamera.camSpeed = 1;
+			// The floor tiles, laid as the game lays them.
+			for (int i = -11; i <= 11; i += 2)
+				for (int j = -23; j <= 23; j += 2)
+				{
+					GameObject tile = (GameObject)UnityEngine.Object.Instantiate(floorTile, new Vector3(i, 0, j), Quaternion.identity);
+					tile.transform.parent = GameObject.Find("Table/Floor").transform;
+					tile.name = "Floor_01-" + (24 * ((i + 11) / 2) + (j + 23) / 2);
+				}
 		}
 
 		// ---- the game ----
@@ -113,6 +132,7 @@ namespace Example
 		{
 			Bumper, Block, Door, LightPiece, Ramp, Roller, Saucer1, Saucer2, Seesaw, Slingshot, Spinner,
 			Target1, Target2, Target3, Teleport, Vortex, PipeVortexPiece, Whirlwind, Pusher, Wall,
+			Wall01, Pipe,
 		};
 
 		// An element: a root with ObstacleControl and its selection cube, and a body "Obstacle".
@@ -123,6 +143,7 @@ namespace Example
 			Shape("CubeSelect", e.transform);
 			body = Shape("Obstacle", e.transform, bodyComponents);
 			if (body.GetComponent<Collider>() == null) body.AddComponent<BoxCollider>();
+			ComparePoints(e.transform, 1);
 			ObstacleControl o = e.AddComponent<ObstacleControl>();
 			o.renderers = new[] { body.renderer };
 			return e;
@@ -208,11 +229,25 @@ namespace Example
 			t.colPos = new[] { Vector3.zero, Vector3.zero }; t.colSca = new[] { Vector3.one, Vector3.one };
 			return e;
 		}
+		// Four compare points P1..P4 at the corners of the piece's square.
+		static void ComparePoints(Transform piece, float half)
+		{
+			Transform points = Make("ComparePoints", piece).transform;
+			for (int i = 1; i <= 4; i++)
+				Make("P" + i, points, typeof(HoleControl)).transform.localPosition = new Vector3(i % 2 == 0 ? half : -half, 0, i > 2 ? half : -half);
+		}
+
 		// A connecting floor pair: the entry and its "Hole_Out" exit, each with a teleport and a vortex.
 		static GameObject Teleport(Transform assets)
 		{
 			GameObject entry = FloorPiece("Teleport", assets), exit = FloorPiece("Hole_Out", entry.transform);
 			exit.transform.localPosition = new Vector3(0, 0, 4);
+			foreach (GameObject half in new[] { entry, exit })
+			{
+				TeleportControl t = Make("Teleport", half.transform, typeof(SphereCollider), typeof(AudioSource), typeof(TeleportControl)).GetComponent<TeleportControl>();
+				t.myAudio = t.GetComponent<AudioSource>(); t.enterSound = Sound("teleport in"); t.exitSound = Sound("teleport out");
+				Make("Vortex", half.transform);
+			}
 			return entry;
 		}
 		static GameObject FloorPiece(string name, Transform parent)
@@ -223,13 +258,65 @@ namespace Example
 			Shape("Cap", e.transform);
 			FloorControl f = e.AddComponent<FloorControl>();
 			f.isConnecting = true;
+			f.minimumDistance = 2;
+			f.properSize = new Vector3(2, 1, 2);
 			f.renderers = new Renderer[0];
-			TeleportControl t = Make("Teleport", e.transform, typeof(SphereCollider), typeof(AudioSource), typeof(TeleportControl)).GetComponent<TeleportControl>();
-			t.myAudio = t.GetComponent<AudioSource>(); t.enterSound = Sound("teleport in"); t.exitSound = Sound("teleport out");
-			Make("Vortex", e.transform);
-			Transform points = Make("ComparePoints", e.transform).transform;
-			for (int i = 1; i <= 4; i++)
-				Make("P" + i, points, typeof(HoleControl)).transform.localPosition = new Vector3(i % 2 == 0 ? 1 : -1, 0, i > 2 ? 1 : -1);
+			ComparePoints(e.transform, 1);
+			return e;
+		}
+
+		// A pipe between a connecting floor pair: each half holds a tube end extruded towards the other.
+		static GameObject Pipe(Transform assets)
+		{
+			GameObject entry = FloorPiece("Pipe", assets), exit = FloorPiece("Hole_Out", entry.transform);
+			exit.transform.localPosition = new Vector3(0, 0, 6);
+			GameObject ring = Player.MakeAsset(Shape("Ring", null));
+			ring.tag = "Ring";
+			Mesh[] sections = { Section(), Section() };
+			GameObject[] curves = { Player.MakeAsset(Shape("Pipe Curve 0", null)), Player.MakeAsset(Shape("Pipe Curve 1", null)) };
+			GameObject[] heights = { Player.MakeAsset(Shape("Pipe Height 0", null)), Player.MakeAsset(Shape("Pipe Height 1", null)) };
+			PipeExtrude[] ends = new PipeExtrude[2];
+			GameObject[] halves = { entry, exit };
+			for (int i = 0; i < 2; i++)
+			{
+				Transform tube = Make("Tube", halves[i].transform).transform;
+				Shape("Pipe_1", tube);
+				PipeExtrude end = ends[i] = Make("End", tube, typeof(PipeExtrude)).GetComponent<PipeExtrude>();
+				Shape("Ext", end.transform, typeof(MeshCollider));
+				end.ring = ring; end.meshes = sections; end.pipeCurves = curves; end.pipeHeights = heights;
+				end.saucerMeshes = sections; end.turbineMeshes = sections;
+				end.entrance = end.myEntrance = Shape("Entrance", halves[i].transform);
+				end.turbine = Shape("Turbine", halves[i].transform);
+				end.myMaterials = Materials("pipe", 6);
+			}
+			ends[0].contactTube = ends[1].transform;
+			ends[1].contactTube = ends[0].transform;
+			return entry;
+		}
+
+		// A square cross-section for the pipe's extrusion.
+		static Mesh Section()
+		{
+			Mesh m = Quad("section");
+			m.vertices = new[] { new Vector3(-0.5f, -0.5f, 0), new Vector3(-0.5f, 0.5f, 0), new Vector3(0.5f, 0.5f, 0), new Vector3(0.5f, -0.5f, 0) };
+			return m;
+		}
+
+		// A wall whose filler (SpacePoints) is built by WallControl in three states.
+		static GameObject Wall01(Transform assets)
+		{
+			GameObject body, e = Element("Wall_01", assets, out body, typeof(AudioSource), typeof(WallSound));
+			body.GetComponent<WallSound>().mySound = Sound("wall");
+			GameObject space = Make("SpacePoints", e.transform, typeof(MeshFilter), typeof(MeshRenderer), typeof(MeshCollider), typeof(WallControl));
+			WallControl w = space.GetComponent<WallControl>();
+			Func<string, float, float, Transform> point = (n, x, z) => { Transform t = Make(n, space.transform).transform; t.localPosition = new Vector3(x, 0, z); return t; };
+			w.refPoints = new[] { point("R1", -2, 0.5f), point("R2", 2, 0.5f) };
+			w.meshPoints = new[] { point("M1", -2, 0.5f), point("M2", 0, 0.5f), point("M3", 2, 0.5f) };
+			w.refPointsExt = new[] { point("E1", -2, 0.5f), point("E2", 2, 0.5f), point("E3", 0, 2) };
+			w.meshPointsExt = new[] { point("N1", -2, 0.5f), point("N2", 0, 0.5f), point("N3", 2, 0.5f) };
+			w.spaceMaterials = Materials("wall space", 5);
+			w.wallHeight = 1; w.offset = 0.5f; w.secOffset = 0.5f;
+			w.mySound = body.GetComponent<WallSound>();
 			return e;
 		}
 		static GameObject Vortex(Transform assets)
@@ -273,17 +360,51 @@ namespace Example
 			return ball;
 		}
 
-		static void Game()
-		{
-			// Prefabs are kept under one asset root: they get no calls and are not found.
-			Transform assets = Player.MakeAsset(Make("Prefabs", null)).transform;
+		static GameObject floorTile;
 
+		// The ten lights tagged "Percentage" that show the completion; a table file keeps their places.
+		static void Lights()
+		{
+			for (int i = 0; i < 10; i++)
+			{
+				GameObject light = Shape("Percentage Light " + i, null, typeof(SphereCollider), typeof(AudioSource), typeof(LightIndicator));
+				light.tag = "Percentage";
+				light.transform.position = new Vector3(-4 + 2 * (i % 5), 0, i < 5 ? -2 : 2);
+				light.GetComponent<Collider>().isTrigger = true;
+				LightIndicator indicator = light.GetComponent<LightIndicator>();
+				indicator.mySound = Sound("indicator"); indicator.textLightOn = Image("indicator on", 8, 8); indicator.textLightOff = Image("indicator off", 8, 8);
+			}
+		}
+
+		// The table: "Floor", "Obstacles", the body "Table_New/Table" and its decal; and the floor tile prefab.
+		static GameObject Table(Transform assets)
+		{
 			GameObject table = Make("Table", null, typeof(AudioSource), typeof(TableControl));
 			Make("Floor", table.transform);
 			Make("Obstacles", table.transform);
 			GameObject tableNew = Make("Table_New", table.transform);
 			GameObject body = Shape("Table", tableNew.transform, typeof(MeshCollider), typeof(AudioSource), typeof(TableSound));
 			body.GetComponent<TableSound>().hitSound = Sound("table hit");
+			DecalControl decal = Shape("Table Decal", tableNew.transform, typeof(DecalControl)).GetComponent<DecalControl>();
+			decal.baseImg = Image("base decal", 512, 1024);
+			decal.holes = new[] { Image("hole", 43, 43) };
+			TableControl tableControl = table.GetComponent<TableControl>();
+			tableControl.selectedChildren = new[] { body };
+			tableControl.myTextures = Materials("table", 5);
+			table.GetComponent<AudioSource>().clip = Sound("nudge");
+			floorTile = Shape("Floor_01", assets, typeof(BoxCollider), typeof(TileControl));
+			floorTile.GetComponent<TileControl>().myMaterials = Materials("floor", 5);
+			floorTile.GetComponent<BoxCollider>().size = new Vector3(2, 0.1f, 2);
+			floorTile.GetComponent<BoxCollider>().center = new Vector3(0, -0.05f, 0);
+			return table;
+		}
+
+		static void Game()
+		{
+			// Prefabs are kept under one asset root: they get no calls and are not found.
+			Transform assets = Player.MakeAsset(Make("Prefabs", null)).transform;
+
+			GameObject table = Table(assets);
 			GameObject plunger = Shape("Plunger", table.transform, typeof(BoxCollider), typeof(Rigidbody), typeof(ConfigurableJoint), typeof(AudioSource), typeof(PlungerControl));
 			plunger.transform.localPosition = new Vector3(11, 0, -18.3f);
 			PlungerControl plungerControl = plunger.GetComponent<PlungerControl>();
@@ -298,14 +419,6 @@ namespace Example
 				FlipperControl f = flipper.GetComponent<FlipperControl>();
 				f.isLeftFlipper = left; f.flipperUpSound = Sound("flipper up"); f.flipperDownSound = Sound("flipper down"); f.contactSound = Sound("flipper hit");
 			}
-			GameObject decal = Shape("Table Decal", tableNew.transform);
-			DecalControl decalControl = decal.AddComponent<DecalControl>();
-			decalControl.baseImg = Image("base decal", 512, 1024);
-			decalControl.holes = new[] { Image("hole", 43, 43) };
-			TableControl tableControl = table.GetComponent<TableControl>();
-			tableControl.selectedChildren = new[] { body };
-			tableControl.myTextures = Materials("table", 5);
-			table.GetComponent<AudioSource>().clip = Sound("nudge");
 
 			GameObject target = Make("Camera Target", null);
 			GameObject cam = Make("Main Camera", null, typeof(Camera), typeof(GameCamera));
@@ -313,19 +426,10 @@ namespace Example
 			GameCamera gameCamera = cam.GetComponent<GameCamera>();
 			gameCamera.target = target.transform; gameCamera.constDegrees = 40; gameCamera.camSpeed = 1;
 
-			for (int i = 0; i < 10; i++)
-			{
-				GameObject light = Shape("Percentage Light " + i, null, typeof(SphereCollider), typeof(AudioSource), typeof(LightIndicator));
-				light.tag = "Percentage";
-				light.GetComponent<Collider>().isTrigger = true;
-				LightIndicator indicator = light.GetComponent<LightIndicator>();
-				indicator.mySound = Sound("indicator"); indicator.textLightOn = Image("indicator on", 8, 8); indicator.textLightOff = Image("indicator off", 8, 8);
-			}
+			Lights();
 			GameObject mainLight = Make("Main Light", null, typeof(Light));
 			Make("Billboard", null, typeof(Billboard)).GetComponent<Billboard>().loadingText = new GUIStyle();
 
-			GameObject tile = Shape("Floor_01", assets, typeof(BoxCollider), typeof(TileControl));
-			tile.GetComponent<TileControl>().myMaterials = Materials("floor", 5);
 			GameObject ball = Ball("Ball", assets);
 			ball.tag = "Ball";
 			GameObject spare = Shape("Spare Ball", assets, typeof(SphereCollider), typeof(Rigidbody), typeof(LifeBallControl));
@@ -335,11 +439,11 @@ namespace Example
 			LevelControl level = manager.GetComponent<LevelControl>();
 			level.objectsIntances = elements.Select(make => make(assets)).ToArray();
 			level.mainTable = table.transform;
-			level.floorFiller = tile;
+			level.floorFiller = floorTile;
 			level.mainLight = mainLight;
 			level.theBall = ball;
 			level.lifeBall = spare;
-			level.decalControl = decalControl;
+			level.decalControl = table.transform.Find("Table_New/Table Decal").GetComponent<DecalControl>();
 			level.loadingThumb = Image("loading", 200, 150);
 			level.sets = Materials("set", 5);
 			GUIGame gui = manager.GetComponent<GUIGame>();

@@ -194,10 +194,17 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		Material[] mats = { new Material() };
-		public Material material { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public Material[] materials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); } }
-		public Material[] sharedMaterials { get { return materials; } set { materials = value; } }
+		[NonSerialized] bool ownMaterials;
+		// The engine gives the renderer its own copies of shared materials on first use.
+		Material[] Own()
+		{
+			if (!ownMaterials) { mats = mats.Select(m => m == null ? null : (Material)m.Copy()).ToArray(); ownMaterials = true; }
+			return mats;
+		}
+		public Material material { get { return Own().Length > 0 ? mats[0] : null; } set { mats = new[] { value }; ownMaterials = true; } }
+		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
+		public Material[] materials { get { return (Material[])Own().Clone(); } set { mats = (Material[])value.Clone(); ownMaterials = true; } }
+		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); } }
 		public bool castShadows, receiveShadows;
 	}
 

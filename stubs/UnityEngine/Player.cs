@@ -71,7 +71,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToList()) DestroyNow(go);
 			objects.Clear(); toDestroy.Clear(); coroutines.Clear(); awakeLater.Clear();
 			Application.level = ""; Application.pendingLevel = null; Application.openedURLs.Clear();
-			Time.gameTime = 0; Time.timeScale = 1; fixedAccum = 0; frame = 0; quit = false;
+			Time.gameTime = 0; Time.timeScale = 1; fixedAccum = 0; frame = 0; quit = false; mouseTarget = null;
 			Input.held.Clear(); Input.before.Clear(); Input.axes.Clear(); Input.mousePosition = Vector3.zero;
 			GUI.Reset(); PlayerPrefs.Reload(); AudioSource.played.Clear();
 		}
@@ -106,6 +106,7 @@ namespace UnityEngine
 				}
 				finally { Time.inFixed = false; }
 			}
+			DeliverMouse();
 			CallAll("Update");
 			StepCoroutines();
 			CallAll("LateUpdate");
@@ -118,6 +119,66 @@ namespace UnityEngine
 
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 		public static void RunFor(float seconds) { float end = Time.gameTime + seconds; int guard = 0; while (Time.gameTime < end && guard++ < 100000) Frame(); }
+
+		// ---- the mouse over colliders: OnMouseDown, OnMouseDrag, OnMouseUp ----
+		static GameObject mouseTarget;
+
+		static void DeliverMouse()
+		{
+			if (Input.GetMouseButtonDown(0))
+			{
+				mouseTarget = Pick();
+				Send(mouseTarget, "OnMouseDown", null, false);
+			}
+			else if (Input.GetMouseButton(0)) Send(mouseTarget, "OnMouseDrag", null, false);
+			if (Input.GetMouseButtonUp(0)) Send(mouseTarget, "OnMouseUp", null, false);
+		}
+
+		/// <summary>The object whose collider is nearest under the mouse pointer, seen from the main camera.</summary>
+		public static GameObject Pick()
+		{
+			Camera cam = Camera.main;
+			if (cam == null) return null;
+			Vector3 m = Input.mousePosition;
+			Vector3 from = cam.ScreenToWorldPoint(new Vector3(m.x, m.y, cam.nearClipPlane));
+			Vector3 dir = (cam.ScreenToWorldPoint(new Vector3(m.x, m.y, cam.nearClipPlane + 1)) - from).normalized;
+			GameObject best = null;
+			float nearest = float.MaxValue;
+			foreach (Collider c in Components<Collider>())
+			{
+				if (!c.enabled) continue;
+				Vector3 center = Vector3.zero, size = Vector3.zero;
+				if (c is BoxCollider) { center = ((BoxCollider)c).center; size = ((BoxCollider)c).size; }
+				else if (c is SphereCollider) { center = ((SphereCollider)c).center; size = Vector3.one * ((SphereCollider)c).radius * 2; }
+				else if (c is MeshCollider && ((MeshCollider)c).sharedMesh != null)
+				{
+					((MeshCollider)c).sharedMesh.RecalculateBounds();
+					center = ((MeshCollider)c).sharedMesh.bounds.center; size = ((MeshCollider)c).sharedMesh.bounds.size;
+				}
+				Matrix4x4 toLocal = c.transform.worldToLocalMatrix;
+				float? hit = HitBox(toLocal.MultiplyPoint3x4(from), toLocal.MultiplyVector(dir), center - size / 2, center + size / 2);
+				if (hit.HasValue)
+				{
+					float d = Vector3.Distance(from, c.transform.localToWorldMatrix.MultiplyPoint3x4(toLocal.MultiplyPoint3x4(from) + toLocal.MultiplyVector(dir) * hit.Value));
+					if (d < nearest) { nearest = d; best = c.gameObject; }
+				}
+			}
+			return best;
+		}
+
+		// Slab test of a ray against a box; the ray parameter of the entry, or null.
+		static float? HitBox(Vector3 o, Vector3 d, Vector3 min, Vector3 max)
+		{
+			float enter = 0, exit = float.MaxValue;
+			for (int i = 0; i < 3; i++)
+			{
+				if (Math.Abs(d[i]) < 1e-8f) { if (o[i] < min[i] || o[i] > max[i]) return null; continue; }
+				float a = (min[i] - o[i]) / d[i], b = (max[i] - o[i]) / d[i];
+				enter = Math.Max(enter, Math.Min(a, b));
+				exit = Math.Min(exit, Math.Max(a, b));
+			}
+			return enter <= exit ? enter : (float?)null;
+		}
 
 		static void EndOfFrame()
 		{

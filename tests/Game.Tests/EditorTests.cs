@@ -1,0 +1,163 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The table editor through the example's "Editor" scene: the host delivers the mouse as the engine does.
+public class EditorTests : Home
+{
+	public EditorTests() { Run("Editor", "wait 0.3"); }
+
+	static GameObject Piece(string name) { return Example.Host.Find(name); }
+	static bool Selected(string name) { return GUISettingss.selectedObjects.Cast<object>().Contains(Piece(name)); }
+
+	// A new piece from the toolbar, dragged with the button held and released at x, y on the screen.
+	void Place(int prefab, float x, float y) { Run(null, "new " + prefab, "mouse 640 360", "down mouse 0", "frames 2", "mouse " + x + " " + y, "frames 2", "up mouse 0", "frames 2"); }
+	void Click(string name, bool shift = false)
+	{
+		Run(null, shift ? "down left shift" : "frames 0", "mouse " + name, "down mouse 0", "frames 1", "up mouse 0", "frames 1", "up left shift");
+	}
+
+	[Fact]
+	public void ANewPieceFollowsTheMouseAndIsPlacedOnRelease()
+	{
+		Run(null, "new 1", "mouse 640 360", "down mouse 0", "frames 2");
+		Vector3 first = Piece("Block+1+1").transform.position;
+		Run(null, "mouse 700 420", "frames 2", "up mouse 0", "frames 2", "mouse 900 500", "frames 2");
+		Vector3 placed = Piece("Block+1+1").transform.position;
+		Assert.True(placed.z > first.z && placed.x > first.x);
+		Assert.Equal(placed, Piece("Block+1+1").transform.position);
+		Assert.Equal("Obstacles", Piece("Block+1+1").transform.parent.name);
+	}
+
+	[Fact]
+	public void AClickSelectsAndAShiftClickAddsAndRemoves()
+	{
+		Place(1, 640, 420);
+		Place(1, 520, 470);
+		Click("Block+1+1");
+		Assert.True(Selected("Block+1+1"));
+		Assert.False(Selected("Block+1+2"));
+		Assert.Equal(0.7f, Piece("Block+1+1/CubeSelect").renderer.material.color.a);
+		Click("Block+1+2", true);
+		Assert.True(Selected("Block+1+1") && Selected("Block+1+2"));
+		Click("Block+1+2", true);
+		Assert.False(Selected("Block+1+2"));
+		Assert.Equal(0f, Piece("Block+1+2/CubeSelect").renderer.material.color.a);
+	}
+
+	[Fact]
+	public void DraggingStaysOnTheTableAndControlSnapsToTheGrid()
+	{
+		Place(1, 640, 420);
+		Run(null, "mouse Block+1+1", "down mouse 0", "frames 1", "mouse 1270 420", "frames 2", "up mouse 0", "frames 1");
+		Assert.Equal(10f, Piece("Block+1+1").transform.position.x, 3);
+		Run(null, "mouse Block+1+1", "down mouse 0", "down left ctrl", "frames 1", "mouse 700 470", "frames 2", "up mouse 0", "up left ctrl", "frames 1");
+		Vector3 snapped = Piece("Block+1+1").transform.position;
+		Assert.Equal(0f, (snapped.x + 13) % 1, 3);
+		Assert.Equal(0f, (snapped.z + 25) % 1, 3);
+	}
+
+	[Fact]
+	public void ReleasingOverTheBottomOfTheScreenDeletes()
+	{
+		Place(1, 640, 420);
+		Run(null, "mouse Block+1+1", "down mouse 0", "frames 1", "mouse 640 50", "frames 2", "up mouse 0", "frames 2");
+		Assert.Null(Piece("Block+1+1"));
+	}
+
+	[Fact]
+	public void APieceTurnsButNotOffTheTable()
+	{
+		Place(1, 640, 420);
+		Place(1, 520, 470);
+		Run(null, "send Block+1+1 ChangeAngle = 45", "frames 1");
+		Assert.Equal(45f, Piece("Block+1+1").transform.eulerAngles.y, 2);
+		Run(null, "mouse Block+1+2", "down mouse 0", "frames 1", "mouse 1270 420", "frames 2", "up mouse 0", "frames 1", "send Block+1+2 ChangeAngle = 45", "frames 1");
+		Assert.Equal(0f, Piece("Block+1+2").transform.eulerAngles.y, 2);
+	}
+
+	[Fact]
+	public void AWallBuildsItsFillerForEachState()
+	{
+		Place(20, 640, 420);
+		MeshFilter filler = Piece("Wall_01+20+1/SpacePoints").GetComponent<MeshFilter>();
+		Assert.EndsWith("*0", Piece("Wall_01+20+1").name);
+		Assert.Null(filler.sharedMesh);
+		int[] counts = new int[3];
+		for (int state = 1; state <= 3; state++)
+		{
+			Run(null, "send Wall_01+20+1 AddSpace", "frames 2");
+			Assert.EndsWith("*" + state % 3, Piece("Wall_01+20+1").name);
+			counts[state % 3] = filler.sharedMesh.vertices.Length;
+		}
+		Assert.Equal(new[] { 0, 7, 11 }, counts);
+		Assert.Same(filler.sharedMesh, Piece("Wall_01+20+1/SpacePoints").GetComponent<MeshCollider>().sharedMesh);
+	}
+
+	[Fact]
+	public void APipeIsExtrudedBetweenItsEndsForEachCurveAndTheme()
+	{
+		Place(21, 640, 330);
+		Mesh tube = Piece("Pipe+21+1/Tube/End/Ext").GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal("extruded", tube.name);
+		Assert.True(tube.vertices.Length > 0);
+		// Mesh type 0 is drawn by TubeRendering; type 1 by MeshExtrusion, with rings along it.
+		foreach (string change in new[] { "ChangeCurve", "ChangeCurve", "ChangeTheme", "ChangeCurve", "ChangeCurve", "ChangeCurve" })
+		{
+			Run(null, "send Pipe+21+1 " + change, "frames 2", "mouse Pipe+21+1", "down mouse 0", "frames 1", "mouse 640 360", "frames 2", "up mouse 0", "frames 6");
+			tube = Piece("Pipe+21+1/Tube/End/Ext").GetComponent<MeshFilter>().sharedMesh;
+			Assert.True(tube.vertices.Length > 0 && tube.triangles.Length > 0);
+			bool extrusion = Piece("Pipe+21+1").name.Split('*')[5] == "1";
+			Assert.Equal(extrusion, GameObject.FindGameObjectsWithTag("Ring").Length > 0);
+			Assert.Equal(0, tube.vertices.Length % (extrusion ? 4 : 12));
+		}
+		Assert.Equal(new[] { "2", "1", "0" }, Piece("Pipe+21+1").name.Split('*').Skip(4).ToArray());
+	}
+
+	[Fact]
+	public void TheDecalIsCutWhereTheFloorHasHoles()
+	{
+		DecalControl decal = Piece("Table/Table_New/Table Decal").GetComponent<DecalControl>();
+		Texture2D art = new Texture2D(64, 128);
+		art.SetPixels(Enumerable.Repeat(Color.white, 64 * 128).ToArray());
+		decal.SetDecalImage(art);
+		GUISettingss.floorMatrix[24 * 2 + 5] = 1;
+		Run(null, "down delete", "frames 1", "up delete", "wait 1.5");
+		Texture2D cut = (Texture2D)decal.renderer.material.mainTexture;
+		Assert.True(decal.renderer.enabled);
+		Assert.Equal(512, cut.width);
+		Assert.True(cut.GetPixel(2 * 43 + 21, 5 * 43 + 21).a < 0.1f);
+		Assert.Equal(1f, cut.GetPixel(8 * 43, 15 * 43).a, 3);
+	}
+
+	[Fact]
+	public void TheEditorCameraOrbitsZoomsPansAndSwapsToTheMap()
+	{
+		Transform cam = Camera.main.transform, target = Piece("Camera Target").transform;
+		float distance = Vector3.Distance(cam.position, target.position);
+		Run(null, "axis Zoom = -1", "wait 0.3", "axis Zoom = 0", "frames 1");
+		Assert.True(Vector3.Distance(cam.position, target.position) < distance);
+		Run(null, "axis Orbit = 1", "wait 0.3", "axis Orbit = 0", "frames 1");
+		Assert.True(EditorCamera.x > 0);
+		Run(null, "down up", "wait 3", "up up", "frames 1");
+		Assert.Equal(16f, target.position.z, 3);
+		Run(null, "down w", "frames 1", "up w", "frames 1");
+		Assert.True(Camera.main.orthographic);
+		Assert.Equal(90f, cam.eulerAngles.x, 2);
+		Run(null, "down w", "frames 1", "up w", "frames 1");
+		Assert.False(Camera.main.orthographic);
+	}
+
+	[Fact]
+	public void ASavedTableLoadsInTheGameWithItsPiecesInPlace()
+	{
+		Place(1, 640, 420);
+		Place(0, 520, 470);
+		Vector3 block = Piece("Block+1+1").transform.position, bumper = Piece("Bumper+0+2").transform.position;
+		Run(null, "save Edited", "frames 1");
+		Run("Settings", "frames 2", "click 300 370", "wait 0.2", "click 640 310", "wait 6");
+		Assert.Equal("Edited", GUISettingss.tableName);
+		Assert.Equal(block, Piece("Block+1+1").transform.position);
+		Assert.Equal(bumper, Piece("Bumper+0+2").transform.position);
+	}
+}
