@@ -27,11 +27,7 @@ namespace Example
 			Host host = new Host();
 			Player.LoadScene(rest[0]);
 			string[] script = rest.Count > 1 ? File.ReadAllLines(rest[1]) : new[] { "wait " + seconds };
-			foreach (string line in script)
-			{
-				host.Run(line);
-				if (Player.quitRequested) break;
-			}
+			foreach (string line in script) host.Run(line);
 			PlayerPrefs.Save();
 			return 0;
 		}
@@ -186,7 +182,7 @@ namespace Example
 
 		public void Frames(int count)
 		{
-			for (int i = 0; i < count && !Player.quitRequested; i++) Player.Frame();
+			for (int i = 0; i < count; i++) Player.Frame();
 		}
 	}
 }

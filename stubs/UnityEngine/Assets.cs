@@ -55,7 +55,6 @@ namespace UnityEngine
 			return r;
 		}
 		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-		public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
 		public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
 		public void SetPixels(int x, int y, int w, int h, Color[] colors)
 		{
@@ -63,9 +62,7 @@ namespace UnityEngine
 				for (int i = 0; i < w; i++) pixels[(y + j) * width + x + i] = colors[j * w + i];
 		}
 		public bool Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; return true; }
-		public bool Resize(int w, int h, TextureFormat format, bool mipmap) { return Resize(w, h); }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
 	}
 
 	// A placeholder video: it plays for its duration.
@@ -77,7 +74,6 @@ namespace UnityEngine
 		public bool isReadyToPlay { get { return true; } }
 		public void Play() { endsAt = Time.time + duration; }
 		public void Stop() { endsAt = -1; }
-		public void Pause() { endsAt = -1; }
 	}
 
 	public class AudioClip : Asset
@@ -94,20 +90,11 @@ namespace UnityEngine
 		public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
 	}
 
-	public class Shader : Asset
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
-
 	public class Material : Asset
 	{
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public int renderQueue = 2000;
-		public Shader shader;
-		public Material() { }
-		public Material(Material source) { color = source.color; mainTexture = source.mainTexture; renderQueue = source.renderQueue; shader = source.shader; name = source.name; }
-		public Material(Shader shader) { this.shader = shader; }
 	}
 
 	public class Mesh : Asset
@@ -117,7 +104,6 @@ namespace UnityEngine
 		public Vector2[] uv = new Vector2[0];
 		public Vector3[] normals = new Vector3[0];
 		public Bounds bounds;
-		public int vertexCount { get { return vertices.Length; } }
 		internal override Object Copy()
 		{
 			Mesh m = (Mesh)base.Copy();
@@ -178,16 +164,12 @@ namespace UnityEngine
 	{
 		public Mesh mesh;
 		public Matrix4x4 transform;
-		public int subMeshIndex;
 	}
 
 	public struct Bounds
 	{
 		public Vector3 center, size;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size / 2; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
 	}
 
 	public class Renderer : Component
@@ -202,10 +184,7 @@ namespace UnityEngine
 			return mats;
 		}
 		public Material material { get { return Own().Length > 0 ? mats[0] : null; } set { mats = new[] { value }; ownMaterials = true; } }
-		public Material sharedMaterial { get { return mats.Length > 0 ? mats[0] : null; } set { mats = new[] { value }; } }
 		public Material[] materials { get { return (Material[])Own().Clone(); } set { mats = (Material[])value.Clone(); ownMaterials = true; } }
-		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); } }
-		public bool castShadows, receiveShadows;
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -218,8 +197,6 @@ namespace UnityEngine
 			if (index >= positions.Length) System.Array.Resize(ref positions, index + 1);
 			positions[index] = p;
 		}
-		public void SetVertexCount(int count) { System.Array.Resize(ref positions, count); }
-		public void SetWidth(float start, float end) { }
 	}
 
 	public class MeshFilter : Component
@@ -237,8 +214,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public LightShadows shadows = LightShadows.Soft;
-		public float intensity = 1f, range = 10f;
-		public Color color = Color.white;
 	}
 
 	public class AudioSource : Behaviour
@@ -247,7 +222,7 @@ namespace UnityEngine
 		public static readonly List<string> played = new List<string>();
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute, playOnAwake = true;
+		public bool loop;
 		[NonSerialized] float endsAt = -1;
 		public bool isPlaying { get { return endsAt >= 0 && (loop || Time.time < endsAt); } }
 		public void Play()
@@ -256,8 +231,6 @@ namespace UnityEngine
 			if (clip != null) played.Add(clip.name);
 		}
 		public void Stop() { endsAt = -1; }
-		public void Pause() { endsAt = -1; }
-		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) played.Add(c.name); }
 	}
 }

@@ -9,30 +9,11 @@ namespace UnityEngine
 	public class GUIStyle
 	{
 		public TextAnchor alignment;
-		public int fontSize;
-		public bool wordWrap;
-		public GUIStyleState normal = new GUIStyleState();
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { alignment = other.alignment; fontSize = other.fontSize; wordWrap = other.wordWrap; }
-	}
-
-	public class GUIStyleState
-	{
-		public Color textColor = Color.white;
-		public Texture2D background;
 	}
 
 	public class GUISkin : Asset
 	{
-		public GUIStyle label = new GUIStyle(), box = new GUIStyle(), button = new GUIStyle(), toggle = new GUIStyle();
-	}
-
-	public class GUIContent
-	{
-		public string text;
-		public Texture image;
-		public GUIContent(string text) { this.text = text; }
-		public GUIContent(Texture image) { this.image = image; }
+		public GUIStyle label = new GUIStyle();
 	}
 
 	/// <summary>One recorded GUI call.</summary>
@@ -57,8 +38,6 @@ namespace UnityEngine
 		public static List<GUIEntry> shown = new List<GUIEntry>();
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static bool enabled = true;
-		public static Color color = Color.white;
-		public static int depth;
 		public static GUISkin skin { get { return current ?? standard; } set { current = value; } }
 
 		/// <summary>The host clicks at a point; the control under it answers in the next frame.</summary>
@@ -88,15 +67,11 @@ namespace UnityEngine
 		public static void Label(Rect r, string text) { Record("Label", r, text, null); }
 		public static void Label(Rect r, string text, GUIStyle style) { Record("Label", r, text, null); }
 		public static void Label(Rect r, Texture image) { Record("Label", r, null, image); }
-		public static void Label(Rect r, Texture image, GUIStyle style) { Record("Label", r, null, image); }
 		public static void Box(Rect r, string text) { Record("Box", r, text, null); }
-		public static void Box(Rect r, string text, GUIStyle style) { Record("Box", r, text, null); }
 		public static void Box(Rect r, Texture image) { Record("Box", r, null, image); }
 		public static void DrawTexture(Rect r, Texture image) { Record("Texture", r, null, image); }
 
 		public static bool Button(Rect r, string text) { return Clicked(Record("Button", r, text, null)); }
-		public static bool Button(Rect r, string text, GUIStyle style) { return Button(r, text); }
-		public static bool Button(Rect r, Texture image) { return Clicked(Record("Button", r, null, image)); }
 
 		public static bool Toggle(Rect r, bool value, string text)
 		{

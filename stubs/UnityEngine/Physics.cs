@@ -9,8 +9,8 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity, angularVelocity;
-		public bool isKinematic, useGravity = true, freezeRotation;
-		public float mass = 1f, drag, angularDrag = 0.05f, maxAngularVelocity = 7f;
+		public bool isKinematic;
+		public float mass = 1f, maxAngularVelocity = 7f;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
@@ -37,15 +37,12 @@ namespace UnityEngine
 				default: return v * Time.fixedDeltaTime / mass;
 			}
 		}
-		public void MovePosition(Vector3 p) { position = p; }
-		public void MoveRotation(Quaternion q) { rotation = q; }
-		public void Sleep() { velocity = angularVelocity = Vector3.zero; }
 
 		internal void Step(float dt)
 		{
 			if (isKinematic) return;
 			transform.position += velocity * dt;
-			if (angularVelocity.sqrMagnitude > 0 && !freezeRotation)
+			if (angularVelocity.sqrMagnitude > 0)
 				transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
 		}
 	}
@@ -79,20 +76,18 @@ namespace UnityEngine
 
 	public struct SoftJointLimit
 	{
-		public float limit, spring, damper, bounciness;
+		public float limit, spring, damper;
 	}
 
 	public class ConfigurableJoint : Component
 	{
 		public SoftJointLimit linearLimit;
-		public ConfigurableJointMotion xMotion, yMotion, zMotion;
-		public Rigidbody connectedBody;
+		public ConfigurableJointMotion xMotion;
 	}
 
 	public struct ContactPoint
 	{
 		public Vector3 point, normal;
-		public Collider thisCollider, otherCollider;
 	}
 
 	// Made by the host, as the engine's collision detection would.
@@ -103,7 +98,6 @@ namespace UnityEngine
 		public ContactPoint[] contacts = new ContactPoint[0];
 		public Transform transform { get { return gameObject.transform; } }
 		public Rigidbody rigidbody { get { return gameObject.GetComponent<Rigidbody>(); } }
-		public Collider collider { get { return gameObject.GetComponent<Collider>(); } }
 	}
 
 	public static class Physics
@@ -116,7 +110,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+		public float fieldOfView = 60f, nearClipPlane = 0.3f, orthographicSize = 5f;
 		public bool orthographic;
 		public static Camera main
 		{

@@ -20,7 +20,6 @@ namespace UnityEngine
 		static int building;
 		static float fixedAccum;
 		internal static int frame;
-		internal static bool quit;
 
 		/// <summary>Game seconds a frame lasts (before Time.timeScale).</summary>
 		public static float frameTime = 1f / 60f;
@@ -39,8 +38,8 @@ namespace UnityEngine
 			Build(builders[name]);
 		}
 
-		/// <summary>Runs code that makes objects as a scene load does: Awake runs once it has set their fields.</summary>
-		public static void Build(Action builder)
+		// Runs code that makes objects as a scene load does: Awake runs once it has set their fields.
+		static void Build(Action builder)
 		{
 			building++;
 			try { builder(); }
@@ -61,7 +60,6 @@ namespace UnityEngine
 			return go;
 		}
 
-		public static bool quitRequested { get { return quit; } }
 		/// <summary>The scene's objects, in creation order.</summary>
 		public static GameObject[] Objects() { return SceneObjects().ToArray(); }
 
@@ -71,17 +69,15 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToList()) DestroyNow(go);
 			objects.Clear(); toDestroy.Clear(); coroutines.Clear(); awakeLater.Clear();
 			Application.level = ""; Application.pendingLevel = null; Application.openedURLs.Clear();
-			Time.gameTime = 0; Time.timeScale = 1; fixedAccum = 0; frame = 0; quit = false; mouseTarget = null;
+			Time.gameTime = 0; Time.timeScale = 1; fixedAccum = 0; frame = 0; mouseTarget = null;
 			Input.held.Clear(); Input.before.Clear(); Input.axes.Clear(); Input.mousePosition = Vector3.zero;
 			GUI.Reset(); PlayerPrefs.Reload(); AudioSource.played.Clear();
 		}
 
 		// ---- input, set by the host before a frame ----
 		public static void SetKey(string name, bool down) { if (down) Input.held.Add(name); else Input.held.Remove(name); }
-		public static void SetKey(KeyCode key, bool down) { SetKey(Input.Name(key), down); }
 		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 		public static void SetMouse(float x, float y) { Input.mousePosition = new Vector3(x, y, 0); }
-		public static void SetMouseButton(int button, bool down) { SetKey("mouse " + button, down); }
 
 		/// <summary>Calls a method by name on every script of the object, as the engine does for collisions and mouse events.</summary>
 		public static void Send(GameObject go, string method, object value) { Send(go, method, value, true); }
@@ -117,8 +113,6 @@ namespace UnityEngine
 			EndOfFrame();
 		}
 
-		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
-		public static void RunFor(float seconds) { float end = Time.gameTime + seconds; int guard = 0; while (Time.gameTime < end && guard++ < 100000) Frame(); }
 
 		// ---- the mouse over colliders: OnMouseDown, OnMouseDrag, OnMouseUp ----
 		static GameObject mouseTarget;
@@ -135,7 +129,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>The object whose collider is nearest under the mouse pointer, seen from the main camera.</summary>
-		public static GameObject Pick()
+		static GameObject Pick()
 		{
 			Camera cam = Camera.main;
 			if (cam == null) return null;
@@ -202,7 +196,6 @@ namespace UnityEngine
 		{
 			return SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).Where(c => !c.destroyed).ToList();
 		}
-		internal static IEnumerable<Object> Scripts(bool any) { return Components<Component>(); }
 		static IEnumerable<MonoBehaviour> Live() { return Components<MonoBehaviour>().Where(m => m.enabled && m.awoken); }
 
 		internal static void Added(Component c)
@@ -319,8 +312,6 @@ namespace UnityEngine
 			co.startFrame = frame;
 			return co;
 		}
-
-		internal static void StopCoroutines(MonoBehaviour owner) { foreach (Coroutine co in coroutines.Where(c => c.owner == owner)) co.done = true; }
 
 		static void StepCoroutines()
 		{

@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static float time { get { return gameTime; } }
 		public static float deltaTime { get { return inFixed ? fixedDelta : frameDelta; } }
 		public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = value; } }
-		public static int frameCount { get { return Player.frame; } }
 	}
 
 	public static class Screen
@@ -47,7 +46,6 @@ namespace UnityEngine
 			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify), ".config", "unity3d", "Pinball"); }
 		}
 		public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL " + url); }
-		public static void Quit() { Player.quit = true; }
 	}
 
 	public static class Input
@@ -86,7 +84,6 @@ namespace UnityEngine
 		public static bool GetMouseButton(int b) { return GetKey("mouse " + b); }
 		public static bool GetMouseButtonDown(int b) { return GetKeyDown("mouse " + b); }
 		public static bool GetMouseButtonUp(int b) { return GetKeyUp("mouse " + b); }
-		public static bool anyKey { get { return held.Count > 0; } }
 		public static bool anyKeyDown { get { return held.Any(k => !before.Contains(k)); } }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
 	}
@@ -95,8 +92,6 @@ namespace UnityEngine
 	{
 		public static Action<string> logged = Console.WriteLine;
 		public static void Log(object message) { logged(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log(message); }
-		public static void LogError(object message) { Log(message); }
 	}
 
 	// Kept in a file under the user's folder so values last between runs.
@@ -127,18 +122,12 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static int GetInt(string key, int defaultValue) { int v; return int.TryParse(GetString(key, null), out v) ? v : defaultValue; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static float GetFloat(string key, float defaultValue)
 		{
 			float v;
 			return float.TryParse(GetString(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : defaultValue;
 		}
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static void SetString(string key, string value) { Values[key] = value; }
-		public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-		public static void SetFloat(string key, float value) { Values[key] = value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(File));

@@ -31,6 +31,14 @@ public class OnlineTests : Home
 		File.Delete(Online + "/001_-_Comet.pbt");
 		Run(null, "down r", "frames 1", "up r", "wait 0.5");
 		Assert.True(File.Exists(Online + "/001_-_Comet.pbt"));
+
+		// A table rated 4 shows four full stars and an empty one.
+		string server = Environment.GetEnvironmentVariable("http_proxy");
+		new System.Net.Http.HttpClient().GetStringAsync(server + "/Pinball/SetRating.php?Table=002_-_Orbit&Rating=4").Wait();
+		Run(null, "down right", "frames 1", "up right", "wait 0.5");
+		Assert.Contains("Label \"by: Bob\"", Example.Host.Screen());
+		Assert.Equal(4, Example.Host.Screen().Split('\n').Count(l => l.Contains("[full star]")));
+		Assert.Contains("[empty star]", Example.Host.Screen());
 	}
 
 	[Fact]
