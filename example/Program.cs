@@ -54,6 +54,7 @@ namespace Example
 
 		void Print()
 		{
+			if (heard > AudioSource.played.Count) heard = 0;
 			for (; heard < AudioSource.played.Count; heard++)
 				if (heard == 0 || AudioSource.played[heard] != AudioSource.played[heard - 1]) output.WriteLine("sound: " + AudioSource.played[heard]);
 			string screen = Screen();

@@ -50,7 +50,7 @@ namespace Example
 		public static Texture2D Image(string name, int w, int h) { return new Texture2D(w, h) { name = name }; }
 		public static Material[] Materials(string name, int count) { return Enumerable.Range(0, count).Select(i => new Material { name = name + i }).ToArray(); }
 		static GUISkin Skin() { return new GUISkin(); }
-		static TextAsset[] Assets(string folder, string pattern, string ext)
+		static TextAsset[] Assets(string folder, string pattern)
 		{
 			return Directory.GetFiles(Path.Combine(data, folder), pattern).OrderBy(f => f)
 				.Select(f => new TextAsset(Path.GetFileNameWithoutExtension(f), File.ReadAllBytes(f))).ToArray();
@@ -62,9 +62,9 @@ namespace Example
 			GameObject intro = Make("Intro", null, typeof(AudioSource));
 			intro.GetComponent<AudioSource>().clip = Sound("intro"); intro.GetComponent<AudioSource>().clip.length = 3f;
 			Splash splash = intro.AddComponent<Splash>();
-			splash.artworks = Assets("artwork", "AW*.png", ".png");
-			splash.thumbnails = Assets("artwork", "TN*.png", ".png");
-			splash.tables = Assets("tables", "*.pbt", ".pbt");
+			splash.artworks = Assets("artwork", "AW*.png");
+			splash.thumbnails = Assets("artwork", "TN*.png");
+			splash.tables = Assets("tables", "*.pbt");
 			MovieTexture video = new MovieTexture { name = "intro video", duration = 3f };
 			if (store)
 			{
