@@ -21,8 +21,8 @@ namespace UnityEngine
 		static float fixedAccum;
 		internal static int frame;
 
-		/// <summary>Game seconds a frame lasts (before Time.timeScale).</summary>
-		public static float frameTime = 1f / 60f;
+		// Game seconds a frame lasts (before Time.timeScale).
+		const float frameTime = 1f / 60f;
 		/// <summary>Called each frame after OnGUI, before the end of the frame.</summary>
 		public static Action afterGUI;
 

@@ -24,11 +24,9 @@ namespace UnityScript.Lang
 		public void Add(object o) { items.Add(o); }
 		public int Push(object o) { items.Add(o); return items.Count; }
 		public object Pop() { object o = items[items.Count - 1]; items.RemoveAt(items.Count - 1); return o; }
-		public object Shift() { object o = items[0]; items.RemoveAt(0); return o; }
 		public int Unshift(object o) { items.Insert(0, o); return items.Count; }
 		public void Clear() { items.Clear(); }
 		public void RemoveAt(int i) { items.RemoveAt(i); }
-		public void Remove(object o) { items.Remove(o); }
 		public Array Concat(Array other) { Array r = new Array(items); r.items.AddRange(other.items); return r; }
 		public string Join(string separator) { return string.Join(separator, items); }
 		public System.Array ToBuiltin(Type type)
@@ -49,14 +47,12 @@ namespace UnityScript.Lang
 			Match m = new Regex(@"^\s*[-+]?\d+").Match(s ?? "");
 			return m.Success ? int.Parse(m.Value, CultureInfo.InvariantCulture) : 0;
 		}
-		public static int parseInt(float f) { return (int)f; }
-		public static int parseInt(int i) { return i; }
+
 		public static float parseFloat(string s)
 		{
 			Match m = number.Match(s ?? "");
 			return m.Success ? float.Parse(m.Value, CultureInfo.InvariantCulture) : float.NaN;
 		}
-		public static float parseFloat(float f) { return f; }
 		public static float parseFloat(int i) { return i; }
 	}
 }
