@@ -1,6 +1,6 @@
 // The host program: builds a scene, runs the frame loop, feeds the input script and prints what
 // the screen would show.
-//   dotnet run --project example -- <Scene> [input script] [--store] [--lite] [--seconds N]
+//   dotnet run --project example -- <Scene> [input script] [--store] [--seconds N]
 //   dotnet run --project example -- make-samples
 using System;
 using System.Collections.Generic;
@@ -16,11 +16,10 @@ namespace Example
 		{
 			List<string> rest = args.ToList();
 			Scenes.store = Take(rest, "--store");
-			Scenes.lite = Take(rest, "--lite");
 			float seconds = 60;
 			int at = rest.IndexOf("--seconds");
 			if (at >= 0) { seconds = float.Parse(rest[at + 1]); rest.RemoveRange(at, 2); }
-			if (rest.Count == 0) { Console.WriteLine("usage: <Scene> [input script] [--store] [--lite] [--seconds N] | make-samples"); return 2; }
+			if (rest.Count == 0) { Console.WriteLine("usage: <Scene> [input script] [--store] [--seconds N] | make-samples"); return 2; }
 			if (rest[0] == "make-samples") { Samples.Make(Path.Combine("example", "data")); return 0; }
 
 			Start();
@@ -88,6 +87,7 @@ namespace Example
 					break;
 				case "click": GUI.Click(float.Parse(w[1]), float.Parse(w[2])); break;
 				case "drag": GUI.Drag(float.Parse(w[1]), float.Parse(w[2])); break;
+				case "type": GUI.Type(rest); break;
 				case "pref": PlayerPrefs.SetString(rest.Split('=')[0].Trim(), rest.Substring(rest.IndexOf('=') + 1)); PlayerPrefs.Save(); break;
 				case "send":
 					if (rest.Contains(" = ")) Player.Send(Find(Before(rest, w.Length - 3)), w[w.Length - 3], float.Parse(w[w.Length - 1]));

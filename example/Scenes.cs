@@ -11,8 +11,8 @@ namespace Example
 	{
 		/// <summary>The folder of the sample data the scenes bundle (tables, artwork).</summary>
 		public static string data = Path.Combine(AppContext.BaseDirectory, "data");
-		/// <summary>The store build's intro (bj) instead of the full build's (PlayIntroSound).</summary>
-		public static bool store, lite;
+		/// <summary>The store build's intro (bj), unpaid (lite), instead of the full build's (PlayIntroSound).</summary>
+		public static bool store;
 
 		public static void Register()
 		{
@@ -70,7 +70,7 @@ namespace Example
 			{
 				bj b = intro.AddComponent<bj>();
 				b.MyVideoTexture = video;
-				b.lite = lite;
+				b.lite = true;
 			}
 			else
 			{

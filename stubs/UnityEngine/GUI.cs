@@ -1,6 +1,7 @@
 // Stand-in of the game engine's immediate-mode GUI. Nothing is drawn: every call of a frame is
 // recorded (kind, rect, text or image) for the host to read, and a host click or drag at a point
-// makes the enabled control under it answer in that frame. Points are in GUI coordinates.
+// makes the enabled control under it answer in that frame; host typing goes into the text field
+// last clicked. Points are in GUI coordinates.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -33,6 +34,8 @@ namespace UnityEngine
 		internal static List<GUIEntry> recording = new List<GUIEntry>();
 		static Vector2? click, drag;
 		static Vector2 clickedAt;
+		static Rect? focus;
+		static string typed;
 
 		/// <summary>What the last frame's OnGUI calls showed.</summary>
 		public static List<GUIEntry> shown = new List<GUIEntry>();
@@ -41,11 +44,18 @@ namespace UnityEngine
 		public static GUISkin skin { get { return current ?? standard; } set { current = value; } }
 
 		/// <summary>The host clicks at a point; the control under it answers in the next frame.</summary>
-		public static void Click(float x, float y) { click = new Vector2(x, y); }
+		public static void Click(float x, float y)
+		{
+			click = new Vector2(x, y);
+			GUIEntry field = shown.LastOrDefault(e => e.kind == "TextField" && e.rect.Contains(click.Value));
+			focus = field == null ? (Rect?)null : field.rect;
+		}
 		/// <summary>The host drags at a point; the slider under it takes the value there in the next frame.</summary>
 		public static void Drag(float x, float y) { drag = new Vector2(x, y); }
+		/// <summary>The host types text; the text field last clicked takes it in the next frame.</summary>
+		public static void Type(string text) { typed += text; }
 
-		internal static void Reset() { current = null; standard = new GUISkin(); shown = new List<GUIEntry>(); click = drag = null; matrix = Matrix4x4.identity; enabled = true; }
+		internal static void Reset() { current = null; standard = new GUISkin(); shown = new List<GUIEntry>(); click = drag = null; focus = null; typed = null; matrix = Matrix4x4.identity; enabled = true; }
 		internal static void BeginFrame() { recording = new List<GUIEntry>(); offset = Vector2.zero; }
 		internal static void EndFrame() { shown = recording; click = drag = null; current = null; matrix = Matrix4x4.identity; enabled = true; }
 
@@ -72,6 +82,16 @@ namespace UnityEngine
 		public static void DrawTexture(Rect r, Texture image) { Record("Texture", r, null, image); }
 
 		public static bool Button(Rect r, string text) { return Clicked(Record("Button", r, text, null)); }
+
+		public static string TextField(Rect r, string text)
+		{
+			Rect at = Record("TextField", r, text, null);
+			if (!enabled || !at.Equals(focus) || typed == null) return text;
+			text += typed;
+			typed = null;
+			recording[recording.Count - 1].text = text;
+			return text;
+		}
 
 		public static bool Toggle(Rect r, bool value, string text)
 		{

@@ -1,7 +1,6 @@
 // Stand-in of the game engine's WWW: fetches in the background with HttpClient (GET, or POST of a
 // form's fields), or reads a file:// address from disk. Requests go through the proxy that
-// http_proxy names; without it they go to a closed loopback port and fail as when offline, so no
-// request ever leaves this machine.
+// http_proxy names; without it they fail at once, as when offline, and open no connection.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -28,7 +27,7 @@ namespace UnityEngine
 		class LocalProxy : System.Net.IWebProxy
 		{
 			public System.Net.ICredentials Credentials { get; set; }
-			public Uri GetProxy(Uri destination) { return new Uri(Environment.GetEnvironmentVariable("http_proxy") ?? "http://127.0.0.1:9"); }
+			public Uri GetProxy(Uri destination) { return new Uri(Environment.GetEnvironmentVariable("http_proxy")); }
 			public bool IsBypassed(Uri host) { return false; }
 		}
 		readonly Task<byte[]> task;
@@ -47,6 +46,7 @@ namespace UnityEngine
 			try
 			{
 				if (address.StartsWith("file://")) return File.ReadAllBytes(address.Substring(7));
+				if (Environment.GetEnvironmentVariable("http_proxy") == null) throw new HttpRequestException("The network is unreachable (no http_proxy).");
 				HttpResponseMessage r = form == null ? await client.GetAsync(address) : await client.PostAsync(address, new FormUrlEncodedContent(form.fields));
 				byte[] body = await r.Content.ReadAsByteArrayAsync();
 				if ((int)r.StatusCode >= 400) failure = (int)r.StatusCode + " " + r.ReasonPhrase;

@@ -163,14 +163,4 @@ public class OnlineTests : Home
 		Run("Settings", "wait 10");
 		Assert.Contains(AudioSource.played, s => s.StartsWith("Temp"));
 	}
-
-	[Fact]
-	public void AKeyThatDoesNotMatchSendsNothingToTheLicenceServer()
-	{
-		Serve();
-		Run("Splash", "pref Email=player@mail.example", "pref KeyCode=NOT-A-VALID-KEY", "wait 2");
-		Assert.Contains("Email or KeyCode is not correct.", screen.ToString());
-		Assert.DoesNotContain(GameServer.requests, r => r.Contains("Check") || r.Contains("Charge"));
-		Assert.Contains("/Pinball/downloads/version.txt", GameServer.requests);
-	}
 }

@@ -23,9 +23,12 @@ public class StartTests : Home
 	}
 
 	[Fact]
-	public void TheIntroStaysLockedWithAWrongKeyAndThenStartsTheGame()
+	public void AKeyEnteredInAboutIsRefusedByTheIntroWhichThenStartsTheGame()
 	{
-		string shown = Run("Splash", "pref Email=player@mail.example", "pref KeyCode=NOT-A-VALID-KEY", "wait 2");
+		string shown = Run("About", "frames 1", "click 600 310", "type player@mail.example", "frames 1",
+			"click 600 350", "type NOT-A-VALID-KEY", "frames 1", "click 640 400", "frames 1", "wait 2");
+		Assert.Contains("TextField \"NOT-A-VALID-KEY\"", shown);
+		Assert.Equal("player@mail.example", PlayerPrefs.GetString("Email"));
 		Assert.Contains("Email or KeyCode is not correct.", shown);
 		Assert.False(GUIAbout.unlocked);
 		Run(null, "wait 2");
@@ -44,11 +47,11 @@ public class StartTests : Home
 	}
 
 	[Fact]
-	public void TheStoreIntroUnlocksOnlyTheFullBuild()
+	public void TheStoreIntroRunsTheLiteBuildLocked()
 	{
-		Example.Scenes.store = Example.Scenes.lite = true;
+		Example.Scenes.store = true;
 		try { Run("Splash", "wait 2"); }
-		finally { Example.Scenes.store = Example.Scenes.lite = false; }
+		finally { Example.Scenes.store = false; }
 		Assert.True(GUISettingss.lite);
 		Assert.False(GUIAbout.unlocked);
 	}
