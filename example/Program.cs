@@ -89,15 +89,9 @@ namespace Example
 				case "drag": GUI.Drag(float.Parse(w[1]), float.Parse(w[2])); break;
 				case "type": GUI.Type(rest); break;
 				case "pref": PlayerPrefs.SetString(rest.Split('=')[0].Trim(), rest.Substring(rest.IndexOf('=') + 1)); PlayerPrefs.Save(); break;
-				case "send":
-					if (rest.Contains(" = ")) Player.Send(Find(Before(rest, w.Length - 3)), w[w.Length - 3], float.Parse(w[w.Length - 1]));
-					else Player.Send(Find(Before(rest, w.Length - 1)), w[w.Length - 1]);
-					break;
 				case "collide": Collide(Target(rest), Other(rest), rest.EndsWith(" stay") ? "OnCollisionStay" : rest.EndsWith(" exit") ? "OnCollisionExit" : "OnCollisionEnter"); break;
 				case "trigger": Player.Send(Find(Target(rest)), "OnTriggerEnter", Find(Other(rest)).GetComponent<Collider>()); break;
 				case "move": Move(Find(Before(rest, w.Length - 3)), new Vector3(float.Parse(w[w.Length - 3]), float.Parse(w[w.Length - 2]), float.Parse(w[w.Length - 1]))); break;
-				case "new": New(int.Parse(w[1])); break;
-				case "save": Save(rest); break;
 				case "print": output.Write(Screen()); break;
 				case "show": Show(rest); break;
 				default: throw new ArgumentException("unknown input line: " + line);
@@ -148,37 +142,22 @@ namespace Example
 			Player.Send(t, message, c);
 		}
 
-		int made;
-
-		/// <summary>The editor's toolbar: a new piece from the prefab with that index, selected; it follows the mouse while the button is held.</summary>
-		public void New(int index)
-		{
-			GameObject piece = (GameObject)UnityEngine.Object.Instantiate(Scenes.editorPieces[index]);
-			piece.name = Scenes.editorPieces[index].name + "+" + index + "+" + (++made);
-			GUISettingss.selectedObjects.Clear();
-			GUISettingss.selectedObjects.Add(piece);
-		}
-
-		/// <summary>The editor's save: the placed pieces and the lights, stored as a custom table.</summary>
-		public static void Save(string name)
-		{
-			GameObject[] pieces = GameObject.FindGameObjectsWithTag("PinballElement");
-			PinballTable table = new PinballTable(name, PinballTable.CUSTOM_TYPE);
-			table.author = Environment.UserName;
-			table.tableIndex = GUISettingss.tableIndex;
-			table.imageData = File.ReadAllBytes(Path.Combine(Scenes.data, "images", "table.png"));
-			table.SetElements(pieces, pieces.Select(p => p.GetComponent<ObstacleControl>() ? p.GetComponent<ObstacleControl>().myType : p.GetComponent<FloorControl>().myType).ToArray());
-			table.SetLights(GameObject.FindGameObjectsWithTag("Percentage"));
-			table.SaveCustomTable();
-		}
-
 		/// <summary>Prints the table's pieces (or the camera) whose names start with the text: where they stand and how they are turned.</summary>
 		void Show(string prefix)
 		{
 			foreach (GameObject g in Player.Objects().Where(g => g.name.StartsWith(prefix) && (g.GetComponent<Camera>() || (g.transform.parent != null && g.transform.parent.name == "Obstacles"))))
 				output.WriteLine("  " + g.name + " at " + g.transform.position + " turned " + g.transform.eulerAngles.y.ToString("0.#")
+					+ (g.GetComponent<ObstacleControl>() ? " style " + g.GetComponent<ObstacleControl>().myType : "")
 					+ (g.GetComponent<Camera>() ? " looking down " + g.transform.eulerAngles.x.ToString("0.#") + (g.GetComponent<Camera>().orthographic ? " (map view)" : "") : "")
 					+ (GUISettingss.selectedObjects.Cast<object>().Contains(g) ? " (selected)" : ""));
+			Renderer decal = prefix == "Table Decal" ? Find("Table/Table_New/Table Decal").renderer : null;
+			if (decal && decal.enabled)
+			{
+				Texture2D image = (Texture2D)decal.material.mainTexture;
+				// The floor cells (column * 24 + row, 43 pixels each before scaling) where the decal is cut through.
+				output.WriteLine("  Table Decal shown, cut at floor cells: " + string.Join(" ", Enumerable.Range(0, 288)
+					.Where(c => image.GetPixel((c / 24 * 43 + 21) * image.width / 516, (c % 24 * 43 + 21) * image.height / 1032).a < 0.1f)));
+			}
 		}
 
 		public void Frames(int count)

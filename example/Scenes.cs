@@ -101,15 +101,16 @@ namespace Example
 			Make("About", null, typeof(GUIAbout));
 		}
 
-		/// <summary>The editor's pieces, by the index a table file names; the host places them as its toolbar would.</summary>
-		public static GameObject[] editorPieces;
-
 		static void Editor()
 		{
-			Make("GUIEditor", null, typeof(GUIEditor)).GetComponent<GUIEditor>().sets = Materials("set", 5);
+			GameObject gui = Make("GUIEditor", null, typeof(TableDownloader), typeof(GUIEditor));
+			gui.GetComponent<TableDownloader>().noDecalImg = Image("no decal", 64, 128);
+			GUIEditor editor = gui.GetComponent<GUIEditor>();
+			editor.sets = Materials("set", 5);
 			Transform assets = Player.MakeAsset(Make("Prefabs", null)).transform;
-			editorPieces = elements.Select(make => make(assets)).ToArray();
-			Table(assets);
+			editor.objectsIntances = elements.Select(make => make(assets)).ToArray();
+			editor.tableImage = new TextAsset("table", File.ReadAllBytes(Path.Combine(data, "images", "table.png")));
+			editor.decalControl = Table(assets).transform.Find("Table_New/Table Decal").GetComponent<DecalControl>();
 			Lights();
 			GameObject target = Make("Camera Target", null);
 			GameObject cam = Make("Main Camera", null, typeof(Camera), typeof(EditorCamera));
@@ -143,7 +144,6 @@ namespace Example
 			Shape("CubeSelect", e.transform);
 			body = Shape("Obstacle", e.transform, bodyComponents);
 			if (body.GetComponent<Collider>() == null) body.AddComponent<BoxCollider>();
-			ComparePoints(e.transform, 1);
 			ObstacleControl o = e.AddComponent<ObstacleControl>();
 			o.renderers = new[] { body.renderer };
 			return e;
@@ -256,6 +256,7 @@ namespace Example
 			e.tag = "PinballElement";
 			Shape("CubeSelect", e.transform);
 			Shape("Cap", e.transform);
+			Shape("Obstacle", e.transform);
 			FloorControl f = e.AddComponent<FloorControl>();
 			f.isConnecting = true;
 			f.minimumDistance = 2;

@@ -58,14 +58,6 @@ public class ObstacleControl : MonoBehaviour
 		bottomOffset = 0;
 		bottomZ = myTransform.position.z;
 		refLimits = null;
-		// The compare points P1..Pn mark the piece's extent, as on floor pieces.
-		if(myTransform.Find("ComparePoints") != null)
-		{
-			refLimits = new Transform[myTransform.Find("ComparePoints").childCount];
-			for(i=1; i<=refLimits.Length; i++)
-				refLimits[i-1] = myTransform.Find("ComparePoints/P" + i);
-			CalculateOffsets();
-		}
 		innerCube = myTransform.Find("CubeSelect");
 		isInGame = Application.loadedLevelName.Equals("Game");
 		ChangeTexture();

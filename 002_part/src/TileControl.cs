@@ -39,6 +39,7 @@ public class TileControl : MonoBehaviour
 		myRenderer.enabled = true;
 		myCollider.size = myColliderSize;
 		isActive = true;
+		GUISettingss.floorMatrix[myID] = 0;
 		float newX;
 		Vector3 tempV;
 		tempV = myCollider.center;
@@ -54,6 +55,9 @@ public class TileControl : MonoBehaviour
 		// hits it. Activate restores the saved size and centre.
 		myCollider.size = Vector3.zero;
 		isActive = false;
+		// The tile's floorMatrix entry marks a hole there (the first hole image), which the decal
+		// is cut by.
+		GUISettingss.floorMatrix[myID] = 1;
 		float newX;
 		Vector3 tempV;
 		tempV = myCollider.center;

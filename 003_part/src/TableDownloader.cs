@@ -76,6 +76,8 @@ public class TableDownloader : MonoBehaviour {
 		isOffline = true;
 		string dirPath = localDecalPath;
 		string[] theFiles = Directory.GetFiles(dirPath, "TN*");
+		// The folder's order is not the names' order on every system: positions follow the names.
+		Array.Sort(theFiles, StringComparer.Ordinal);
 		
 		// One file per TN thumbnail is found; the count is one less, so with 5 files numOfdecals
 		// is 4, matching offline index 0 being the no-decal slot.

@@ -2,7 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The table editor through the example's "Editor" scene: the host delivers the mouse as the engine does.
+// The table editor through the example's "Editor" scene: GUIEditor's toolbar is clicked and the host
+// delivers the mouse as the engine does.
 public class EditorTests : Home
 {
 	public EditorTests() { Run("Editor", "wait 0.3"); }
@@ -10,8 +11,15 @@ public class EditorTests : Home
 	static GameObject Piece(string name) { return Example.Host.Find(name); }
 	static bool Selected(string name) { return GUISettingss.selectedObjects.Cast<object>().Contains(Piece(name)); }
 
+	// Clicks the toolbar's control that shows the text.
+	void Toolbar(string text, params string[] then)
+	{
+		GUIEntry control = GUI.shown.First(e => e.text == text);
+		Run(null, "click " + (control.rect.x + 5) + " " + (control.rect.y + 5));
+		Run(null, then);
+	}
 	// A new piece from the toolbar, dragged with the button held and released at x, y on the screen.
-	void Place(int prefab, float x, float y) { Run(null, "new " + prefab, "mouse 640 360", "down mouse 0", "frames 2", "mouse " + x + " " + y, "frames 2", "up mouse 0", "frames 2"); }
+	void Place(string prefab, float x, float y) { Toolbar(prefab, "mouse 640 360", "down mouse 0", "frames 2", "mouse " + x + " " + y, "frames 2", "up mouse 0", "frames 2"); }
 	void Click(string name, bool shift = false)
 	{
 		Run(null, shift ? "down left shift" : "frames 0", "mouse " + name, "down mouse 0", "frames 1", "up mouse 0", "frames 1", "up left shift");
@@ -20,7 +28,7 @@ public class EditorTests : Home
 	[Fact]
 	public void ANewPieceFollowsTheMouseAndIsPlacedOnRelease()
 	{
-		Run(null, "new 1", "mouse 640 360", "down mouse 0", "frames 2");
+		Toolbar("Block", "mouse 640 360", "down mouse 0", "frames 2");
 		Vector3 first = Piece("Block+1+1").transform.position;
 		Run(null, "mouse 700 420", "frames 2", "up mouse 0", "frames 2", "mouse 900 500", "frames 2");
 		Vector3 placed = Piece("Block+1+1").transform.position;
@@ -32,8 +40,8 @@ public class EditorTests : Home
 	[Fact]
 	public void AClickSelectsAndAShiftClickAddsAndRemoves()
 	{
-		Place(1, 640, 420);
-		Place(1, 520, 470);
+		Place("Block", 640, 420);
+		Place("Block", 520, 470);
 		Click("Block+1+1");
 		Assert.True(Selected("Block+1+1"));
 		Assert.False(Selected("Block+1+2"));
@@ -48,9 +56,9 @@ public class EditorTests : Home
 	[Fact]
 	public void DraggingStaysOnTheTableAndControlSnapsToTheGrid()
 	{
-		Place(1, 640, 420);
+		Place("Block", 640, 420);
 		Run(null, "mouse Block+1+1", "down mouse 0", "frames 1", "mouse 1270 420", "frames 2", "up mouse 0", "frames 1");
-		Assert.Equal(10f, Piece("Block+1+1").transform.position.x, 3);
+		Assert.Equal(11f, Piece("Block+1+1").transform.position.x, 3);
 		Run(null, "mouse Block+1+1", "down mouse 0", "down left ctrl", "frames 1", "mouse 700 470", "frames 2", "up mouse 0", "up left ctrl", "frames 1");
 		Vector3 snapped = Piece("Block+1+1").transform.position;
 		Assert.Equal(0f, (snapped.x + 13) % 1, 3);
@@ -60,33 +68,38 @@ public class EditorTests : Home
 	[Fact]
 	public void ReleasingOverTheBottomOfTheScreenDeletes()
 	{
-		Place(1, 640, 420);
+		Place("Block", 640, 420);
 		Run(null, "mouse Block+1+1", "down mouse 0", "frames 1", "mouse 640 50", "frames 2", "up mouse 0", "frames 2");
 		Assert.Null(Piece("Block+1+1"));
 	}
 
 	[Fact]
-	public void APieceTurnsButNotOffTheTable()
+	public void TheToolbarTurnsAndRestylesTheSelection()
 	{
-		Place(1, 640, 420);
-		Place(1, 520, 470);
-		Run(null, "send Block+1+1 ChangeAngle = 45", "frames 1");
-		Assert.Equal(45f, Piece("Block+1+1").transform.eulerAngles.y, 2);
-		Run(null, "mouse Block+1+2", "down mouse 0", "frames 1", "mouse 1270 420", "frames 2", "up mouse 0", "frames 1", "send Block+1+2 ChangeAngle = 45", "frames 1");
-		Assert.Equal(0f, Piece("Block+1+2").transform.eulerAngles.y, 2);
+		Place("Block", 640, 420);
+		Place("Block", 520, 470);
+		Click("Block+1+1", true);
+		Toolbar("Turn", "frames 1");
+		Assert.Equal(22.5f, Piece("Block+1+1").transform.eulerAngles.y, 2);
+		Assert.Equal(22.5f, Piece("Block+1+2").transform.eulerAngles.y, 2);
+		Click("Block+1+1");
+		Toolbar("Style", "frames 1");
+		Assert.Equal(1, Piece("Block+1+1").GetComponent<ObstacleControl>().myType);
+		Assert.Equal(0, Piece("Block+1+2").GetComponent<ObstacleControl>().myType);
+		Assert.DoesNotContain(GUI.shown, e => e.text == "Space" || e.text == "Curve");
 	}
 
 	[Fact]
 	public void AWallBuildsItsFillerForEachState()
 	{
-		Place(20, 640, 420);
+		Place("Wall_01", 640, 420);
 		MeshFilter filler = Piece("Wall_01+20+1/SpacePoints").GetComponent<MeshFilter>();
 		Assert.EndsWith("*0", Piece("Wall_01+20+1").name);
 		Assert.Null(filler.sharedMesh);
 		int[] counts = new int[3];
 		for (int state = 1; state <= 3; state++)
 		{
-			Run(null, "send Wall_01+20+1 AddSpace", "frames 2");
+			Toolbar("Space", "frames 2");
 			Assert.EndsWith("*" + state % 3, Piece("Wall_01+20+1").name);
 			counts[state % 3] = filler.sharedMesh.vertices.Length;
 		}
@@ -97,14 +110,14 @@ public class EditorTests : Home
 	[Fact]
 	public void APipeIsExtrudedBetweenItsEndsForEachCurveAndTheme()
 	{
-		Place(21, 640, 330);
+		Place("Pipe", 640, 330);
 		Mesh tube = Piece("Pipe+21+1/Tube/End/Ext").GetComponent<MeshFilter>().sharedMesh;
 		Assert.Equal("extruded", tube.name);
 		Assert.True(tube.vertices.Length > 0);
 		// Mesh type 0 is drawn by TubeRendering; type 1 by MeshExtrusion, with rings along it.
-		foreach (string change in new[] { "ChangeCurve", "ChangeCurve", "ChangeTheme", "ChangeCurve", "ChangeCurve", "ChangeCurve" })
+		foreach (string change in new[] { "Curve", "Curve", "Theme", "Curve", "Curve", "Curve" })
 		{
-			Run(null, "send Pipe+21+1 " + change, "frames 2", "mouse Pipe+21+1", "down mouse 0", "frames 1", "mouse 640 360", "frames 2", "up mouse 0", "frames 6");
+			Toolbar(change, "frames 2", "mouse Pipe+21+1", "down mouse 0", "frames 1", "mouse 640 360", "frames 2", "up mouse 0", "frames 6");
 			tube = Piece("Pipe+21+1/Tube/End/Ext").GetComponent<MeshFilter>().sharedMesh;
 			Assert.True(tube.vertices.Length > 0 && tube.triangles.Length > 0);
 			bool extrusion = Piece("Pipe+21+1").name.Split('*')[5] == "1";
@@ -112,22 +125,6 @@ public class EditorTests : Home
 			Assert.Equal(0, tube.vertices.Length % (extrusion ? 4 : 12));
 		}
 		Assert.Equal(new[] { "2", "1", "0" }, Piece("Pipe+21+1").name.Split('*').Skip(4).ToArray());
-	}
-
-	[Fact]
-	public void TheDecalIsCutWhereTheFloorHasHoles()
-	{
-		DecalControl decal = Piece("Table/Table_New/Table Decal").GetComponent<DecalControl>();
-		Texture2D art = new Texture2D(64, 128);
-		art.SetPixels(Enumerable.Repeat(Color.white, 64 * 128).ToArray());
-		decal.SetDecalImage(art);
-		GUISettingss.floorMatrix[24 * 2 + 5] = 1;
-		Run(null, "down delete", "frames 1", "up delete", "wait 1.5");
-		Texture2D cut = (Texture2D)decal.renderer.material.mainTexture;
-		Assert.True(decal.renderer.enabled);
-		Assert.Equal(512, cut.width);
-		Assert.True(cut.GetPixel(2 * 43 + 21, 5 * 43 + 21).a < 0.1f);
-		Assert.Equal(1f, cut.GetPixel(8 * 43, 15 * 43).a, 3);
 	}
 
 	[Fact]
@@ -149,15 +146,28 @@ public class EditorTests : Home
 	}
 
 	[Fact]
-	public void ASavedTableLoadsInTheGameWithItsPiecesInPlace()
+	public void ASavedTableLoadsInTheGameWithItsPiecesDecalAndHoles()
 	{
-		Place(1, 640, 420);
-		Place(0, 520, 470);
-		Vector3 block = Piece("Block+1+1").transform.position, bumper = Piece("Bumper+0+2").transform.position;
-		Run(null, "save Edited", "frames 1");
-		Run("Settings", "frames 2", "click 300 370", "wait 0.2", "click 640 310", "wait 6");
+		Run("Splash", "frames 1");
+		Run("Editor", "wait 0.3");
+		Place("Block", 640, 420);
+		Place("Teleport", 520, 470);
+		Toolbar("Decal", "wait 1.5");
+		DecalControl decal = Piece("Table/Table_New/Table Decal").GetComponent<DecalControl>();
+		Assert.True(decal.renderer.enabled);
+		Vector3 block = Piece("Block+1+1").transform.position, hole = Piece("Hole_Out").transform.position;
+		Run(null, "click 1200 200", "type Edited", "frames 1");
+		Toolbar("Save", "frames 1");
+
+		Run("Settings", "frames 2", "click 300 370", "wait 0.2", "click 640 310", "wait 8");
 		Assert.Equal("Edited", GUISettingss.tableName);
 		Assert.Equal(block, Piece("Block+1+1").transform.position);
-		Assert.Equal(bumper, Piece("Bumper+0+2").transform.position);
+		Assert.Equal(hole, Piece("Hole_Out").transform.position);
+		decal = Piece("Table/Table_New/Table Decal").GetComponent<DecalControl>();
+		Texture2D cut = (Texture2D)decal.renderer.material.mainTexture;
+		Assert.True(decal.renderer.enabled);
+		int i = (int)(hole.x + 11) / 2, j = (int)(hole.z + 23) / 2;
+		Assert.True(cut.GetPixel(43 * i + 21, 43 * j + 21).a < 0.1f);
+		Assert.Equal(1f, cut.GetPixel(43 * (11 - i) + 21, 43 * (23 - j) + 21).a, 3);
 	}
 }
