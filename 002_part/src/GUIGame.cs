@@ -363,6 +363,7 @@ public class GUIGame : MonoBehaviour
 			if (this.highScoreCleared)
 			{
 				GUISettingss.tableScores[this.iter] = GUISettingss.tableName + "|" + this.highScore;
+				PlayerPrefs.SetString("TableScores", GUISettingss.tableScores.Join("�"));
 			}
 			if (GUISettingss.tableType != PinballTable.CUSTOM_TYPE)
 			{
@@ -443,6 +444,7 @@ public class GUIGame : MonoBehaviour
 			this.rating = UnityScript.Lang.UnityBuiltins.parseFloat(getrating.text);
 			this.rated = true;
 			GUISettingss.ratedTables.Push(GUISettingss.tableName);
+			PlayerPrefs.SetString("RatedTables", GUISettingss.ratedTables.Join("\n"));
 		}
 		this.RatingToStars();
 	}

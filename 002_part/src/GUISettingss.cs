@@ -255,6 +255,14 @@ public virtual void OnGUI() {
 	GUI.skin = skinImage;
 	// A table can only be started once its image and data have finished loading.
 	if( GUI.Button( new Rect( limitedWidth * 0.5f - 120,  limitedHeight*0.5f - 140 , 240, 180 ) ,"") && isImageLoaded ) {
+		// The choices are kept for the next run, under the names the intros read.
+		PlayerPrefs.SetString("TableName", tableName);
+		PlayerPrefs.SetInt("TableType", tableType);
+		PlayerPrefs.SetFloat("VolumeFX", volumeFX);
+		PlayerPrefs.SetFloat("VolumeBG", volumeBG);
+		PlayerPrefs.SetInt("RelaxMode", relaxMode ? 1 : 0);
+		PlayerPrefs.SetInt("FasterRender", fastRender ? 1 : 0);
+		PlayerPrefs.SetInt("ShowInstructions", showInstructions ? 1 : 0);
 		Application.LoadLevel("Game");
 	}
 	GUI.skin = skinArrowLeft;

@@ -30,7 +30,7 @@ public class bj : MonoBehaviour
         GUISettingss.tableName = PlayerPrefs.GetString("TableName", "001 - Stars");
         GUISettingss.tableType = PlayerPrefs.GetInt("TableType", PinballTable.ORIGINAL_TYPE);
         GUISettingss.relaxMode = ((PlayerPrefs.GetInt("RelaxMode", 0) != 1) ? 0 : 1) != 0;
-        GUISettingss.fastRender = ((PlayerPrefs.GetInt("FastRender", 0) != 1) ? 0 : 1) != 0;
+        GUISettingss.fastRender = ((PlayerPrefs.GetInt("FasterRender", 0) != 1) ? 0 : 1) != 0;
         GUISettingss.showInstructions = ((PlayerPrefs.GetInt("ShowInstructions", 1) != 1) ? 0 : 1) != 0;
         GUISettingss.ratedTables = (UnityScript.Lang.Array)(((string[])PlayerPrefs.GetString("RatedTables", string.Empty).Split(Convert.ToChar("\n"))));
         GUISettingss.lite = lite;

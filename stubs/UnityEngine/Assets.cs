@@ -222,9 +222,8 @@ namespace UnityEngine
 		public static readonly List<string> played = new List<string>();
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop;
 		[NonSerialized] float endsAt = -1;
-		public bool isPlaying { get { return endsAt >= 0 && (loop || Time.time < endsAt); } }
+		public bool isPlaying { get { return endsAt >= 0 && Time.time < endsAt; } }
 		public void Play()
 		{
 			endsAt = Time.time + (clip == null ? 0 : clip.length);

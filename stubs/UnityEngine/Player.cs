@@ -68,7 +68,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in objects.ToList()) DestroyNow(go);
 			objects.Clear(); toDestroy.Clear(); coroutines.Clear(); awakeLater.Clear();
-			Application.level = ""; Application.pendingLevel = null; Application.openedURLs.Clear();
+			Application.level = ""; Application.pendingLevel = null;
 			Time.gameTime = 0; Time.timeScale = 1; fixedAccum = 0; frame = 0; mouseTarget = null;
 			Input.held.Clear(); Input.before.Clear(); Input.axes.Clear(); Input.mousePosition = Vector3.zero;
 			GUI.Reset(); PlayerPrefs.Reload(); AudioSource.played.Clear();

@@ -36,7 +36,6 @@ namespace UnityEngine
 	public static class Application
 	{
 		internal static string level = "", pendingLevel;
-		public static readonly List<string> openedURLs = new List<string>();
 		public static string loadedLevelName { get { return level; } }
 		public static void LoadLevel(string name) { pendingLevel = name; }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
@@ -45,7 +44,7 @@ namespace UnityEngine
 		{
 			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile, Environment.SpecialFolderOption.DoNotVerify), ".config", "unity3d", "Pinball"); }
 		}
-		public static void OpenURL(string url) { openedURLs.Add(url); Debug.Log("OpenURL " + url); }
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
 
 	public static class Input
@@ -128,6 +127,8 @@ namespace UnityEngine
 			return float.TryParse(GetString(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : defaultValue;
 		}
 		public static void SetString(string key, string value) { Values[key] = value; }
+		public static void SetInt(string key, int value) { SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
+		public static void SetFloat(string key, float value) { SetString(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void Save()
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(File));

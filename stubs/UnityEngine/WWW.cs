@@ -16,7 +16,7 @@ namespace UnityEngine
 		public void AddField(string name, int value) { AddField(name, value.ToString()); }
 	}
 
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient(new HttpClientHandler
 		{
@@ -81,6 +81,5 @@ namespace UnityEngine
 			byte[] b = Result;
 			return new AudioClip { name = Path.GetFileName(url), length = 1f };
 		}
-		public void Dispose() { }
 	}
 }

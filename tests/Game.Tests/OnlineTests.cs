@@ -114,12 +114,8 @@ public class OnlineTests : Home
 	[Fact]
 	public void ANewMajorVersionOffersTheDownloadThroughTheOpener()
 	{
-		string bin = Path.Combine(home, "bin"), opened = Path.Combine(home, "opened.txt");
-		Directory.CreateDirectory(bin);
-		File.WriteAllText(bin + "/xdg-open", "#!/bin/sh\necho \"$1\" > " + opened + "\n");
-		File.SetUnixFileMode(bin + "/xdg-open", (UnixFileMode)Convert.ToInt32("755", 8));
 		string path = Environment.GetEnvironmentVariable("PATH");
-		Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+		Environment.SetEnvironmentVariable("PATH", Path.Combine(AppContext.BaseDirectory, "opener") + ":" + path);
 		try
 		{
 			Serve();
@@ -127,7 +123,7 @@ public class OnlineTests : Home
 			Assert.Equal("12", PlayIntroSound.publmayorversion);
 			Run("Settings", "frames 2", "click 640 690", "frames 1");
 			Assert.Contains("Button \"Download New Version\"", Example.Host.Screen());
-			Assert.Equal("http://www.pinball-updates.example/Pinball/downloads/Linux/Pinball.zip\n", File.ReadAllText(opened));
+			Assert.Equal("http://www.pinball-updates.example/Pinball/downloads/Linux/Pinball.zip\n", File.ReadAllText(home + "/opened-urls.txt"));
 		}
 		finally { Environment.SetEnvironmentVariable("PATH", path); }
 	}

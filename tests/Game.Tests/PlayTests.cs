@@ -118,13 +118,23 @@ public class PlayTests : Playground
 	}
 
 	[Fact]
-	public void TheLastBallEndsTheGameWithTheBestScore()
+	public void TheLastBallEndsTheGameAndTheBestScoreIsKeptForTheNextRun()
 	{
-		for (int i = 0; i < 3; i++) Run(null, "move " + ball + " 0 0.55 -21", "wait 0.6");
-		Assert.Equal(0, GUISettingss.ballsAvailable);
-		Assert.Contains("Label \"Game Over\"", Example.Host.Screen());
-		Assert.Contains("Label \"New Best Score: 0\"", Example.Host.Screen());
-		Assert.DoesNotContain("Restart", Example.Host.Screen());
+		// Coins keep the trial from ending the game at the first ball.
+		GUIAbout.koins = 3;
+		try
+		{
+			Hit("Bumper+0+1/Obstacle", -9, 14);
+			for (int i = 0; i < 3; i++) Run(null, "move " + ball + " 0 0.55 -21", "wait 0.6");
+			Assert.Equal(0, GUISettingss.ballsAvailable);
+			Assert.Contains("Label \"Game Over\"", Example.Host.Screen());
+			Assert.Contains("Label \"New Best Score: 200\"", Example.Host.Screen());
+		}
+		finally { GUIAbout.koins = 0; }
+		PlayerPrefs.Save();
+		Example.Program.Start();
+		Run("Splash", "wait 2");
+		Assert.Contains("004 - Playground|200", GUISettingss.tableScores.Cast<object>());
 	}
 
 	[Fact]

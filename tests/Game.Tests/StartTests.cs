@@ -91,6 +91,29 @@ public class StartTests : Home
 	}
 
 	[Fact]
+	public void TheTableAndOptionsChosenInSettingsAreRestoredAtTheNextStart()
+	{
+		Install(null);
+		GUISettingss.showInstructions = true;
+		GUISettingss.fastRender = false;
+		Run("Settings", "frames 2");
+		Run(null, GUISettingss.tableName == "001 - Stars" ? "click 790 310" : "frames 0", "wait 0.2");
+		string chosen = GUISettingss.tableName;
+		Run(null, "click 1000 250", "frames 1", "click 1000 330", "frames 1", "drag 920 440", "frames 1", "drag 1070 520", "frames 1", "click 640 310", "frames 1");
+		Assert.Equal("Game", Application.loadedLevelName);
+
+		PlayerPrefs.Save();
+		Example.Program.Start();
+		Run("Splash", "wait 2");
+		Assert.Equal(chosen, GUISettingss.tableName);
+		Assert.NotEqual("001 - Stars", chosen);
+		Assert.False(GUISettingss.showInstructions);
+		Assert.True(GUISettingss.fastRender);
+		Assert.Equal(0f, GUISettingss.volumeFX);
+		Assert.Equal(0.375f, GUISettingss.volumeBG, 2);
+	}
+
+	[Fact]
 	public void AnOriginalTableLoadsWithItsElementsInPlace()
 	{
 		string shown = Run("Splash", "wait 10");
