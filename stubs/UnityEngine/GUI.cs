@@ -57,7 +57,7 @@ namespace UnityEngine
 
 		internal static void Reset() { current = null; standard = new GUISkin(); shown = new List<GUIEntry>(); click = drag = null; focus = null; typed = null; matrix = Matrix4x4.identity; enabled = true; }
 		internal static void BeginFrame() { recording = new List<GUIEntry>(); offset = Vector2.zero; }
-		internal static void EndFrame() { shown = recording; click = drag = null; current = null; matrix = Matrix4x4.identity; enabled = true; }
+		internal static void EndFrame() { shown = recording; click = drag = null; typed = null; current = null; matrix = Matrix4x4.identity; enabled = true; }
 
 		static Rect Record(string kind, Rect r, string text, Texture image)
 		{
@@ -88,7 +88,6 @@ namespace UnityEngine
 			Rect at = Record("TextField", r, text, null);
 			if (!enabled || !at.Equals(focus) || typed == null) return text;
 			text += typed;
-			typed = null;
 			recording[recording.Count - 1].text = text;
 			return text;
 		}
