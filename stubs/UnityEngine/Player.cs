@@ -81,7 +81,6 @@ namespace UnityEngine
 
 		/// <summary>Calls a method by name on every script of the object, as the engine does for collisions and mouse events.</summary>
 		public static void Send(GameObject go, string method, object value) { Send(go, method, value, true); }
-		public static void Send(GameObject go, string method) { Send(go, method, null, false); }
 
 		// ---- the frame ----
 		public static void Frame()
