@@ -138,6 +138,8 @@ public class PinballTable
 		tableFile = tablesPath+"/"+tableName+".pbt";
 		
 	    binWriter = new BinaryWriter(File.Open(tableFile, FileMode.Create));
+		try
+		{
 		binWriter.Write(tableName);
 		binWriter.Write(author);
 		binWriter.Write(decalIndex);
@@ -166,7 +168,11 @@ public class PinballTable
 		imgArraysize = imageData.Length;
 		binWriter.Write(imgArraysize);
 		binWriter.Write(imageData);
+		}
+		finally
+		{
         binWriter.Close();
+		}
 	}
 	
 	public bool LoadOriginalTable()

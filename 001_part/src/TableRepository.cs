@@ -22,7 +22,10 @@ public class TableRepository
 			tableFiles[f] = tableFiles[f].Substring(tableFiles[f].LastIndexOf("/")+1);
 			tableFiles[f] = tableFiles[f].Remove(tableFiles[f].IndexOf(".pbt"));
 			if(tableFiles[f].IndexOf(" ") != -1)
+			{
 				System.IO.File.Move(table.GetOriginalDirectoryPath()+"/"+tableFiles[f]+".pbt",table.GetOriginalDirectoryPath()+"/"+tableFiles[f].Replace(" ","_")+".pbt");
+				tableFiles[f] = tableFiles[f].Replace(" ","_");
+			}
 		}
 		return tableFiles;
 	}
@@ -40,7 +43,10 @@ public class TableRepository
 			tableFiles[f] = tableFiles[f].Substring(tableFiles[f].LastIndexOf("/")+1);
 			tableFiles[f] = tableFiles[f].Remove(tableFiles[f].IndexOf(".pbt"));
 			if(tableFiles[f].IndexOf(" ") != -1)
+			{
 				System.IO.File.Move(table.GetOfflineDirectoryPath()+"/"+tableFiles[f]+".pbt",table.GetOfflineDirectoryPath()+"/"+tableFiles[f].Replace(" ","_")+".pbt");
+				tableFiles[f] = tableFiles[f].Replace(" ","_");
+			}
 		}
 		return tableFiles;
 	}
@@ -60,7 +66,10 @@ public class TableRepository
 			tableFiles[f] = tableFiles[f].Substring(tableFiles[f].LastIndexOf("/")+1);
 			tableFiles[f] = tableFiles[f].Remove(tableFiles[f].IndexOf(".pbt"));
 			if(tableFiles[f].IndexOf(" ") != -1)
+			{
 				System.IO.File.Move(table.GetCustomDirectoryPath()+"/"+tableFiles[f]+".pbt",table.GetCustomDirectoryPath()+"/"+tableFiles[f].Replace(" ","_")+".pbt");	
+				tableFiles[f] = tableFiles[f].Replace(" ","_");
+			}
 		}
 		return tableFiles;
 	}

@@ -48,6 +48,17 @@ public class TableFileTests : Home
 	}
 
 	[Fact]
+	public void AFailedSaveLeavesTheFileFreeForTheNextSave()
+	{
+		PinballTable table = Sample("Mine");
+		table.author = null;
+		Assert.Throws<System.ArgumentNullException>(() => table.SaveCustomTable());
+		table.author = "Ann";
+		table.SaveCustomTable();
+		Assert.True(new PinballTable("Mine", PinballTable.CUSTOM_TYPE).LoadCustomTable());
+	}
+
+	[Fact]
 	public void TablesLoadFromDownloadedBytesButNotUnderAnotherName()
 	{
 		PinballTable table = Sample("Stars");
@@ -72,9 +83,10 @@ public class TableFileTests : Home
 		Sample("Mine").SaveCustomTable();
 		Sample("Fetched").SaveOnlineTable();
 
-		Assert.Equal(new[] { "001 - Stars" }, repository.GetOriginalTableList());
-		Assert.True(File.Exists(table.GetOriginalDirectoryPath() + "/001_-_Stars.pbt"));
-		Assert.Equal(new[] { "001_-_Stars" }, repository.GetOriginalTableList());
+		// The listed name is the renamed file's.
+		string[] listed = repository.GetOriginalTableList();
+		Assert.Equal(new[] { "001_-_Stars" }, listed);
+		Assert.True(new PinballTable(listed[0], PinballTable.ORIGINAL_TYPE).TableExists());
 		Assert.Equal(new[] { "Mine" }, repository.GetCustomTableList());
 		Assert.Equal(new[] { "Fetched" }, repository.GetOnlineTableList());
 	}
