@@ -149,8 +149,7 @@ public class BallControl : MonoBehaviour {
 	
 
     /// <summary>
-    /// Swapping the clip stops playback, so it restarts only if it was playing; wasPlaying is never
-    /// cleared here, so once set it stays true.
+    /// Swapping the clip stops playback, so it restarts only if it was playing.
     /// </summary>
     public void ChangeSound(int loc){
 		if (myAudio.isPlaying) 
@@ -159,6 +158,8 @@ public class BallControl : MonoBehaviour {
 			wasPlaying = true;
 			
 		}
+		else
+			wasPlaying = false;
 		
 		state = loc;
 		

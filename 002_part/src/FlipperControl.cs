@@ -61,6 +61,7 @@ public class FlipperControl : MonoBehaviour {
 					if (!isUp)
 					{
 						isUp = true;
+						myAudio.pitch = 1;
 						myAudio.PlayOneShot(flipperUpSound, GUISettingss.volumeFX);
 					}
 				}
@@ -71,6 +72,7 @@ public class FlipperControl : MonoBehaviour {
 					if (isUp)
 					{
 						isUp = false;
+						myAudio.pitch = 1;
 						myAudio.PlayOneShot(flipperDownSound, GUISettingss.volumeFX);
 						
 						
@@ -88,6 +90,7 @@ public class FlipperControl : MonoBehaviour {
 					if (!isUp)
 					{
 						isUp = true;
+						myAudio.pitch = 1;
 						myAudio.PlayOneShot(flipperUpSound, GUISettingss.volumeFX);
 					}
 				}
@@ -98,6 +101,7 @@ public class FlipperControl : MonoBehaviour {
 					if (isUp)
 					{
 						isUp = false;
+						myAudio.pitch = 1;
 						myAudio.PlayOneShot(flipperDownSound, GUISettingss.volumeFX);
 						
 	

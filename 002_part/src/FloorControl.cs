@@ -662,9 +662,7 @@ public class FloorControl : MonoBehaviour
 		
 		foreach (GameObject idTemp in GUISettingss.selectedObjects)
 		{
-			// Here the match is by name rather than by instance ID, so the first selected object
-			// with the same name is the one removed.
-			if (idTemp.name == gameObject.name)
+			if (idTemp == gameObject)
 			{
 				isReady = true;
 				break;

@@ -500,6 +500,10 @@ public class LevelControl : MonoBehaviour
                     StartCoroutine(StartGame());
 
             }
+            else
+            {
+                Application.LoadLevel("Settings");
+            }
         }
 	}
 
@@ -580,11 +584,11 @@ public class LevelControl : MonoBehaviour
             string itemText = null;
             for (int i = 0; i < tableDownloader.tableList.Length; i++)
             {
-                // Keeps the text before the first '|'. Its last five characters are then dropped,
-                // counted on the untrimmed length.
+                // Keeps the text before the first '|', trimmed: the table's file name, whose
+                // four-character ".pbt" is then dropped.
                 itemText = tableDownloader.tableList[i].Split("|"[0])[0];
 
-                itemText = itemText.Trim().Substring(0, itemText.Length - 5);
+                itemText = itemText.Trim().Substring(0, itemText.Trim().Length - 4);
                 GUISettingss.onlineTableList[i] = itemText.Replace("_", " ");
             }
         }

@@ -74,8 +74,8 @@ public class Saucer2Control : MonoBehaviour {
 	   // control disabled, ready to be launched again.
 	   if (GUISettingss.isPlayStarted == false){
 	       myRigidbody.isKinematic = true;
+	       state = 0;
 	       if (myBall){
-	          state = 0;
 	          myBall.transform.parent = myRigidbody.transform;
 	          myBall.isKinematic = true;
 	          myBall.transform.localPosition = origPos;

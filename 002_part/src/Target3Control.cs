@@ -99,7 +99,7 @@ public class Target3Control : MonoBehaviour
 	{
 		// A ball slower than 0.5 touching a type 0 target gets an impulse of 6 along the contact
 		// normal.
-		if(targetType==0&&collisionInfo.gameObject.name.Contains("Ball"))
+		if(targetType==0&&canAct&&collisionInfo.gameObject.name.Contains("Ball"))
 		if(collisionInfo.rigidbody.velocity.magnitude<0.5f&&collisionInfo.contacts.Length>0)
 		{
 			pushVect=collisionInfo.contacts[0].normal;
