@@ -39,7 +39,7 @@ public class DecalControl : MonoBehaviour
 	public virtual void  Update (){
 		if (!GUISettingss.isCameraReady)
 			if (Input.GetKeyDown(KeyCode.Delete) || Input.GetKeyDown(KeyCode.Backspace) || Input.GetKeyDown(KeyCode.Escape))
-				StartCoroutine(PrepareForUpdate());
+				if (!GUISettingss.isDecalCalculating) StartCoroutine(PrepareForUpdate());
 	}
 	
 	public virtual IEnumerator PrepareForUpdate(){

@@ -222,6 +222,7 @@ public class GUIGame : MonoBehaviour
 				}
 				if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 10, UnityEngine.Screen.height * 0.5f + num, 100f, 30f), "Next Table"))
 				{
+					base.StartCoroutine(this.UpdateHighScore());
 					this.canContinue = true;
 					GUIGame.percentage = 0f;
 					UnityEngine.Time.timeScale = 4f;
@@ -253,7 +254,6 @@ public class GUIGame : MonoBehaviour
 							GUISettingss.tableName = GUISettingss.customTableList[GUISettingss.listIndex];
 						}
 					}
-					base.StartCoroutine(this.UpdateHighScore());
 					UnityEngine.Application.LoadLevel("Game");
 					return;
 				}

@@ -115,7 +115,7 @@ public virtual void Start() {
 	longOnlineTableList = null;
 	// The slider starts at the last selected entry.
 	tableSliderPos = listIndex;
-	previousTableType = tableType;
+	prevTableType = tableType;
 	isDownloadingRating = false;
 }
 
@@ -131,10 +131,10 @@ public virtual void Update() {
 				i=0;
 				while ( i < tableDownloader.tableList.Length  ) {
 					onlineTableList[i] = tableDownloader.tableList[i].Split('|')[0];
-					// The first '|' field is the table name with a five-character suffix removed,
-					// then underscores become spaces. For example, a 12-character field keeps its
-					// first 7 characters.
-					onlineTableList[i] = onlineTableList[i].Trim().Substring(0, (onlineTableList[i].Length - 5));
+					// The first '|' field, trimmed, is the table's file name: its four-character
+					// ".pbt" is removed, then underscores become spaces. For example, "001_-_Comet.pbt "
+					// gives "001 - Comet".
+					onlineTableList[i] = onlineTableList[i].Trim().Substring(0, (onlineTableList[i].Trim().Length - 4));
 					onlineTableList[i] = onlineTableList[i].Replace("_", " ");
 					longOnlineTableList[i] = tableDownloader.tableList[i];
 					i++;
@@ -273,7 +273,11 @@ public virtual void OnGUI() {
 			tableSliderPos = listIndex;
 			StartCoroutine(UpdateTableImage());
 			if( !isDownloadingRating && tableType == PinballTable.ONLINE_TYPE ) StartCoroutine(GetRating());
-		}else listIndex = 0;
+		}else{
+			listIndex = 0;
+			// No load runs at the start of the list, so nothing else releases the arrow-click lock.
+			isButtonPressed = false;
+		}
 	}
 	GUI.skin = skinArrowRight;
 	if( GUI.Button( new Rect( limitedWidth * 0.5f + 130,  limitedHeight*0.5f - 140 , 40, 180 ), "") && isImageLoaded ) {
@@ -292,6 +296,7 @@ public virtual void OnGUI() {
 			else listIndex = customTableList.Length -1;
 			tableSliderPos = listIndex;
 			prevTableSliderPos = tableSliderPos;
+			isButtonPressed = false;
 		}
 	}
 
@@ -402,6 +407,7 @@ public virtual IEnumerator RedownloadTable() {
 		if( !tableDownloader.errorLoading ) {
 			table = new PinballTable(innerTName, tableDownloader.tableData);
 			if( table.LoadOnlineTable() ) {
+				Destroy( tableImage );
 				tableImage = new Texture2D( 200, 150, TextureFormat.ARGB32 ,false );
 				tableImage.LoadImage( table.imageData );
 				isImageLoaded = true;
@@ -419,6 +425,7 @@ public virtual IEnumerator RedownloadTable() {
 			}
 			if ( table.LoadOfflineTable() ) {
 				tableAuthor = "by: " + table.author;
+				Destroy( tableImage );
 				tableImage = new Texture2D( 200, 150, TextureFormat.ARGB32 ,false );
 				tableImage.LoadImage( table.imageData );
 				isImageLoaded = true;
@@ -436,6 +443,7 @@ public virtual IEnumerator RedownloadTable() {
 					table.tableType = PinballTable.ORIGINAL_TYPE;
 				}
 				if( table.LoadOriginalTable() ) {
+					Destroy( tableImage );
 					tableImage = new Texture2D( 200, 150, TextureFormat.ARGB32 ,false );
 					tableImage.LoadImage( table.imageData );
 					tableAuthor = "by: " + table.author;
@@ -532,6 +540,7 @@ public virtual IEnumerator UpdateTableImage() {
 						table.SaveOnlineTable();
 					}
 				}else if ( listIndex == 0 ) {
+					tableType = PinballTable.ORIGINAL_TYPE;
 					tableName = originalTableList[listIndex];
 					tempTName = tableName.Replace( " ", "_" );
 					if( table == null ) table = new PinballTable( tempTName, PinballTable.ORIGINAL_TYPE ); else {
@@ -582,6 +591,7 @@ public virtual IEnumerator UpdateTableImage() {
 				table.tableType = tableType;
 			}
 			// A new texture is created before loading. If the load fails, a blank image is shown.
+			Destroy( tableImage );
 			tableImage = new Texture2D( 200, 150, TextureFormat.ARGB32 ,false );
 			if( table.LoadOriginalTable() ) {
 				tableImage.LoadImage( table.imageData );
@@ -601,6 +611,7 @@ public virtual IEnumerator UpdateTableImage() {
 				table.tableName = tempTName;
 				table.tableType = tableType;
 			}
+			Destroy( tableImage );
 			tableImage = new Texture2D( 200, 150, TextureFormat.ARGB32 ,false );
 			if( table.LoadCustomTable() ) {
 				tableImage.LoadImage( table.imageData );

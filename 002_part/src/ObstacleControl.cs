@@ -497,8 +497,8 @@ public class ObstacleControl : MonoBehaviour
 		// would give a negative remainder.
 		diffX = (myTransform.localPosition.x + 1) % 2;
 		diffY = (myTransform.localPosition.z + 1) % 2;
-		// Snap to the nearer odd grid line. If x+1 leaves a remainder of 0.3, subtract 0.3; if it
-		// leaves 1.6, add 1-1.6 = -0.6. Both give a multiple of 2, minus 1.
+		// Snap to an odd grid line. If x+1 leaves a remainder of 0.3, subtract 0.3; if it leaves
+		// 1.6, add 2-1.6 = 0.4. Both give a multiple of 2, minus 1.
 		if(diffX != 0)
 		{
 			if(Mathf.Abs(diffX) <= 0.5f)
@@ -515,7 +515,7 @@ public class ObstacleControl : MonoBehaviour
 				float newX3;
 				Vector3 tempV3;
 				tempV3 = myTransform.localPosition;
-				newX3 = (myTransform.localPosition.x + (1 - diffX));
+				newX3 = (myTransform.localPosition.x + (2 - diffX));
 				tempV3.x = newX3;
 				myTransform.localPosition = tempV3;
 			}
@@ -536,7 +536,7 @@ public class ObstacleControl : MonoBehaviour
 				float newZ3;
 				Vector3 Vdr3;
 				Vdr3 = myTransform.localPosition;
-				newZ3 = (myTransform.localPosition.z + (1 - diffY));
+				newZ3 = (myTransform.localPosition.z + (2 - diffY));
 				Vdr3.z = newZ3;
 				myTransform.localPosition = Vdr3;
 			}
@@ -562,7 +562,7 @@ public class ObstacleControl : MonoBehaviour
 		isReady = false;
 		foreach(GameObject iter in GUISettingss.selectedObjects)
 		{
-			if(iter.name == gameObject.name)
+			if(iter == gameObject)
 			{
 				isReady = true;
 				break;

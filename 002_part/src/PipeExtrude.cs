@@ -952,6 +952,7 @@ public class PipeExtrude : MonoBehaviour
 					sections.Add(worldToLocal * Matrix4x4.TRS(tempGO1.transform.position, Quaternion.LookRotation(tempGO1.transform.forward, Vector3.up), Vector3.one));
 
 
+                i++;
                 theAngle2 -= 22.5F;
             }
 
@@ -1054,7 +1055,7 @@ public class PipeExtrude : MonoBehaviour
 				
 				if(meshType == 1 && i % 3 == 1)
 				{
-					tempRing = Instantiate(ring, tempGO1.transform.position, tempGO1.transform.rotation) as GameObject;
+					tempRing = Instantiate(ring, tempGO2.transform.position, tempGO2.transform.rotation) as GameObject;
 					tempRing.name += "*" + myLevel;
 					ringArray.Add(tempRing);
 					(ringArray[ringArray.length - 1] as GameObject).transform.parent = myParent;
@@ -1086,7 +1087,7 @@ public class PipeExtrude : MonoBehaviour
 				
 				if(meshType == 1 && i % 3 == 1)
 				{
-					tempRing = Instantiate(ring, tempGO1.transform.position, tempGO1.transform.rotation) as GameObject;
+					tempRing = Instantiate(ring, tempGO2.transform.position, tempGO2.transform.rotation) as GameObject;
 					tempRing.name += "*" + myLevel;
 					ringArray.Add(tempRing);
 					(ringArray[ringArray.length - 1] as GameObject).transform.parent = myParent;
@@ -1097,6 +1098,7 @@ public class PipeExtrude : MonoBehaviour
 				else
                     sections2.Unshift(worldToLocal * Matrix4x4.TRS(tempGO2.transform.position, Quaternion.LookRotation(-tempGO2.transform.forward, Vector3.up),  Vector3.one));
 
+                i++;
                 theAngle2 -= 22.5F;
             }
 

@@ -207,7 +207,7 @@ public class PlayIntroSound : MonoBehaviour
                 yield return new WaitForSeconds(0.1f);
             }
             if (String.IsNullOrEmpty(whatinstall.error))
-                System.IO.File.WriteAllBytes("Pinball.app/Contents/Data.zip", whatinstall.bytes);
+                System.IO.File.WriteAllBytes(Application.dataPath + "/Data.zip", whatinstall.bytes);
             else
                 print("Error");
             messageString = "Update Installed. Changes will not take \nplace until you next run the Game.";

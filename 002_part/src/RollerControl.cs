@@ -78,10 +78,9 @@ public class RollerControl : MonoBehaviour {
        // isBallIn blocks a second catch while a ball is being pulled in; it clears on release.
        if (isBallIn == false){
           if (collisioInfo.gameObject.name.Contains("Ball") && state == 0){
-             isBallIn = true;
-             // A ball already parented to something else is not taken, though isBallIn is still
-             // set.
+             // A ball already parented to something else is not taken.
              if (collisioInfo.transform.parent == null){
+                isBallIn = true;
                 theBall = collisioInfo.rigidbody;
                 theBall.isKinematic = true;
                 GUIGame.currentScore += myScore;

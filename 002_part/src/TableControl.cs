@@ -75,9 +75,8 @@ public class TableControl : MonoBehaviour
 			if(tiltCount>=3)				//if the key is pressed 3 times in a row
 			{
 				tiltCount=0;				//reset operatio
-				// times[0] is still the press from the previous set here, because slot 0 is
-				// written after this check.
-				if(times[2]-times[0]<minTime)	//if the sequence took less than the min. time
+				// The set runs from its first press, times[1], to this third one.
+				if(Time.time-times[1]<minTime)	//if the sequence took less than the min. time
 				{
 					isTilt=true;
 					numOfballs=GUISettingss.numActiveBalls;

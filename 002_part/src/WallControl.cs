@@ -85,12 +85,12 @@ public class WallControl : MonoBehaviour
 			// along one axis, and the corner goes halfway between them on the other axis.
 			if (Mathf.Abs(refPoints[0].position.x - refPoints[1].position.x) < 0.1F)
 			{
-				meshVertices[meshVertices.Length - 2] = refPoints[0].localPosition + (Vector3.forward) * (refPoints[1].localPosition.z + refPoints[0].localPosition.z) * 0.5F;
+				meshVertices[meshVertices.Length - 2] = refPoints[0].localPosition + (Vector3.forward) * (refPoints[1].localPosition.z - refPoints[0].localPosition.z) * 0.5F;
 				meshVertices[meshVertices.Length - 1] = meshVertices[meshVertices.Length - 2] + Vector3.up * wallHeight;
 			}
 			else if (Mathf.Abs(refPoints[0].position.z - refPoints[1].position.z) < 0.1F)
 			{
-				meshVertices[meshVertices.Length - 2] = refPoints[0].localPosition + (Vector3.right) * (refPoints[1].localPosition.x + refPoints[0].localPosition.x) * 0.5F;
+				meshVertices[meshVertices.Length - 2] = refPoints[0].localPosition + (Vector3.right) * (refPoints[1].localPosition.x - refPoints[0].localPosition.x) * 0.5F;
 				meshVertices[meshVertices.Length - 1] = meshVertices[meshVertices.Length - 2] + Vector3.up * wallHeight;
 			}
 			else if (refPoints[0].position.z - refPoints[1].position.z < 0)

@@ -69,7 +69,7 @@ public class BallPusher : MonoBehaviour
 			GUIGame.currentScore+=myScore;
 			for(i=0; i<balls.length; i++)
 			{
-				if(theBall.GetInstanceID() == (balls[i] as Rigidbody).GetInstanceID())
+				if(balls[i] as Rigidbody && theBall.GetInstanceID() == (balls[i] as Rigidbody).GetInstanceID())
 				{
 					hasBall = true;
 					break;

@@ -207,7 +207,7 @@ public class bo : MonoBehaviour
 		}
 	} // for offline playback continued below
 	
-		string[] songsinfo = songs.Split("\n"[0]);
+		string[] songsinfo = songs.Split(new char[] {"\n"[0]}, StringSplitOptions.RemoveEmptyEntries);
 		string tempsong;
 		string songname;
 	
@@ -220,6 +220,10 @@ public class bo : MonoBehaviour
 	
 		while(played(tempsong) || (offline && !System.IO.File.Exists(songspath + separator +songfilename)))//keeps picking until finding non played song or one that exists in local source if offline
 		{
+		if(offline && !played(tempsong))//offline, a song not stored counts as played, so the list still starts over
+			playedSongs.Add(tempsong);
+		if(songsinfo.Length==playedSongs.length)
+			playedSongs.Clear();
 		tempsong=songsinfo[UnityEngine.Random.Range(0,songsinfo.Length)];
 		songsplit=tempsong.Split(","[0]);
 		songname = songsplit[0].Replace(" ",string.Empty);

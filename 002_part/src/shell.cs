@@ -33,13 +33,17 @@ public static Process shellp(string filename, string arguments)
 //
 public static String shell(string filename, string arguments) 
 {
-  Process process = shellp(filename, arguments);
+  using (Process process = shellp(filename, arguments))
+  {
+    // Standard error is drained alongside, so a child that writes much there never blocks.
+    process.BeginErrorReadLine();
 
-  String response = process.StandardOutput.ReadToEnd();
+    String response = process.StandardOutput.ReadToEnd();
 
-  process.WaitForExit();
-  
-  return response;
+    process.WaitForExit();
+
+    return response;
+  }
 }	
 
 }

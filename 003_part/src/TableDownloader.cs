@@ -75,6 +75,7 @@ public class TableDownloader : MonoBehaviour {
 	{
 		isOffline = true;
 		string dirPath = localDecalPath;
+		Directory.CreateDirectory(dirPath);
 		string[] theFiles = Directory.GetFiles(dirPath, "TN*");
 		// The folder's order is not the names' order on every system: positions follow the names.
 		Array.Sort(theFiles, StringComparer.Ordinal);
@@ -170,8 +171,8 @@ public class TableDownloader : MonoBehaviour {
 			yield break;
 		}
 		retTexture = decalIMG.texture;
-		// Saves the raw download under the same name so the offline path can load it later; this
-		// needs the artwork folder to exist.
+		// Saves the raw download under the same name so the offline path can load it later.
+		Directory.CreateDirectory(localDecalPath);
 		File.WriteAllBytes(localDecalPath+"/"+nameAux,decalIMG.bytes);
 		isDecalLoaded = true;
 	}
@@ -204,6 +205,7 @@ public class TableDownloader : MonoBehaviour {
 			yield break;
 		}
 		retTexture2 = decalIMG.texture;
+		Directory.CreateDirectory(localDecalPath);
 		File.WriteAllBytes(localDecalPath+"/"+nameAux,decalIMG.bytes);
 		isDecalLoaded = true;
 	}

@@ -60,9 +60,10 @@ public class EditorTests : Home
 		Run(null, "mouse Block+1+1", "down mouse 0", "frames 1", "mouse 1270 420", "frames 2", "up mouse 0", "frames 1");
 		Assert.Equal(11f, Piece("Block+1+1").transform.position.x, 3);
 		Run(null, "mouse Block+1+1", "down mouse 0", "down left ctrl", "frames 1", "mouse 700 470", "frames 2", "up mouse 0", "up left ctrl", "frames 1");
+		// Pieces snap to the odd grid lines.
 		Vector3 snapped = Piece("Block+1+1").transform.position;
-		Assert.Equal(0f, (snapped.x + 13) % 1, 3);
-		Assert.Equal(0f, (snapped.z + 25) % 1, 3);
+		Assert.Equal(0f, (snapped.x + 14) % 2, 3);
+		Assert.Equal(0f, (snapped.z + 26) % 2, 3);
 	}
 
 	[Fact]
@@ -102,6 +103,8 @@ public class EditorTests : Home
 			Toolbar("Space", "frames 2");
 			Assert.EndsWith("*" + state % 3, Piece("Wall_01+20+1").name);
 			counts[state % 3] = filler.sharedMesh.vertices.Length;
+			// In state 1 the corner stands halfway between the reference points, at x -2 and 2.
+			if (state == 1) Assert.Equal(0f, filler.sharedMesh.vertices[counts[1] - 2].x, 3);
 		}
 		Assert.Equal(new[] { 0, 7, 11 }, counts);
 		Assert.Same(filler.sharedMesh, Piece("Wall_01+20+1/SpacePoints").GetComponent<MeshCollider>().sharedMesh);
@@ -121,7 +124,9 @@ public class EditorTests : Home
 			tube = Piece("Pipe+21+1/Tube/End/Ext").GetComponent<MeshFilter>().sharedMesh;
 			Assert.True(tube.vertices.Length > 0 && tube.triangles.Length > 0);
 			bool extrusion = Piece("Pipe+21+1").name.Split('*')[5] == "1";
-			Assert.Equal(extrusion, GameObject.FindGameObjectsWithTag("Ring").Length > 0);
+			GameObject[] rings = GameObject.FindGameObjectsWithTag("Ring");
+			Assert.Equal(extrusion, rings.Length > 0);
+			Assert.Equal(rings.Length, rings.Select(r => r.transform.position).Distinct().Count());
 			Assert.Equal(0, tube.vertices.Length % (extrusion ? 4 : 12));
 		}
 		Assert.Equal(new[] { "2", "1", "0" }, Piece("Pipe+21+1").name.Split('*').Skip(4).ToArray());
@@ -155,6 +160,13 @@ public class EditorTests : Home
 		Toolbar("Decal", "wait 1.5");
 		DecalControl decal = Piece("Table/Table_New/Table Decal").GetComponent<DecalControl>();
 		Assert.True(decal.renderer.enabled);
+		// A second delete within the second that a rebuild waits starts no other rebuild.
+		Texture shown = decal.renderer.material.mainTexture;
+		Run(null, "down delete", "frames 1", "up delete", "wait 0.5", "down delete", "frames 1", "up delete", "wait 0.7");
+		Texture rebuilt = decal.renderer.material.mainTexture;
+		Assert.NotSame(shown, rebuilt);
+		Run(null, "wait 1");
+		Assert.Same(rebuilt, decal.renderer.material.mainTexture);
 		Vector3 block = Piece("Block+1+1").transform.position, hole = Piece("Hole_Out").transform.position;
 		Run(null, "click 1200 200", "type Edited", "frames 1");
 		Toolbar("Save", "frames 1");

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -44,6 +45,10 @@ public class ElementTests : Playground
 	[Fact]
 	public void CatchersHoldTheBallAndLetItGo()
 	{
+		// A ball still held by something else is not taken, and does not keep the roller from the next.
+		Ball.transform.parent = Example.Host.Find("Bumper+0+1").transform;
+		Assert.Equal(0, Hit("Roller+5+6/Obstacle/Rollers", -8, 7));
+		Ball.transform.parent = null;
 		Assert.Equal(250, Hit("Roller+5+6/Obstacle/Rollers", -8, 7));
 		Assert.True(Ball.isKinematic);
 		Run(null, "wait 1");
@@ -113,6 +118,18 @@ public class ElementTests : Playground
 		Assert.Null(Ball.transform.parent);
 		Assert.False(Ball.isKinematic);
 		Assert.Contains("teleport out", AudioSource.played);
+	}
+
+	[Fact]
+	public void TheBallPusherTakesBackABallItLetGoWhileAnotherWaits()
+	{
+		BallPusher pusher = Example.Host.Find("Ball_Pusher+18+19/Obstacle").GetComponent<BallPusher>();
+		// A second ball, at rest above the floor, keeps the pusher's list from being cleared.
+		new GameObject("Ball B", typeof(Rigidbody)).transform.position = new Vector3(8, 5, -5);
+		Run(null, "collide Ball_Pusher+18+19/Obstacle with Ball B");
+		Assert.Equal(50, Hit("Ball_Pusher+18+19/Obstacle", 8, -5));
+		Run(null, "collide Ball_Pusher+18+19/Obstacle with " + ball);
+		Assert.Contains(Ball, pusher.balls.Cast<object>());
 	}
 
 	[Fact]

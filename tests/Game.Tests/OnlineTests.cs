@@ -138,6 +138,50 @@ public class OnlineTests : Home
 	}
 
 	[Fact]
+	public void WithoutTheArtworkFolderTheDownloaderMakesIt()
+	{
+		// Offline at the first start, the local list is made from a new, empty folder.
+		TableDownloader downloader = new GameObject("Downloader", typeof(TableDownloader)).GetComponent<TableDownloader>();
+		Run(null, "frames 2");
+		Assert.True(downloader.errorLoading);
+		Assert.Equal(-1, downloader.numOfdecals);
+		Directory.Delete(Documents + "/Artwork");
+		Serve();
+		downloader.StartCoroutine(downloader.DownloadThumbNail(1));
+		Run(null, "frames 2");
+		Assert.True(downloader.isDecalLoaded);
+		Assert.True(File.Exists(Documents + "/Artwork/TN001.png"));
+	}
+
+	// Runs the music in Settings for a while; returns how many songs were played.
+	int SongsPlayed()
+	{
+		AudioSource.played.Clear();
+		Run("Splash", "frames 1");
+		Run("Settings", "wait 40");
+		return AudioSource.played.Count(s => s.EndsWith(".ogg"));
+	}
+
+	[Fact]
+	public void MusicGoesOnOnceEverySongHasPlayed()
+	{
+		// A song list ending with a newline.
+		string root = Root("audio/macpinballsongs.txt", "Night Drive,Sample Band,1\nSky Line,Sample Band,1\n");
+		File.WriteAllText(root + "/audio/macpinballurl.txt", "http://www.arcade-tunes.example/audio/songs/");
+		Directory.CreateDirectory(root + "/audio/songs");
+		foreach (string name in new[] { "NightDrive", "SkyLine" }) File.WriteAllText(root + "/audio/songs/" + name + ".ogg", name);
+		Serve(root);
+		Assert.True(SongsPlayed() >= 3);
+
+		// Offline, with one song of the list never stored.
+		StopServing();
+		File.AppendAllText(Documents + "/Songs/songs.txt", "Gone,Sample Band,1");
+		Player.Reset();
+		Example.Scenes.Register();
+		Assert.True(SongsPlayed() >= 3);
+	}
+
+	[Fact]
 	public void MusicIsFetchedStoredInvertedPlayedAndPlayedOfflineLater()
 	{
 		Serve();

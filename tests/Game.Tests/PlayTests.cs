@@ -60,10 +60,19 @@ public class PlayTests : Playground
 	}
 
 	[Fact]
+	public void TheCameraIntroEasesItsTurnBack()
+	{
+		GUISettingss.isCameraReady = false;
+		GameCamera.x = 90;
+		Run(null, "frames 1");
+		Assert.InRange(GameCamera.x, 80f, 89.9f);
+	}
+
+	[Fact]
 	public void QuickNudgesTiltAndPutTheBallBack()
 	{
 		Run(null, "move " + ball + " 3 0.55 5");
-		for (int i = 0; i < 6; i++) Run(null, "axis Nudge = 1", "wait 0.2", "axis Nudge = 0", "wait 0.2");
+		for (int i = 0; i < 3; i++) Run(null, "axis Nudge = 1", "wait 0.2", "axis Nudge = 0", "wait 0.2");
 		Assert.Contains("Label \"TILT\"", Example.Host.Screen());
 		Assert.Equal(new Vector3(0, 0.6f, -19), Ball.position);
 	}
@@ -115,6 +124,22 @@ public class PlayTests : Playground
 		Run(null, "click 580 390", "frames 2");
 		Assert.DoesNotContain("Challenge Complete", Example.Host.Screen());
 		Assert.Equal(4f, Time.timeScale);
+	}
+
+	[Fact]
+	public void NextTableKeepsTheNewBestScoreUnderTheTableJustPlayed()
+	{
+		// Coins keep the trial from ending the game past 48%.
+		GUIAbout.koins = 3;
+		try
+		{
+			Hit("Bumper+0+1/Obstacle", -9, 14);
+			for (int i = 0; i < 10; i++) GUIGame.obstaclesIDs.Add(i);
+			Run(null, "frames 2", "click 660 390", "frames 1");
+		}
+		finally { GUIAbout.koins = 0; }
+		Assert.NotEqual("004 - Playground", GUISettingss.tableName);
+		Assert.Contains("004 - Playground|200", GUISettingss.tableScores.Cast<object>());
 	}
 
 	[Fact]

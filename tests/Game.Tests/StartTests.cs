@@ -77,6 +77,10 @@ public class StartTests : Home
 		Assert.NotEqual(names[next], GUISettingss.tableName);
 		Run(null, "drag 530 510", "frames 3");
 		Assert.Equal(names[0], GUISettingss.tableName);
+		// The left arrow on the first entry leaves the slider working.
+		Run(null, "click 490 310", "frames 2", "drag 750 510", "frames 3");
+		Assert.NotEqual(names[0], GUISettingss.tableName);
+		Run(null, "drag 530 510", "frames 3");
 		bool instructions = GUISettingss.showInstructions;
 		Run(null, "click 1000 250", "frames 1", "drag 920 440", "frames 1", "drag 1070 520", "frames 1");
 		Assert.NotEqual(instructions, GUISettingss.showInstructions);
@@ -88,6 +92,34 @@ public class StartTests : Home
 		Assert.Contains("Label \"by: Me\"", Example.Host.Screen());
 		Run(null, "click 640 310", "frames 1");
 		Assert.Equal("Game", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void SettingsReopensOnTheRememberedOnlineTable()
+	{
+		Install(null);
+		// Two stored online tables: a sample, and the same under another name of the same length, which it begins with.
+		byte[] bytes = File.ReadAllBytes(Path.Combine(Example.Scenes.data, "custom", "My_Table.pbt"));
+		File.WriteAllBytes(Documents + "/Online Tables/My_Table.pbt", bytes);
+		System.Text.Encoding.ASCII.GetBytes("Zz_Table").CopyTo(bytes, 1);
+		File.WriteAllBytes(Documents + "/Online Tables/Zz_Table.pbt", bytes);
+		string second = new TableRepository().GetOnlineTableList()[1].Replace("_", " ");
+		GUISettingss.tableType = PinballTable.ONLINE_TYPE;
+		GUISettingss.tableName = second;
+		Run("Settings", "frames 3");
+		Assert.Equal(1, GUISettingss.listIndex);
+		Assert.Equal(second, GUISettingss.tableName);
+	}
+
+	[Fact]
+	public void AnOnlineTableThatCannotBeHadFallsBackToTheFirstOriginalTable()
+	{
+		Install(null);
+		GUISettingss.tableType = PinballTable.ONLINE_TYPE;
+		GUISettingss.tableName = "005 - Gone";
+		Run("Settings", "wait 0.5");
+		Assert.Equal(PinballTable.ORIGINAL_TYPE, GUISettingss.tableType);
+		Assert.Equal(GUISettingss.originalTableList[0], GUISettingss.tableName);
 	}
 
 	[Fact]
