@@ -101,8 +101,9 @@ public class GameCamera : MonoBehaviour {
 					if(x % 360 < 3)
 						x=0;
 				}
-				// Eases a negative x back up to 0; the block above eases a positive one down.
-				if(x < -3 && x % 360 < 357)
+				// Eases x back to 0 from either side of the circle, treating anything within 3
+				// degrees of a full turn as done.
+				if(x < -3 || x % 360 < 357)
 				{
 					x += constDegrees*Time.deltaTime*camSpeed;
 					if(x > -3 || x % 360 > 357)

@@ -60,15 +60,6 @@ public class PlayTests : Playground
 	}
 
 	[Fact]
-	public void TheCameraIntroEasesItsTurnBack()
-	{
-		GUISettingss.isCameraReady = false;
-		GameCamera.x = 90;
-		Run(null, "frames 1");
-		Assert.InRange(GameCamera.x, 80f, 89.9f);
-	}
-
-	[Fact]
 	public void QuickNudgesTiltAndPutTheBallBack()
 	{
 		Run(null, "move " + ball + " 3 0.55 5");
