@@ -45,7 +45,6 @@ public class GUISettingss : MonoBehaviour {
 	private float tableSliderPos;
 	private float tableSliderMaxPos;
 	private float prevTableSliderPos;
-	private int previousTableType;
 	private int i;
 	private int j;
 	private bool isTableFound;
