@@ -11,7 +11,7 @@ namespace Example
 	{
 		/// <summary>The folder of the sample data the scenes bundle (tables, artwork).</summary>
 		public static string data = Path.Combine(AppContext.BaseDirectory, "data");
-		/// <summary>The store build's intro (bj), unpaid (lite), instead of the full build's (PlayIntroSound).</summary>
+		/// <summary>The store build's intro (StoreIntro), unpaid (lite), instead of the full build's (PlayIntroSound).</summary>
 		public static bool store;
 
 		public static void Register()
@@ -68,7 +68,7 @@ namespace Example
 			MovieTexture video = new MovieTexture { name = "intro video", duration = 3f };
 			if (store)
 			{
-				bj b = intro.AddComponent<bj>();
+				StoreIntro b = intro.AddComponent<StoreIntro>();
 				b.MyVideoTexture = video;
 				b.lite = true;
 			}
@@ -79,7 +79,7 @@ namespace Example
 				p.skinrest = Skin();
 				p.CustomText = new GUIStyle();
 			}
-			GameObject music = Make("Music", null, typeof(AudioSource), typeof(bo));
+			GameObject music = Make("Music", null, typeof(AudioSource), typeof(MusicPlayer));
 			music.GetComponent<AudioSource>().clip = Sound("no song");
 		}
 

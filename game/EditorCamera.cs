@@ -87,17 +87,17 @@ public class EditorCamera : MonoBehaviour
         minDistance2 = (-11.25f * Camera.main.aspect + 30);
 
         //two ouput vectors that are depended on screen resolution
-        float x1 = 1024f / 768f;
-        float x2 = 1920f / 1080f;
+        float aspect1 = 1024f / 768f;
+        float aspect2 = 1920f / 1080f;
         // destVect is a straight line in the aspect ratio through two measured points: at 4:3 it
         // is (0, 14.14, -31.45), and at 16:9 y falls by 3.21 and z rises by 2.83.
-        float y2 = 3.213940f;
-        float y1 = -2.83039f;
-        float mY = y2 / (x1 - x2);
-        float mZ = y1 / (x1 - x2);
+        float yFall = 3.213940f;
+        float zRise = -2.83039f;
+        float mY = yFall / (aspect1 - aspect2);
+        float mZ = zRise / (aspect1 - aspect2);
         destVect = Vector3.zero;
-        destVect.y = (mY * (Camera.main.aspect - x1) + 14.14133f);
-        destVect.z = (mZ * (Camera.main.aspect - x1) - 31.45371f);
+        destVect.y = (mY * (Camera.main.aspect - aspect1) + 14.14133f);
+        destVect.z = (mZ * (Camera.main.aspect - aspect1) - 31.45371f);
     }
 
     void LateUpdate()

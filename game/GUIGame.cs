@@ -94,9 +94,7 @@ public class GUIGame : MonoBehaviour
 		if (!(GUIGame.percentage < this.nextPercentage))
 		{
 			this.nextPercentage += 20f;
-			int num = this.index;
-			this.index = num + 1;
-			this.myAudio.PlayOneShot(this.voices[num], GUISettingss.volumeFX);
+			this.myAudio.PlayOneShot(this.voices[this.index++], GUISettingss.volumeFX);
 		}
 		if (GUISettingss.ballsAvailable <= 0 && !GUIGame.isGameOver)
 		{
@@ -167,14 +165,14 @@ public class GUIGame : MonoBehaviour
 				GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width - 320, UnityEngine.Screen.height - 40, 300f, 50f), "Best " + this.highScore, this.completeText);
 			}
 			GUI.skin = this.skinrest;
-			int num = 20;
+			int buttonsTop = 20;
 			if (!(GUIGame.percentage <= 98f) && !this.canContinue)
 			{
 				GUI.Box(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 200, UnityEngine.Screen.height * 0.5f - 100, 400f, 200f), string.Empty);
 				GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f - 60, 300f, 50f), "Challenge Complete", this.messageText);
 				if (!(this.rating <= -1f) && GUISettingss.tableType == PinballTable.ONLINE_TYPE)
 				{
-					num = 50;
+					buttonsTop = 50;
 					if (!this.rated)
 					{
 						GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f - 20, 300f, 50f), "Rate this Table", this.messageText);
@@ -214,13 +212,13 @@ public class GUIGame : MonoBehaviour
 					}
 				}
 				GUI.skin = this.skinrest;
-				if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 110, UnityEngine.Screen.height * 0.5f + num, 100f, 30f), "Continue"))
+				if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 110, UnityEngine.Screen.height * 0.5f + buttonsTop, 100f, 30f), "Continue"))
 				{
 					UnityEngine.Time.timeScale = 4f;
 					this.canContinue = true;
 					return;
 				}
-				if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 10, UnityEngine.Screen.height * 0.5f + num, 100f, 30f), "Next Table"))
+				if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 10, UnityEngine.Screen.height * 0.5f + buttonsTop, 100f, 30f), "Next Table"))
 				{
 					base.StartCoroutine(this.UpdateHighScore());
 					this.canContinue = true;

@@ -72,7 +72,7 @@ public class PipeExtrude : MonoBehaviour
     
     private int k;
     
-    private float mutiplier;
+    private float multiplier;
     
     private float tempVal;
     
@@ -668,7 +668,7 @@ public class PipeExtrude : MonoBehaviour
 
                 // Step length grows with the span: at 8 units the factor is 1, at 4 units it is
                 // also 1 (4 × 0.25).
-                mutiplier = (theLookUpMag >= 8 ? theLookUpMag * 0.125F : theLookUpMag * 0.25F);
+                multiplier = (theLookUpMag >= 8 ? theLookUpMag * 0.125F : theLookUpMag * 0.25F);
 				
 				for (i = 0; i < j; i++)
                 {
@@ -698,7 +698,7 @@ public class PipeExtrude : MonoBehaviour
 						// degrees per step.
 						tempGO1.transform.eulerAngles = new Vector3(tempGO1.transform.eulerAngles.x, tempGO1.transform.eulerAngles.y + 11.25f * (tempIVal % 2 != 0 ? 1 : -1), tempGO1.transform.eulerAngles.z);	
 					
-						tempGO1.transform.position += tempGO1.transform.forward * theMagnitude * mutiplier;
+						tempGO1.transform.position += tempGO1.transform.forward * theMagnitude * multiplier;
 						
 						tempGO1.transform.eulerAngles = new Vector3(tempGO1.transform.eulerAngles.x, tempGO1.transform.eulerAngles.y + 11.25f * (tempIVal % 2 != 0 ? 1 : -1), tempGO1.transform.eulerAngles.z);
 					}

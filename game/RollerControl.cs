@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-[AddComponentMenu ("Elements/Specific/Saucer1Control")]
+[AddComponentMenu ("Elements/Specific/RollerControl")]
 public class RollerControl : MonoBehaviour {
 
     public Transform roller1;
@@ -15,7 +15,7 @@ public class RollerControl : MonoBehaviour {
     
     private int state;
     
-    private float rotSpeeed = 300;
+    private float rotSpeed = 300;
     
     private bool isBallIn;
     
@@ -49,8 +49,8 @@ public class RollerControl : MonoBehaviour {
           return;
        }
        
-       roller1.Rotate(Vector3.right * Time.deltaTime * rotSpeeed);
-       roller2.Rotate(-Vector3.right * Time.deltaTime * rotSpeeed);
+       roller1.Rotate(Vector3.right * Time.deltaTime * rotSpeed);
+       roller2.Rotate(-Vector3.right * Time.deltaTime * rotSpeed);
        
        // State 1 moves the held ball toward centerVect at movSpeed; once within 0.15 it is snapped
        // there, released and fired along the grandparent's forward.
@@ -74,14 +74,14 @@ public class RollerControl : MonoBehaviour {
        }
     }
     
-    public void OnCollisionEnter (Collision collisioInfo) {
+    public void OnCollisionEnter (Collision collisionInfo) {
        // isBallIn blocks a second catch while a ball is being pulled in; it clears on release.
        if (isBallIn == false){
-          if (collisioInfo.gameObject.name.Contains("Ball") && state == 0){
+          if (collisionInfo.gameObject.name.Contains("Ball") && state == 0){
              // A ball already parented to something else is not taken.
-             if (collisioInfo.transform.parent == null){
+             if (collisionInfo.transform.parent == null){
                 isBallIn = true;
-                theBall = collisioInfo.rigidbody;
+                theBall = collisionInfo.rigidbody;
                 theBall.isKinematic = true;
                 GUIGame.currentScore += myScore;
                 theBall.transform.parent = myTransform;

@@ -47,13 +47,13 @@ public class Saucer1Control : MonoBehaviour {
        if (state == 1){
           // The held ball's local x and z both fall at shortenSpeed per second until each is under
           // 0.1.
-          float newScale_x = theBall.transform.localPosition.x - Time.deltaTime * shortenSpeed;
+          float newX = theBall.transform.localPosition.x - Time.deltaTime * shortenSpeed;
           Vector3 posX = theBall.transform.localPosition;
-          posX.x = newScale_x;
+          posX.x = newX;
           theBall.transform.localPosition = posX;
-          float newScale_z = theBall.transform.localPosition.z - Time.deltaTime * shortenSpeed;
+          float newZ = theBall.transform.localPosition.z - Time.deltaTime * shortenSpeed;
           Vector3 posZ = theBall.transform.localPosition;
-          posZ.z = newScale_z;
+          posZ.z = newZ;
           theBall.transform.localPosition = posZ;
           // The ball is then centred at local height 2, released, and fired upward with an impulse
           // of 350.
@@ -90,11 +90,11 @@ public class Saucer1Control : MonoBehaviour {
        }
     }
     
-    public void OnCollisionEnter (Collision collisioInfo) {
-       if(collisioInfo.gameObject.name.Contains("Ball") && state == 0){
+    public void OnCollisionEnter (Collision collisionInfo) {
+       if(collisionInfo.gameObject.name.Contains("Ball") && state == 0){
           // A free ball is captured and lifted to world height 1; score is added only here.
-          if (collisioInfo.transform.parent == null){
-             theBall = collisioInfo.rigidbody;
+          if (collisionInfo.transform.parent == null){
+             theBall = collisionInfo.rigidbody;
              theBall.isKinematic = true;
              theBall.transform.parent = myTransform;
              int y;
@@ -111,8 +111,8 @@ public class Saucer1Control : MonoBehaviour {
              randomVect = Random.insideUnitCircle;
              state = 2;
              offsetTime = Time.time;
-             collisioInfo.rigidbody.AddForce(new Vector3(randomVect.x, 0, randomVect.y)* expellingForce, ForceMode.Impulse);
-             collisioInfo.transform.parent = null;
+             collisionInfo.rigidbody.AddForce(new Vector3(randomVect.x, 0, randomVect.y)* expellingForce, ForceMode.Impulse);
+             collisionInfo.transform.parent = null;
           }
        }
     }

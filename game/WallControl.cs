@@ -279,7 +279,7 @@ public class WallControl : MonoBehaviour
 			{
 				// specialCase must be set before the branch below reads it. 0 means no special
 				// layout.
-				CkeckIfSpecial();
+				CheckIfSpecial();
 				if (specialCase != 0)
 				{
 					arrLength = meshPointsExt.Length + 8;
@@ -494,7 +494,7 @@ public class WallControl : MonoBehaviour
 	/// Sorts the extended reference points into one of eight layouts (1–8) by quadrant, or 0. Needs
 	/// at least three meshPointsExt entries because it reads indices 2 and Length-3.
 	/// </summary>
-	public virtual void CkeckIfSpecial()
+	public virtual void CheckIfSpecial()
 	{
 		specialCase = 0;
 		if (refPointsExt[0].position.z - refPointsExt[1].position.z < 0)

@@ -5,7 +5,7 @@ using System.IO;
 using UnityScript.Lang;
 
 [System.Serializable]
-public class bo : MonoBehaviour
+public class MusicPlayer : MonoBehaviour
 {
 	
 	string song;//Generic Var to store song
@@ -26,7 +26,7 @@ public class bo : MonoBehaviour
 	string ext =".ogg";
 	string audioURL = "http://www.arcade-tunes.example/audio/macpinballurl.txt";	
 	string songsURL = "http://www.arcade-tunes.example/audio/macpinballsongs.txt";
-	string gameNname = "Pinball";
+	string gameName = "Pinball";
 
 	
 	public void Awake ()//force background mp3 box to persist
@@ -41,7 +41,7 @@ public class bo : MonoBehaviour
 		
 		if(Application.platform==RuntimePlatform.OSXEditor)//MAC editor
 			{
-			songspath =Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"/Library/Application Support/quabeTix Games/"+gameNname+"/Songs";
+			songspath =Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"/Library/Application Support/quabeTix Games/"+gameName+"/Songs";
 			if(!System.IO.Directory.Exists(songspath))
 					System.IO.Directory.CreateDirectory(songspath);
 	
@@ -50,7 +50,7 @@ public class bo : MonoBehaviour
 		separator="/";
 		if(Application.platform==RuntimePlatform.OSXPlayer)//MAC OSX standalone
 			{
-			songspath =Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"/Library/Application Support/quabeTix Games/"+gameNname+"/Songs";
+			songspath =Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"/Library/Application Support/quabeTix Games/"+gameName+"/Songs";
 			if(!System.IO.Directory.Exists(songspath))
 					System.IO.Directory.CreateDirectory(songspath);
 			}
@@ -60,7 +60,7 @@ public class bo : MonoBehaviour
 		
 		if(Application.platform==RuntimePlatform.IPhonePlayer)//IPHONE
 			{
-			songspath =Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Library/Caches")+"/"+gameNname+"/Songs";
+			songspath =Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Library/Caches")+"/"+gameName+"/Songs";
 			if(!System.IO.Directory.Exists(songspath))
 					System.IO.Directory.CreateDirectory(songspath);
 	
@@ -90,7 +90,7 @@ public class bo : MonoBehaviour
 
 		if(Application.platform==RuntimePlatform.LinuxPlayer)//LINUX
 			{
-			songspath =Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"/Library/Application Support/quabeTix Games/"+gameNname+"/Songs";
+			songspath =Environment.GetFolderPath(Environment.SpecialFolder.Personal)+"/Library/Application Support/quabeTix Games/"+gameName+"/Songs";
 			if(!System.IO.Directory.Exists(songspath))
 					System.IO.Directory.CreateDirectory(songspath);
 	

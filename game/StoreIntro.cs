@@ -4,7 +4,7 @@ using System;
 using System;
 using UnityEngine;
 [Serializable]
-public class bj : MonoBehaviour
+public class StoreIntro : MonoBehaviour
 {
     public MovieTexture MyVideoTexture;
     [NonSerialized]
