@@ -748,9 +748,8 @@ public class FloorControl : MonoBehaviour
 			// cube is tinted and this object is destroyed.
 			yield return null;
 			
-			float tempA = 0.7f;
 			Color newColor = newObject.transform.Find("CubeSelect").renderer.material.color;
-			newColor.a = tempA;
+			newColor.a = 0.7f;
 			newObject.transform.Find("CubeSelect").renderer.material.color = newColor;
 			
 			Destroy( gameObject );

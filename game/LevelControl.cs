@@ -173,7 +173,7 @@ public class LevelControl : MonoBehaviour
 
         // All three branches repeat the same build steps. A change to one branch likely needs the
         // same change in the other two.
-        if (GUISettingss.tableType == (int)PinballTable.ORIGINAL_TYPE)
+        if (GUISettingss.tableType == PinballTable.ORIGINAL_TYPE)
         {
             Debug.Log("Loading Original table");
             table = new PinballTable(tempTableName, PinballTable.ORIGINAL_TYPE);
@@ -250,10 +250,9 @@ public class LevelControl : MonoBehaviour
                 // Every branch uses the same fixed camera: raised, behind the table, and pitched
                 // down 40 degrees.
                 Camera.main.transform.position = new Vector3(0, 35.35332f, -42.13245f);
-                var atemp = Camera.main.transform.rotation;
-                var vectorIndex = new Vector3(40, 0, 0);
-                atemp.eulerAngles = vectorIndex;
-                Camera.main.transform.rotation = atemp;
+                var camRot = Camera.main.transform.rotation;
+                camRot.eulerAngles = new Vector3(40, 0, 0);
+                Camera.main.transform.rotation = camRot;
 
                 // UniteMeshes copies each sharedMesh as it is at that moment. Mesh swaps started
                 // above, including the floor coroutines, must finish within this two-second wait
@@ -272,7 +271,7 @@ public class LevelControl : MonoBehaviour
                     StartCoroutine(StartGame());
             }
         }
-        else if (GUISettingss.tableType == (int)PinballTable.ONLINE_TYPE)
+        else if (GUISettingss.tableType == PinballTable.ONLINE_TYPE)
         {
             table = new PinballTable(tempTableName, PinballTable.ONLINE_TYPE);
             // A downloaded table is read from local storage first. Only when that fails is it
@@ -326,10 +325,9 @@ public class LevelControl : MonoBehaviour
                     theLights[i].transform.position = lightPos[i];
 
                 Camera.main.transform.position = new Vector3(0, 35.35332f, -42.13245f);
-                var btemp = Camera.main.transform.rotation;
-                var vectorIndex = new Vector3(40,0,0);
-                btemp.eulerAngles = vectorIndex;
-                Camera.main.transform.rotation = btemp;
+                var camRot = Camera.main.transform.rotation;
+                camRot.eulerAngles = new Vector3(40,0,0);
+                Camera.main.transform.rotation = camRot;
 
                 yield return new WaitForSeconds(2);
 
@@ -407,10 +405,9 @@ public class LevelControl : MonoBehaviour
                             theLights[i].transform.position = lightPos[i];
 
                         Camera.main.transform.position = new Vector3(0, 35.35332f, -42.13245f);
-                        var ctemp = Camera.main.transform.rotation;
-                        var vectorIndex = new Vector3(40,0,0);
-                        ctemp.eulerAngles = vectorIndex;
-                        Camera.main.transform.rotation = ctemp;
+                        var camRot = Camera.main.transform.rotation;
+                        camRot.eulerAngles = new Vector3(40,0,0);
+                        Camera.main.transform.rotation = camRot;
 
                         yield return new WaitForSeconds(2);
 
@@ -486,10 +483,9 @@ public class LevelControl : MonoBehaviour
                     theLights[i].transform.position = lightPos[i];
 
                 Camera.main.transform.position = new Vector3(0, 35.35332f, -42.13245f);
-                var dtemp = Camera.main.transform.rotation;
-                var vectorIndex = new Vector3(40, 0, 0);
-                dtemp.eulerAngles = vectorIndex;
-                Camera.main.transform.rotation = dtemp;
+                var camRot = Camera.main.transform.rotation;
+                camRot.eulerAngles = new Vector3(40, 0, 0);
+                Camera.main.transform.rotation = camRot;
 
                 yield return new WaitForSeconds(2);
 
@@ -782,9 +778,9 @@ public class LevelControl : MonoBehaviour
     public void GetIndexFromName()
     {
         string[] tempArray = null; 
-        if (GUISettingss.tableType == (int)PinballTable.ORIGINAL_TYPE)
+        if (GUISettingss.tableType == PinballTable.ORIGINAL_TYPE)
             tempArray = GUISettingss.originalTableList;
-        else if (GUISettingss.tableType == (int)PinballTable.ONLINE_TYPE)
+        else if (GUISettingss.tableType == PinballTable.ONLINE_TYPE)
             tempArray = GUISettingss.onlineTableList;
         else
             tempArray = GUISettingss.customTableList;

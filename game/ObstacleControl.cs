@@ -355,38 +355,26 @@ public class ObstacleControl : MonoBehaviour
 		{
 			if(myTransform.position.x + leftOffset < -sideLimit)
 			{
-				float newX;
-				Vector3 tempV;
-				tempV = myTransform.position;
-				newX = (-sideLimit - leftOffset);
-				tempV.x = newX;
+				Vector3 tempV = myTransform.position;
+				tempV.x = -sideLimit - leftOffset;
 				myTransform.position = tempV;
 			}
 			if(myTransform.position.x + rightOffset > sideLimit)
 			{
-				float newX;
-				Vector3 tempV;
-				tempV = myTransform.position;
-				newX = (sideLimit - rightOffset);
-				tempV.x = newX;
+				Vector3 tempV = myTransform.position;
+				tempV.x = sideLimit - rightOffset;
 				myTransform.position = tempV;
 			}
 			if(myTransform.position.z + bottomOffset < -23)
 			{
-				float newZ;
-				Vector3 tempV;
-				tempV = myTransform.position;
-				newZ = (-23 - bottomOffset);
-				tempV.z = newZ;
+				Vector3 tempV = myTransform.position;
+				tempV.z = -23 - bottomOffset;
 				myTransform.position = tempV;
 			}
 			if(myTransform.position.z + topOffset > 23)
 			{
-				float newX;
-				Vector3 tempV;
-				tempV = myTransform.position;
-				newX = (23 - topOffset);
-				tempV.z = newX;
+				Vector3 tempV = myTransform.position;
+				tempV.z = 23 - topOffset;
 				myTransform.position = tempV;
 			}
 		}
@@ -402,11 +390,8 @@ public class ObstacleControl : MonoBehaviour
 				if(diffVect.magnitude > sideLimit)
 				{
 					myTransform.position = (diffVect.normalized * sideLimit) + new Vector3(0, 0, 12);
-					float newX;
-					Vector3 tempV;
-					tempV = myTransform.position;
-					newX = myTransform.position.x - leftOffset;
-					tempV.x = newX;
+					Vector3 tempV = myTransform.position;
+					tempV.x -= leftOffset;
 					myTransform.position = tempV;
 				}
 				diffVect = myTransform.position - new Vector3(0, 0, 12);
@@ -414,11 +399,8 @@ public class ObstacleControl : MonoBehaviour
 				if(diffVect.magnitude > sideLimit)
 				{
 					myTransform.position = (diffVect.normalized * sideLimit) + new Vector3(0, 0, 12);
-					float newX;
-					Vector3 tempV;
-					tempV = myTransform.position;
-					newX = myTransform.position.x - rightOffset;
-					tempV.x = newX;
+					Vector3 tempV = myTransform.position;
+					tempV.x -= rightOffset;
 					myTransform.position = tempV;
 				}
 				diffVect = myTransform.position - new Vector3(0, 0, 12);
@@ -426,11 +408,8 @@ public class ObstacleControl : MonoBehaviour
 				if(diffVect.magnitude > sideLimit)
 				{
 					myTransform.position = (diffVect.normalized * sideLimit) + new Vector3(0, 0, 12);
-					float newZ;
-					Vector3 tempV;
-					tempV = myTransform.position;
-					newZ = myTransform.position.z - topOffset;
-					tempV.z = newZ;
+					Vector3 tempV = myTransform.position;
+					tempV.z -= topOffset;
 					myTransform.position = tempV;
 				}
 			}
@@ -443,11 +422,8 @@ public class ObstacleControl : MonoBehaviour
 				if(diffVect.magnitude > 17)
 				{
 					myTransform.position = (diffVect.normalized * 16) + new Vector3(-1, 0, -3);
-					float newX;
-					Vector3 tempV;
-					tempV = myTransform.position;
-					newX = myTransform.position.x - leftOffset;
-					tempV.x = newX;
+					Vector3 tempV = myTransform.position;
+					tempV.x -= leftOffset;
 					myTransform.position = tempV;
 				}
 				diffVect = myTransform.position - new Vector3(-1, 0, -3);
@@ -455,11 +431,8 @@ public class ObstacleControl : MonoBehaviour
 				if(diffVect.magnitude > 17)
 				{
 					myTransform.position = (diffVect.normalized * 16) + new Vector3(-1, 0, -3);
-					float newX;
-					Vector3 tempV;
-					tempV = myTransform.position;
-					newX = myTransform.position.x - rightOffset;
-					tempV.x = newX;
+					Vector3 tempV = myTransform.position;
+					tempV.x -= rightOffset;
 					myTransform.position = tempV;
 				}
 				diffVect = myTransform.position - new Vector3(-1, 0, -3);
@@ -467,11 +440,8 @@ public class ObstacleControl : MonoBehaviour
 				if(diffVect.magnitude > 17)
 				{
 					myTransform.position = (diffVect.normalized * 16) + new Vector3(-1, 0, -3);
-					float newZ;
-					Vector3 tempV;
-					tempV = myTransform.position;
-					newZ = myTransform.position.z - bottomOffset;
-					tempV.z = newZ;
+					Vector3 tempV = myTransform.position;
+					tempV.z -= bottomOffset;
 					myTransform.position = tempV;
 				}
 			}
@@ -480,18 +450,12 @@ public class ObstacleControl : MonoBehaviour
 	
 	public void FixObjectIntoGrid()
 	{
-		float newX;
-		Vector3 tempV;
-		tempV = myTransform.localPosition;
-		newX = (myTransform.localPosition.x + 13);
-		tempV.x = newX;
+		Vector3 tempV = myTransform.localPosition;
+		tempV.x += 13;
 		myTransform.localPosition = tempV;
-		float newZ;
-		Vector3 Vdr;
-		Vdr = myTransform.localPosition;
-		newZ = (myTransform.localPosition.z + 25);
-		Vdr.z = newZ;
-		myTransform.localPosition = Vdr;
+		Vector3 tempZ = myTransform.localPosition;
+		tempZ.z += 25;
+		myTransform.localPosition = tempZ;
 		// Shift the local position by +13 and +25 before taking the remainder, so a coordinate on
 		// the table is non-negative. C# % keeps the sign of the dividend, so a negative value
 		// would give a negative remainder.
@@ -503,20 +467,14 @@ public class ObstacleControl : MonoBehaviour
 		{
 			if(Mathf.Abs(diffX) <= 0.5f)
 			{
-				float newX2;
-				Vector3 tempV2;
-				tempV2 = myTransform.localPosition;
-				newX2 = (myTransform.localPosition.x - diffX);
-				tempV2.x = newX2;
+				Vector3 tempV2 = myTransform.localPosition;
+				tempV2.x -= diffX;
 				myTransform.localPosition = tempV2;
 			}
 			else
 			{
-				float newX3;
-				Vector3 tempV3;
-				tempV3 = myTransform.localPosition;
-				newX3 = (myTransform.localPosition.x + (2 - diffX));
-				tempV3.x = newX3;
+				Vector3 tempV3 = myTransform.localPosition;
+				tempV3.x += (2 - diffX);
 				myTransform.localPosition = tempV3;
 			}
 		}
@@ -524,36 +482,24 @@ public class ObstacleControl : MonoBehaviour
 		{
 			if(Mathf.Abs(diffY) <= 0.5f)
 			{
-				float newZ2;
-				Vector3 Vdr2;
-				Vdr2 = myTransform.localPosition;
-				newZ2 = (myTransform.localPosition.z - diffY);
-				Vdr2.z = newZ2;
-				myTransform.localPosition = Vdr2;
+				Vector3 tempZ2 = myTransform.localPosition;
+				tempZ2.z -= diffY;
+				myTransform.localPosition = tempZ2;
 			}
 			else
 			{
-				float newZ3;
-				Vector3 Vdr3;
-				Vdr3 = myTransform.localPosition;
-				newZ3 = (myTransform.localPosition.z + (2 - diffY));
-				Vdr3.z = newZ3;
-				myTransform.localPosition = Vdr3;
+				Vector3 tempZ3 = myTransform.localPosition;
+				tempZ3.z += (2 - diffY);
+				myTransform.localPosition = tempZ3;
 			}
 		}
 		// Undo the +13/+25 shift, so the snapped point stays in the object's current parent space.
-		float newX4;
-		Vector3 tempV4;
-		tempV4 = myTransform.localPosition;
-		newX4 = (myTransform.localPosition.x - 13);
-		tempV4.x = newX4;
+		Vector3 tempV4 = myTransform.localPosition;
+		tempV4.x -= 13;
 		myTransform.localPosition = tempV4;
-		float newZ4;
-		Vector3 Vdr4;
-		Vdr4 = myTransform.localPosition;
-		newZ4 = (myTransform.localPosition.z - 25);
-		Vdr4.z = newZ4;
-		myTransform.localPosition = Vdr4;
+		Vector3 tempZ4 = myTransform.localPosition;
+		tempZ4.z -= 25;
+		myTransform.localPosition = tempZ4;
 	}
 	
 	public void DestroyMe()

@@ -21,15 +21,11 @@ public class PipeVortex : MonoBehaviour {
              // centring it on the vortex axis before release.
              theBall.isKinematic = true;
              theBall.transform.parent = myTransform;
-             float x;
-             x = 0;
              Vector3 posX = theBall.transform.localPosition;
-             posX.x = x;
+             posX.x = 0;
              theBall.transform.localPosition = posX;
-             float z;
-             z = 0;
              Vector3 posZ = theBall.transform.localPosition;
-             posZ.z = z;
+             posZ.z = 0;
              theBall.transform.localPosition = posZ;
              theBall.transform.parent = null;
              theBall.isKinematic = false;

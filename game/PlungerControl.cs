@@ -57,11 +57,8 @@ public class PlungerControl : MonoBehaviour {
       // its origin.
       if (GUISettingss.isPlayStarted == false){
          myRigidbody.isKinematic = true;
-         int sp;
-         sp = 200;
-         SoftJointLimit theLimit;
-         theLimit = myJoint.linearLimit;
-         theLimit.spring = sp;
+         SoftJointLimit theLimit = myJoint.linearLimit;
+         theLimit.spring = 200;
          myJoint.linearLimit = theLimit;
          started = false;
       }else{
@@ -79,17 +76,11 @@ public class PlungerControl : MonoBehaviour {
          if (plungeValue == 1 && plungeState == 0){
             myAudio.pitch = Random.Range(0.9f,1.1f);
             myAudio.PlayOneShot(compressSound, GUISettingss.volumeFX);
-            int sp1;
-            sp1 = 160;
-            SoftJointLimit theLimit1;
-            theLimit1 = myJoint.linearLimit;
-            theLimit1.spring = sp1;
+            SoftJointLimit theLimit1 = myJoint.linearLimit;
+            theLimit1.spring = 160;
             myJoint.linearLimit = theLimit1;
-            int dp;
-            dp = 10;
-            SoftJointLimit theLimit2;
-            theLimit2 = myJoint.linearLimit;
-            theLimit2.damper = dp;
+            SoftJointLimit theLimit2 = myJoint.linearLimit;
+            theLimit2.damper = 10;
             myJoint.linearLimit = theLimit2;
             isButtonPressed = true;
             plungeState = 1;
@@ -102,8 +93,7 @@ public class PlungerControl : MonoBehaviour {
             myRigidbody.AddForce(-Vector3.forward * compressionSpeed*8);
             
             float red = myJoint.linearLimit.spring - Time.deltaTime * redSpeed;
-            SoftJointLimit theLimit3;
-            theLimit3 = myJoint.linearLimit;
+            SoftJointLimit theLimit3 = myJoint.linearLimit;
             theLimit3.spring = red;
             myJoint.linearLimit = theLimit3;
             
@@ -114,11 +104,8 @@ public class PlungerControl : MonoBehaviour {
             // The spring never goes below 20, so deltaSp caps at 140.
             if (myJoint.linearLimit.spring < 20){
                
-               int sp2;
-               sp2 = 20;
-               SoftJointLimit theLimit4;
-               theLimit4 = myJoint.linearLimit;
-               theLimit4.spring = sp2;
+               SoftJointLimit theLimit4 = myJoint.linearLimit;
+               theLimit4.spring = 20;
                
                myJoint.linearLimit = theLimit4;
             }
@@ -126,12 +113,9 @@ public class PlungerControl : MonoBehaviour {
             // Local z is clamped at -19.09, the deepest travel, and the compress sound stops
             // there.
             if (myRigidbody.transform.localPosition.z < -19.09f){
-               Vector3 vectx;
-               float zx;
-               zx = -19.09f;
-               vectx = myRigidbody.transform.localPosition;
-               vectx.z = zx;
-               myRigidbody.transform.localPosition = vectx;
+               Vector3 deepestPos = myRigidbody.transform.localPosition;
+               deepestPos.z = -19.09f;
+               myRigidbody.transform.localPosition = deepestPos;
                myAudio.Stop();
             }
          }
@@ -140,11 +124,8 @@ public class PlungerControl : MonoBehaviour {
          // as held.
          if (plungeValue < 0.1f && plungeState == 1){
             myAudio.Stop();
-            int sp3;
-            sp3 = 160;
-            SoftJointLimit theLimit5;
-            theLimit5 = myJoint.linearLimit;
-            theLimit5.spring = sp3;
+            SoftJointLimit theLimit5 = myJoint.linearLimit;
+            theLimit5.spring = 160;
             myJoint.linearLimit = theLimit5;
             
             myAudio.pitch = Random.Range(0.9f,1.1f);
@@ -162,18 +143,12 @@ public class PlungerControl : MonoBehaviour {
             
             // Spring and damper go to 0 and the axis is locked, leaving the plunger where the next
             // block sets it.
-            int sp4;
-            sp4 = 0;
-            SoftJointLimit theLimit6;
-            theLimit6 = myJoint.linearLimit;
-            theLimit6.spring = sp4;
+            SoftJointLimit theLimit6 = myJoint.linearLimit;
+            theLimit6.spring = 0;
             myJoint.linearLimit = theLimit6;
             
-            int dp1;
-            dp1 = 0;
-            SoftJointLimit theLimit7;
-            theLimit7 = myJoint.linearLimit;
-            theLimit7.damper = dp1;
+            SoftJointLimit theLimit7 = myJoint.linearLimit;
+            theLimit7.damper = 0;
             myJoint.linearLimit = theLimit7;
             
             myJoint.xMotion = ConfigurableJointMotion.Locked;
@@ -190,12 +165,9 @@ public class PlungerControl : MonoBehaviour {
          
          // With no input this frame, the plunger snaps back to its rest depth of -18.3.
          if (isButtonPressed == false){
-            float z;
-            z = -18.3f;
-            Vector3 vectxx;
-            vectxx = myRigidbody.transform.localPosition;
-            vectxx.z = z;
-            myRigidbody.transform.localPosition = vectxx;
+            Vector3 restPos = myRigidbody.transform.localPosition;
+            restPos.z = -18.3f;
+            myRigidbody.transform.localPosition = restPos;
          }
       }
    }
@@ -210,8 +182,7 @@ public class PlungerControl : MonoBehaviour {
             float strength = Vector3.Dot(collisionInfo.relativeVelocity, contact.normal.normalized);
             if (strength > 4){
                myAudio.pitch = Random.Range(0.7f,1.4f);
-               float vol;
-               vol = GUISettingss.volumeFX * ((strength-4) * 0.5f);
+               float vol = GUISettingss.volumeFX * ((strength-4) * 0.5f);
                myAudio.PlayOneShot(hitSound, vol);
             }
          }

@@ -59,20 +59,14 @@ public class Saucer1Control : MonoBehaviour {
           // of 350.
           if (theBall.transform.localPosition.z < 0.1f){
           	if (theBall.transform.localPosition.x < 0.1f && theBall.isKinematic == true){
-                int x;
-                x = 0;
                 Vector3 resetX = theBall.transform.localPosition;
-                resetX.x = x;
+                resetX.x = 0;
                 theBall.transform.localPosition = resetX;
-                int z;
-                z = 0;
                 Vector3 resetZ = theBall.transform.localPosition;
-                resetZ.z = z;
+                resetZ.z = 0;
                 theBall.transform.localPosition = resetZ;
-                int y;
-                y = 2;
                 Vector3 resetY = theBall.transform.localPosition;
-                resetY.y = y;
+                resetY.y = 2;
                 theBall.transform.localPosition = resetY;
                 state = 2;
                 theBall.transform.parent = null;
@@ -97,10 +91,8 @@ public class Saucer1Control : MonoBehaviour {
              theBall = collisionInfo.rigidbody;
              theBall.isKinematic = true;
              theBall.transform.parent = myTransform;
-             int y;
-             y = 1;
              Vector3 ballPos = theBall.transform.position;
-             ballPos.y = y;
+             ballPos.y = 1;
              theBall.transform.position = ballPos;
              state = 1;
              GUIGame.currentScore += myScore;

@@ -126,8 +126,7 @@ public class TableControl : MonoBehaviour
 	/*sets playing field color*/
 	public virtual void ChangeTexture()
 	{
-		i=0;
-		for(;i<selectedChildren.Length;i++)
+		for(i=0;i<selectedChildren.Length;i++)
 		selectedChildren[i].renderer.material=myTextures[GUISettingss.tableIndex];
 	}
 }

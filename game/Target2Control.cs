@@ -113,6 +113,6 @@ public class Target2Control : MonoBehaviour
 		myCollider.localPosition=colPos[targetType];
 		myCollider.localRotation=Quaternion.Euler(colRot[targetType]);
 		(myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider).size=colSca[targetType];	//sets col position, rotation and scale
-		(myTransform.parent.parent.GetComponent(typeof(ObstacleControl)) as ObstacleControl).sideLimit=11+1*tType;		//gets his parent the max distance from his position, so it can turn back
+		(myTransform.parent.parent.GetComponent(typeof(ObstacleControl)) as ObstacleControl).sideLimit=11+tType;		//gets his parent the max distance from his position, so it can turn back
 	}
 }

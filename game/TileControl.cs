@@ -40,11 +40,8 @@ public class TileControl : MonoBehaviour
 		myCollider.size = myColliderSize;
 		isActive = true;
 		GUISettingss.floorMatrix[myID] = 0;
-		float newX;
-		Vector3 tempV;
-		tempV = myCollider.center;
-		newX = (origY);
-		tempV.y = newX;
+		Vector3 tempV = myCollider.center;
+		tempV.y = origY;
 		myCollider.center = tempV;
 	}
 
@@ -58,11 +55,8 @@ public class TileControl : MonoBehaviour
 		// The tile's floorMatrix entry marks a hole there (the first hole image), which the decal
 		// is cut by.
 		GUISettingss.floorMatrix[myID] = 1;
-		float newX;
-		Vector3 tempV;
-		tempV = myCollider.center;
-		newX = (-100);
-		tempV.y = newX;
+		Vector3 tempV = myCollider.center;
+		tempV.y = -100;
 		myCollider.center = tempV;
 	}
 	
