@@ -95,5 +95,4 @@ public class DecalControl : MonoBehaviour
 		decalImg = decImage;
 		enableDecal = true;
 	}
-	public virtual void  Main (){}
 }

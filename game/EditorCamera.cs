@@ -161,13 +161,13 @@ public class EditorCamera : MonoBehaviour
                     }
 
                     //target is limited by beginning of and end of ruler.
-                    if (!(target.position.x <= 7))
+                    if (target.position.x > 7)
                         target.position = new Vector3(7, target.position.y, target.position.z);
-                    if (!(target.position.x >= -7))
+                    if (target.position.x < -7)
                         target.position = new Vector3(-7, target.position.y, target.position.z);
-                    if (!(target.position.z >= -16))
+                    if (target.position.z < -16)
                         target.position = new Vector3(target.position.x, target.position.y, -16);
-                    if (!(target.position.z <= 16))
+                    if (target.position.z > 16)
                         target.position = new Vector3(target.position.x, target.position.y, 16);
                     
                     EditorCamera.x += constDegrees * Time.deltaTime * camSpeed * orbitVal * 0.6f;
@@ -181,9 +181,9 @@ public class EditorCamera : MonoBehaviour
                     //if there is a change, update camera
                     if (distance != prevd || EditorCamera.x != prevx || EditorCamera.y != prevy || isTargetMoving)
                     {
-                        if (!(distance <= 55))
+                        if (distance > 55)
                             distance = 55;
-                        if (!(distance >= minDistance2))
+                        if (distance < minDistance2)
                             distance = minDistance2;
 
                         rotation = Quaternion.Euler(EditorCamera.y, EditorCamera.x, 0);
@@ -192,7 +192,7 @@ public class EditorCamera : MonoBehaviour
                         myTransform.rotation = rotation;
                         // The pivot takes the camera's yaw, so the arrow keys move it relative to
                         // the view direction.
-                        target.rotation = Quaternion.Euler((float)0, EditorCamera.x, (float)0);
+                        target.rotation = Quaternion.Euler(0, EditorCamera.x, 0);
                         myTransform.position = position;
 
                         isTargetMoving = false;
@@ -230,13 +230,13 @@ public class EditorCamera : MonoBehaviour
                     }
 
                     //target is limited from the beginning of and end of ruler
-                    if (!(target.position.x <= 7))
+                    if (target.position.x > 7)
                         target.position = new Vector3(7, target.position.y, target.position.z);
-                    if (!(target.position.x >= -7))
+                    if (target.position.x < -7)
                         target.position = new Vector3(-7, target.position.y, target.position.z);
-                    if (!(target.position.z >= -16))
+                    if (target.position.z < -16)
                         target.position = new Vector3(target.position.x, target.position.y, -16);
-                    if (!(target.position.z <= 16))
+                    if (target.position.z > 16)
                         target.position = new Vector3(target.position.x, target.position.y, 16);
 
                     // The map view always looks straight down; only the yaw and zoom stay
@@ -246,20 +246,20 @@ public class EditorCamera : MonoBehaviour
                     EditorCamera.x += constDegrees * Time.deltaTime * camSpeed * orbitVal * 0.6f;
                     distance += constDegrees * Time.deltaTime * camSpeed * 0.25f * zoomVal;
 
-                    if (!(distance <= 55))
+                    if (distance > 55)
                         distance = 55;
-                    if (!(distance >= 15))
+                    if (distance < 15)
                         distance = 15;
 
                     // Maps the 15 to 55 distance range to an orthographic size, where 55 gives 30
                     // and 15 gives about 8.2.
                     Camera.main.orthographicSize = distance * 30f / 55f;
 
-                    rotation = Quaternion.Euler(EditorCamera.y, EditorCamera.x, (float)0);
-                    position = rotation * new Vector3((float)0, (float)0, -distance) + target.position;
+                    rotation = Quaternion.Euler(EditorCamera.y, EditorCamera.x, 0);
+                    position = rotation * new Vector3(0, 0, -distance) + target.position;
 
                     myTransform.rotation = rotation;
-                    target.rotation = Quaternion.Euler((float)0, EditorCamera.x, (float)0);
+                    target.rotation = Quaternion.Euler(0, EditorCamera.x, 0);
                     myTransform.position = position;
 
                     // Any pitch input also leaves the map view.
@@ -281,32 +281,32 @@ public class EditorCamera : MonoBehaviour
                     target.position = Vector3.Lerp(target.position, GUISettingss.activeBall.transform.position, Time.deltaTime * 3);
 
                     //the amount of rotation around the target is brought back to 0.
-                    if (!(x % 360 <= 3))
+                    if (x % 360 > 3)
                     {
                         x -= constDegrees * Time.deltaTime * camSpeed;
-                        if (!(x % 360 >= 3))
+                        if (x % 360 < 3)
                             x = 0;
                     }
-                    if (x < -3 || !(x % 360 >= 357))
+                    if (x < -3 || x % 360 < 357)
                     {
                         x += constDegrees * Time.deltaTime * camSpeed;
-                        if (x > -3 || !(x % 360 <= 357))
+                        if (x > -3 || x % 360 > 357)
                             x = 0;
                     }
 
                     //target is in the set area
-                    if (!(target.position.x <= 0))
+                    if (target.position.x > 0)
                         target.position = new Vector3(0, target.position.y, target.position.z);
-                    if (!(target.position.z >= -16))
+                    if (target.position.z < -16)
                         target.position = new Vector3(target.position.x, target.position.y, -16);
 
                     //distance interpolates to minimum distance.
                     distance = Mathf.Lerp(distance, minDistance, Time.deltaTime);
 
                     //the camera stops at location and minimum distance is set. isCameraReady becomes true.
-                    if (!(distance >= (minDistance + 0.1f)))
-                        if (!(myTransform.rotation.eulerAngles.x >= 41))
-                            if (!(myTransform.rotation.eulerAngles.x <= 39))
+                    if (distance < (minDistance + 0.1f))
+                        if (myTransform.rotation.eulerAngles.x < 41)
+                            if (myTransform.rotation.eulerAngles.x > 39)
                                 if (target.position.z == -16)
                                 {
                                     distance = minDistance;
@@ -326,9 +326,9 @@ public class EditorCamera : MonoBehaviour
 
                     //camera zoom in or out
                     distance += constDegrees * Time.deltaTime * camSpeed * 0.25f * zoomVal;
-                    if (!(distance <= maxDistance))
+                    if (distance > maxDistance)
                         distance = maxDistance;
-                    if (!(distance >= minDistance))
+                    if (distance < minDistance)
                         distance = minDistance;
                     
                     //camera rotates around or up down
@@ -341,9 +341,9 @@ public class EditorCamera : MonoBehaviour
                     // The z range of the pivot narrows as the camera zooms out; a distance of 15
                     // gives 16, a distance of 45 gives 0, and the result is clamped to [0, 16].
                     zLim = -0.5333f * distance + 24;
-                    if (!(zLim >= 0))
+                    if (zLim < 0)
                         zLim = 0;
-                    else if (!(zLim <= 16))
+                    else if (zLim > 16)
                         zLim = 16;
 
                     // When the active ball has fallen below y -2, the pivot and camera stay where
@@ -375,9 +375,9 @@ public class EditorCamera : MonoBehaviour
                             }
                         }
                         //camera z axis has limits
-                        if (!(refVect.z <= zLim))
+                        if (refVect.z > zLim)
                             refVect.z = zLim;
-                        else if (!(refVect.z >= -zLim))
+                        else if (refVect.z < -zLim)
                             refVect.z = -zLim;
 
                         target.position = refVect;
@@ -409,7 +409,7 @@ public class EditorCamera : MonoBehaviour
             // the new target and the distance shrinks to 10, and from 180 to 360 it runs back, so
             // at 360 the camera is at its start again.
             xVal = x - startX;
-            if( !(xVal > 180))
+            if( xVal <= 180)
             {
                 sign = 1;
                 target.position = Vector3.Lerp(startPos, dir, xVal / 180);
@@ -438,7 +438,7 @@ public class EditorCamera : MonoBehaviour
 
             // xVal reaching 355 marks the end of the swing; the camera snaps back to the pose
             // saved by ChangeTarget.
-            if( !(xVal < 355)) //camera has turned around and switched to a new target.
+            if( xVal >= 355) //camera has turned around and switched to a new target.
             {
                 myTransform.position = origPos;
                 myTransform.rotation = origRot;
@@ -464,7 +464,7 @@ public class EditorCamera : MonoBehaviour
 
             target.position = new Vector3(target.position.x, target.position.y, target.position.z - Time.deltaTime * camSpeed);
             
-            if ( !(target.position.z >= 9.0676f))
+            if ( target.position.z < 9.0676f)
                 target.position = new Vector3(target.position.x, target.position.y, 9.0676f);
             
             x = startX;
@@ -478,7 +478,7 @@ public class EditorCamera : MonoBehaviour
             prevd = distance;
 
             //camera zoomed in to a distance. State becomes 0 and camera becomes default editor mode.
-            if (!(distance <= maxDistance))
+            if (distance > maxDistance)
             {
                 distance = maxDistance;
                 state = 0;
@@ -494,9 +494,9 @@ public class EditorCamera : MonoBehaviour
     /// </summary>
     public static float ClampAngle(float angle, float min, float max)
     {
-        if (!(angle >= -360))
+        if (angle < -360)
             angle += 360;
-        if (!(angle <= 360))
+        if (angle > 360)
             angle -= 360;
         return Mathf.Clamp(angle, min, max);
     }

@@ -28,7 +28,7 @@ public class GUIGame : MonoBehaviour
 	public Texture2D fullstar;
 	public Texture2D instructionsImage;
 	public GameObject mainLight;
-	private UnityEngine.Rect endGameRect;
+	private Rect endGameRect;
 	[NonSerialized]
 	public static float percentage;
 	private float nextPercentage;
@@ -51,38 +51,35 @@ public class GUIGame : MonoBehaviour
 	private float timer;
 	private float offsetTime;
 	private bool isInstructionsGone;
-	public GUIGame()
-	{
-	}
 	public virtual void Start()
 	{
-		UnityEngine.Time.timeScale = 4f;
+		Time.timeScale = 4f;
 		GUIGame.isTilt = false;
 		GUIGame.isGameOver = false;
 		GUIGame.percentage = 0f;
 		GUIGame.currentScore = 0L;
-		this.myAudio = base.audio;
-		this.nextPercentage = 20f;
-		this.index = 0;
-		this.endGameRect = new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f - 100, 300f, 200f);
-		this.GetHighScore();
-		this.bestonline = string.Empty;
-		this.scorecheck = false;
-		this.rated = false;
+		myAudio = audio;
+		nextPercentage = 20f;
+		index = 0;
+		endGameRect = new Rect(Screen.width * 0.5f - 150, Screen.height * 0.5f - 100, 300f, 200f);
+		GetHighScore();
+		bestonline = string.Empty;
+		scorecheck = false;
+		rated = false;
 		if (GUISettingss.tableType == PinballTable.ONLINE_TYPE)
-			base.StartCoroutine(this.GetRating());
-		this.i = 0;
-		while (this.i < GUISettingss.ratedTables.length)
+			StartCoroutine(GetRating());
+		i = 0;
+		while (i < GUISettingss.ratedTables.length)
 		{
-			if (object.Equals(GUISettingss.ratedTables[this.i], GUISettingss.tableName))
+			if (object.Equals(GUISettingss.ratedTables[i], GUISettingss.tableName))
 			{
-				this.rated = true;
+				rated = true;
 			}
-			this.i++;
+			i++;
 		}
-		this.isInstructionsGone = !GUISettingss.showInstructions;
+		isInstructionsGone = !GUISettingss.showInstructions;
 		if (GUISettingss.fastRender)
-			this.mainLight.light.shadows = LightShadows.None;
+			mainLight.light.shadows = LightShadows.None;
 	}
 	public virtual void Update()
 	{
@@ -91,139 +88,139 @@ public class GUIGame : MonoBehaviour
 			return;
 		}
 		GUIGame.percentage = UnityScript.Lang.UnityBuiltins.parseFloat(GUIGame.obstaclesIDs.length) / UnityScript.Lang.UnityBuiltins.parseFloat(GUIGame.goalNumber) * 100f;
-		if (!(GUIGame.percentage < this.nextPercentage))
+		if (GUIGame.percentage >= nextPercentage)
 		{
-			this.nextPercentage += 20f;
-			this.myAudio.PlayOneShot(this.voices[this.index++], GUISettingss.volumeFX);
+			nextPercentage += 20f;
+			myAudio.PlayOneShot(voices[index++], GUISettingss.volumeFX);
 		}
 		if (GUISettingss.ballsAvailable <= 0 && !GUIGame.isGameOver)
 		{
 			GUIGame.isGameOver = true;
-			this.myAudio.PlayOneShot(this.gameOverSnd, GUISettingss.volumeFX);
+			myAudio.PlayOneShot(gameOverSnd, GUISettingss.volumeFX);
 		}
-		if (GUISettingss.numActiveBalls == 2 && !this.extraBallOut)
+		if (GUISettingss.numActiveBalls == 2 && !extraBallOut)
 		{
-			this.extraBallOut = true;
-			this.myAudio.PlayOneShot(this.extraBallSnd, GUISettingss.volumeFX);
+			extraBallOut = true;
+			myAudio.PlayOneShot(extraBallSnd, GUISettingss.volumeFX);
 		}
-		if (GUIGame.isTilt && !this.displayTilt)
+		if (GUIGame.isTilt && !displayTilt)
 		{
-			this.displayTilt = true;
-			this.offsetTime = UnityEngine.Time.time;
-			this.myAudio.PlayOneShot(this.tiltSound, GUISettingss.volumeFX);
+			displayTilt = true;
+			offsetTime = Time.time;
+			myAudio.PlayOneShot(tiltSound, GUISettingss.volumeFX);
 		}
-		if ((!this.isInstructionsGone && UnityEngine.Input.anyKeyDown) || GUISettingss.isTableOfNewVersion)
+		if ((!isInstructionsGone && Input.anyKeyDown) || GUISettingss.isTableOfNewVersion)
 		{
-			this.isInstructionsGone = true;
+			isInstructionsGone = true;
 		}
-		if (GUIGame.currentScore > this.highScore)
+		if (GUIGame.currentScore > highScore)
 		{
-			this.highScoreCleared = true;
-			this.highScore = GUIGame.currentScore;
+			highScoreCleared = true;
+			highScore = GUIGame.currentScore;
 		}
-		if (this.displayTilt)
+		if (displayTilt)
 		{
-			this.timer = UnityEngine.Time.time - this.offsetTime;
-			if (!(this.timer <= 10f))
+			timer = Time.time - offsetTime;
+			if (timer > 10f)
 			{
-				this.displayTilt = false;
+				displayTilt = false;
 				GUIGame.isTilt = false;
 			}
 		}
 	}
 	public virtual void OnGUI()
 	{
-		GUI.skin = this.skinrest;
+		GUI.skin = skinrest;
 		if (GUISettingss.isTableOfNewVersion)
 		{
-			GUI.Box(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 200, UnityEngine.Screen.height * 0.5f - 100, 400f, 200f), string.Empty);
-			GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f - 50, 300f, 100f), "New Version Required\nPlease select another table", this.messageText);
-			if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 50, UnityEngine.Screen.height * 0.5f + 40, 100f, 30f), "Settings"))
+			GUI.Box(new Rect(Screen.width * 0.5f - 200, Screen.height * 0.5f - 100, 400f, 200f), string.Empty);
+			GUI.Label(new Rect(Screen.width * 0.5f - 150, Screen.height * 0.5f - 50, 300f, 100f), "New Version Required\nPlease select another table", messageText);
+			if (GUI.Button(new Rect(Screen.width * 0.5f - 50, Screen.height * 0.5f + 40, 100f, 30f), "Settings"))
 			{
 				GUISettingss.isTableOfNewVersion = false;
-				UnityEngine.Application.LoadLevel("Settings");
+				Application.LoadLevel("Settings");
 				return;
 			}
 		}
 		else
 		{
-			if (!this.isInstructionsGone && !GUISettingss.isCameraReady)
+			if (!isInstructionsGone && !GUISettingss.isCameraReady)
 			{
-				GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 300, UnityEngine.Screen.height * 0.5f - 200, 600f, 400f), this.instructionsImage);
+				GUI.Label(new Rect(Screen.width * 0.5f - 300, Screen.height * 0.5f - 200, 600f, 400f), instructionsImage);
 			}
-			if (this.displayTilt)
+			if (displayTilt)
 			{
-				GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f, 300f, 100f), "TILT", this.tiltText);
+				GUI.Label(new Rect(Screen.width * 0.5f - 150, Screen.height * 0.5f, 300f, 100f), "TILT", tiltText);
 			}
-			GUI.Label(new UnityEngine.Rect(20f, UnityEngine.Screen.height - 40, 300f, 50f), "Score " + GUIGame.currentScore, this.scoreText);
-			if (!(GUIGame.percentage >= 100f))
+			GUI.Label(new Rect(20f, Screen.height - 40, 300f, 50f), "Score " + GUIGame.currentScore, scoreText);
+			if (GUIGame.percentage < 100f)
 			{
-				GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width - 320, UnityEngine.Screen.height - 40, 300f, 50f), GUIGame.percentage + "% Complete", this.completeText);
+				GUI.Label(new Rect(Screen.width - 320, Screen.height - 40, 300f, 50f), GUIGame.percentage + "% Complete", completeText);
 			}
 			else
 			{
-				GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width - 320, UnityEngine.Screen.height - 40, 300f, 50f), "Best " + this.highScore, this.completeText);
+				GUI.Label(new Rect(Screen.width - 320, Screen.height - 40, 300f, 50f), "Best " + highScore, completeText);
 			}
-			GUI.skin = this.skinrest;
+			GUI.skin = skinrest;
 			int buttonsTop = 20;
-			if (!(GUIGame.percentage <= 98f) && !this.canContinue)
+			if (GUIGame.percentage > 98f && !canContinue)
 			{
-				GUI.Box(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 200, UnityEngine.Screen.height * 0.5f - 100, 400f, 200f), string.Empty);
-				GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f - 60, 300f, 50f), "Challenge Complete", this.messageText);
-				if (!(this.rating <= -1f) && GUISettingss.tableType == PinballTable.ONLINE_TYPE)
+				GUI.Box(new Rect(Screen.width * 0.5f - 200, Screen.height * 0.5f - 100, 400f, 200f), string.Empty);
+				GUI.Label(new Rect(Screen.width * 0.5f - 150, Screen.height * 0.5f - 60, 300f, 50f), "Challenge Complete", messageText);
+				if (!(rating <= -1f) && GUISettingss.tableType == PinballTable.ONLINE_TYPE)
 				{
 					buttonsTop = 50;
-					if (!this.rated)
+					if (!rated)
 					{
-						GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f - 20, 300f, 50f), "Rate this Table", this.messageText);
+						GUI.Label(new Rect(Screen.width * 0.5f - 150, Screen.height * 0.5f - 20, 300f, 50f), "Rate this Table", messageText);
 					}
 					else
 					{
-						GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f - 20, 300f, 50f), "Table Rating", this.messageText);
+						GUI.Label(new Rect(Screen.width * 0.5f - 150, Screen.height * 0.5f - 20, 300f, 50f), "Table Rating", messageText);
 					}
-					GUI.skin = this.emptySkin;
-					GUI.Box(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 75, UnityEngine.Screen.height * 0.5f + 10, 30f, 30f), this.stars[0]);
-					GUI.Box(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 45, UnityEngine.Screen.height * 0.5f + 10, 30f, 30f), this.stars[1]);
-					GUI.Box(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 15, UnityEngine.Screen.height * 0.5f + 10, 30f, 30f), this.stars[2]);
-					GUI.Box(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 15, UnityEngine.Screen.height * 0.5f + 10, 30f, 30f), this.stars[3]);
-					GUI.Box(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 45, UnityEngine.Screen.height * 0.5f + 10, 30f, 30f), this.stars[4]);
-					if (!this.rated)
+					GUI.skin = emptySkin;
+					GUI.Box(new Rect(Screen.width * 0.5f - 75, Screen.height * 0.5f + 10, 30f, 30f), stars[0]);
+					GUI.Box(new Rect(Screen.width * 0.5f - 45, Screen.height * 0.5f + 10, 30f, 30f), stars[1]);
+					GUI.Box(new Rect(Screen.width * 0.5f - 15, Screen.height * 0.5f + 10, 30f, 30f), stars[2]);
+					GUI.Box(new Rect(Screen.width * 0.5f + 15, Screen.height * 0.5f + 10, 30f, 30f), stars[3]);
+					GUI.Box(new Rect(Screen.width * 0.5f + 45, Screen.height * 0.5f + 10, 30f, 30f), stars[4]);
+					if (!rated)
 					{
-						if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 75, UnityEngine.Screen.height * 0.5f + 10, 30f, 30f), string.Empty))
+						if (GUI.Button(new Rect(Screen.width * 0.5f - 75, Screen.height * 0.5f + 10, 30f, 30f), string.Empty))
 						{
-							base.StartCoroutine(this.SetRating(1));
+							StartCoroutine(SetRating(1));
 						}
-						if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 45, UnityEngine.Screen.height * 0.5f + 10, 30f, 30f), string.Empty))
+						if (GUI.Button(new Rect(Screen.width * 0.5f - 45, Screen.height * 0.5f + 10, 30f, 30f), string.Empty))
 						{
-							base.StartCoroutine(this.SetRating(2));
+							StartCoroutine(SetRating(2));
 						}
-						if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 15, UnityEngine.Screen.height * 0.5f + 10, 30f, 30f), string.Empty))
+						if (GUI.Button(new Rect(Screen.width * 0.5f - 15, Screen.height * 0.5f + 10, 30f, 30f), string.Empty))
 						{
-							base.StartCoroutine(this.SetRating(3));
+							StartCoroutine(SetRating(3));
 						}
-						if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 15, UnityEngine.Screen.height * 0.5f + 10, 30f, 30f), string.Empty))
+						if (GUI.Button(new Rect(Screen.width * 0.5f + 15, Screen.height * 0.5f + 10, 30f, 30f), string.Empty))
 						{
-							base.StartCoroutine(this.SetRating(4));
+							StartCoroutine(SetRating(4));
 						}
-						if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 45, UnityEngine.Screen.height * 0.5f + 10, 30f, 30f), string.Empty))
+						if (GUI.Button(new Rect(Screen.width * 0.5f + 45, Screen.height * 0.5f + 10, 30f, 30f), string.Empty))
 						{
-							base.StartCoroutine(this.SetRating(5));
+							StartCoroutine(SetRating(5));
 						}
 					}
 				}
-				GUI.skin = this.skinrest;
-				if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 110, UnityEngine.Screen.height * 0.5f + buttonsTop, 100f, 30f), "Continue"))
+				GUI.skin = skinrest;
+				if (GUI.Button(new Rect(Screen.width * 0.5f - 110, Screen.height * 0.5f + buttonsTop, 100f, 30f), "Continue"))
 				{
-					UnityEngine.Time.timeScale = 4f;
-					this.canContinue = true;
+					Time.timeScale = 4f;
+					canContinue = true;
 					return;
 				}
-				if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 10, UnityEngine.Screen.height * 0.5f + buttonsTop, 100f, 30f), "Next Table"))
+				if (GUI.Button(new Rect(Screen.width * 0.5f + 10, Screen.height * 0.5f + buttonsTop, 100f, 30f), "Next Table"))
 				{
-					base.StartCoroutine(this.UpdateHighScore());
-					this.canContinue = true;
+					StartCoroutine(UpdateHighScore());
+					canContinue = true;
 					GUIGame.percentage = 0f;
-					UnityEngine.Time.timeScale = 4f;
+					Time.timeScale = 4f;
 					GUISettingss.listIndex++;
 					if (GUISettingss.tableType == PinballTable.ORIGINAL_TYPE)
 					{
@@ -252,41 +249,41 @@ public class GUIGame : MonoBehaviour
 							GUISettingss.tableName = GUISettingss.customTableList[GUISettingss.listIndex];
 						}
 					}
-					UnityEngine.Application.LoadLevel("Game");
+					Application.LoadLevel("Game");
 					return;
 				}
-				UnityEngine.Time.timeScale = 0f;
+				Time.timeScale = 0f;
 			}
 			if (GUIGame.isGameOver)
 			{
-				base.StartCoroutine(this.UpdateHighScore());
-				GUI.Box(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 200, UnityEngine.Screen.height * 0.5f - 100, 400f, 200f), string.Empty);
-				GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f - 60, 300f, 50f), "Game Over", this.messageText);
-				if (GUIGame.currentScore == this.highScore)
+				StartCoroutine(UpdateHighScore());
+				GUI.Box(new Rect(Screen.width * 0.5f - 200, Screen.height * 0.5f - 100, 400f, 200f), string.Empty);
+				GUI.Label(new Rect(Screen.width * 0.5f - 150, Screen.height * 0.5f - 60, 300f, 50f), "Game Over", messageText);
+				if (GUIGame.currentScore == highScore)
 				{
-					GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f - 20, 300f, 50f), "New Best Score: " + this.highScore, this.messageText);
+					GUI.Label(new Rect(Screen.width * 0.5f - 150, Screen.height * 0.5f - 20, 300f, 50f), "New Best Score: " + highScore, messageText);
 				}
 				else
 				{
-					GUI.Label(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 150, UnityEngine.Screen.height * 0.5f - 20, 300f, 50f), this.bestonline, this.messageText);
+					GUI.Label(new Rect(Screen.width * 0.5f - 150, Screen.height * 0.5f - 20, 300f, 50f), bestonline, messageText);
 				}
 				if (GUIAbout.unlocked || GUIAbout.koins > 0)
 				{
-					if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f - 110, UnityEngine.Screen.height * 0.5f + 30, 100f, 30f), "Restart"))
+					if (GUI.Button(new Rect(Screen.width * 0.5f - 110, Screen.height * 0.5f + 30, 100f, 30f), "Restart"))
 					{
-						UnityEngine.Time.timeScale = 4f;
-						this.canContinue = true;
+						Time.timeScale = 4f;
+						canContinue = true;
 						GUIGame.percentage = 0f;
 						GUIGame.isGameOver = false;
-						UnityEngine.Application.LoadLevel("Game");
+						Application.LoadLevel("Game");
 					}
 					else
 					{
-						if (GUI.Button(new UnityEngine.Rect(UnityEngine.Screen.width * 0.5f + 10, UnityEngine.Screen.height * 0.5f + 30, 100f, 30f), "Next Table"))
+						if (GUI.Button(new Rect(Screen.width * 0.5f + 10, Screen.height * 0.5f + 30, 100f, 30f), "Next Table"))
 						{
-							this.canContinue = true;
+							canContinue = true;
 							GUIGame.percentage = 0f;
-							UnityEngine.Time.timeScale = 4f;
+							Time.timeScale = 4f;
 							GUISettingss.listIndex++;
 							if (GUISettingss.tableType == PinballTable.ORIGINAL_TYPE)
 							{
@@ -315,12 +312,12 @@ public class GUIGame : MonoBehaviour
 									GUISettingss.tableName = GUISettingss.customTableList[GUISettingss.listIndex];
 								}
 							}
-							base.StartCoroutine(this.UpdateHighScore());
-							UnityEngine.Application.LoadLevel("Game");
+							StartCoroutine(UpdateHighScore());
+							Application.LoadLevel("Game");
 						}
 						else
 						{
-							UnityEngine.Time.timeScale = 0f;
+							Time.timeScale = 0f;
 						}
 					}
 				}
@@ -329,60 +326,46 @@ public class GUIGame : MonoBehaviour
 	}
 	public virtual void GetHighScore()
 	{
-		this.highScore = 0L;
-		this.iter = GUISettingss.tableScores.length;
-		this.i = 0;
-		while (this.i < GUISettingss.tableScores.length)
+		highScore = 0L;
+		iter = GUISettingss.tableScores.length;
+		i = 0;
+		while (i < GUISettingss.tableScores.length)
 		{
-			this.strArr = (GUISettingss.tableScores[this.i] as string).Split(new char[]
+			strArr = (GUISettingss.tableScores[i] as string).Split('|');
+			if (strArr[0].Equals(GUISettingss.tableName))
 			{
-				'|'
-			});
-			if (this.strArr[0].Equals(GUISettingss.tableName))
-			{
-				this.iter = this.i;
+				iter = i;
 				break;
 			}
-			this.i++;
+			i++;
 		}
-		if (this.iter < GUISettingss.tableScores.length)
+		if (iter < GUISettingss.tableScores.length)
 		{
-			this.highScore = Convert.ToInt64((GUISettingss.tableScores[this.iter] as string).Split(new char[]
-			{
-				'|'
-			})[1]);
+			highScore = Convert.ToInt64((GUISettingss.tableScores[iter] as string).Split('|')[1]);
 		}
 	}
 	public virtual IEnumerator UpdateHighScore()
 	{
-		if (!this.scorecheck)
+		if (!scorecheck)
 		{
-			this.scorecheck = true;
-			if (this.highScoreCleared)
+			scorecheck = true;
+			if (highScoreCleared)
 			{
-				GUISettingss.tableScores[this.iter] = GUISettingss.tableName + "|" + this.highScore;
+				GUISettingss.tableScores[iter] = GUISettingss.tableName + "|" + highScore;
 				PlayerPrefs.SetString("TableScores", GUISettingss.tableScores.Join("�"));
 			}
 			if (GUISettingss.tableType != PinballTable.CUSTOM_TYPE)
 			{
-				string hash = Md5.Md5Sum(this.highScore + "HASH_SALT_PLACEHOLDER");
-				WWW getscore = new WWW(string.Concat(new object[]
-				{
-					"http://www.pinball-scores.example/Pinball/GetScore.php?Table=",
-					GUISettingss.tableName.Replace(" ", "_"),
-					"&Score=",
-					this.highScore,
-					"&Hash=",
-					hash
-				}));
+				string hash = Md5.Md5Sum(highScore + "HASH_SALT_PLACEHOLDER");
+				WWW getscore = new WWW("http://www.pinball-scores.example/Pinball/GetScore.php?Table=" + GUISettingss.tableName.Replace(" ", "_") + "&Score=" + highScore + "&Hash=" + hash);
 				yield return getscore;
 				if (getscore.error != null)
 				{
-					this.bestonline = string.Empty;
+					bestonline = string.Empty;
 				}
 				else
 				{
-					this.bestonline = "All Players Best: " + getscore.text;
+					bestonline = "All Players Best: " + getscore.text;
 				}
 			}
 		}
@@ -390,25 +373,25 @@ public class GUIGame : MonoBehaviour
 	}
 	public virtual void RatingToStars()
 	{
-		this.i = 1;
-		while (this.i < 6)
+		i = 1;
+		while (i < 6)
 		{
-			if (!(this.rating <= (float)this.i - 0.25f))
+			if (!(rating <= i - 0.25f))
 			{
-				this.stars[this.i - 1] = this.fullstar;
+				stars[i - 1] = fullstar;
 			}
 			else
 			{
-				if (!(this.rating <= (float)this.i - 0.75f))
+				if (!(rating <= i - 0.75f))
 				{
-					this.stars[this.i - 1] = this.halfstar;
+					stars[i - 1] = halfstar;
 				}
 				else
 				{
-					this.stars[this.i - 1] = this.emptystar;
+					stars[i - 1] = emptystar;
 				}
 			}
-			this.i++;
+			i++;
 		}
 	}
 	public virtual IEnumerator GetRating()
@@ -419,13 +402,13 @@ public class GUIGame : MonoBehaviour
 		yield return getrating;
 		if (getrating.error != null)
 		{
-			this.rating = -1f;
+			rating = -1f;
 		}
 		else
 		{
-			this.rating = UnityScript.Lang.UnityBuiltins.parseFloat(getrating.text);
+			rating = UnityScript.Lang.UnityBuiltins.parseFloat(getrating.text);
 		}
-		this.RatingToStars();
+		RatingToStars();
 	}
 	public virtual IEnumerator SetRating(int myRating)
 	{
@@ -435,18 +418,15 @@ public class GUIGame : MonoBehaviour
 		yield return getrating;
 		if (getrating.error != null)
 		{
-			this.rating = -1f;
+			rating = -1f;
 		}
 		else
 		{
-			this.rating = UnityScript.Lang.UnityBuiltins.parseFloat(getrating.text);
-			this.rated = true;
+			rating = UnityScript.Lang.UnityBuiltins.parseFloat(getrating.text);
+			rated = true;
 			GUISettingss.ratedTables.Push(GUISettingss.tableName);
 			PlayerPrefs.SetString("RatedTables", GUISettingss.ratedTables.Join("\n"));
 		}
-		this.RatingToStars();
-	}
-	public virtual void Main()
-	{
+		RatingToStars();
 	}
 }

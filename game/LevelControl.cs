@@ -793,8 +793,4 @@ public class LevelControl : MonoBehaviour
                 break;
             }
     }
-
-    public void Main()
-    {
-    }
 }

@@ -8,10 +8,6 @@ using Array = UnityScript.Lang.Array;
 [AddComponentMenu("Elements/Extruding/PipeExtrude")]
 public class PipeExtrude : MonoBehaviour
 {
-    public virtual void  Main()
-    {
-    }
-    
     public bool autoCalculateOrientation = true;
     
     public bool invertFaces = false;
@@ -752,9 +748,9 @@ public class PipeExtrude : MonoBehaviour
     {
         // Only when both pieces lie at z of 12 or more is the tube straight; otherwise it bends
         // around the area centered on z = 12.
-        if (!(otherParent.position.z < 12.0F))
+        if (otherParent.position.z >= 12.0F)
         {
-            if (!(myParent.position.z < 12.0F))
+            if (myParent.position.z >= 12.0F)
             {
                 DrawStraight();
                 return;
@@ -849,7 +845,7 @@ public class PipeExtrude : MonoBehaviour
 				
 				// The number of 7.5-degree steps around the center from the start angle, less one;
 				// 24 steps make half a circle.
-				upperIVal = (int)Mathf.FloorToInt((180 - Mathf.Atan2(theLookUp.z, theLookUp.x * sign) * Mathf.Rad2Deg) / 180.0F * 24.0F) - 1;
+				upperIVal = Mathf.FloorToInt((180 - Mathf.Atan2(theLookUp.z, theLookUp.x * sign) * Mathf.Rad2Deg) / 180.0F * 24.0F) - 1;
 			}
 			else
 			{
@@ -873,11 +869,11 @@ public class PipeExtrude : MonoBehaviour
 
             // Closer than four units to the limit, the end is turned part way ahead of the bend: 1
             // unit gives 90 × (1 − 2^-3) ≈ 78.75 degrees, clamped at 90.
-            if (!(limitVect.magnitude >= 4.0F))
+            if (limitVect.magnitude < 4.0F)
             {
                 theAngle = 90.0F * (1 - Mathf.Exp(-0.6931F * (4.0F - limitVect.magnitude)));
 
-                if (!(theAngle <= 90.0F))
+                if (theAngle > 90.0F)
                 {
                     theAngle = 90.0F;
                 }
@@ -1029,11 +1025,11 @@ public class PipeExtrude : MonoBehaviour
 
             theAngle = 0;
 
-            if (!(limitVect.magnitude >= 4))
+            if (limitVect.magnitude < 4)
             {
                 theAngle = 90.0F * (1.0F - Mathf.Exp(-0.6931F * (4.0F - limitVect.magnitude)));
 
-                if (!(theAngle <= 90.0F))
+                if (theAngle > 90.0F)
                 {
                     theAngle = 90.0F;
                 }
@@ -1215,5 +1211,4 @@ public class PipeExtrude : MonoBehaviour
 		}
 		
 	}
-        
 }

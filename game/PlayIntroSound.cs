@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using System;
 using UnityEngine;
 using Boo.Lang.Runtime;
 [Serializable]
@@ -23,10 +22,10 @@ public class PlayIntroSound : MonoBehaviour
         GUISettingss.tableScores = new UnityScript.Lang.Array(PlayerPrefs.GetString("TableScores").Split(Convert.ToChar("�")));
         GUISettingss.tableName = PlayerPrefs.GetString("TableName", "001 - Stars");
         GUISettingss.tableType = PlayerPrefs.GetInt("TableType", PinballTable.ORIGINAL_TYPE);
-        GUISettingss.relaxMode = ((PlayerPrefs.GetInt("RelaxMode", 0) != 1) ? 0 : 1) != 0;
-        GUISettingss.fastRender = ((PlayerPrefs.GetInt("FasterRender", 0) != 1) ? 0 : 1) != 0;
-        GUISettingss.showInstructions = ((PlayerPrefs.GetInt("ShowInstructions", 1) != 1) ? 0 : 1) != 0;
-        GUISettingss.ratedTables = (UnityScript.Lang.Array)(((string[])PlayerPrefs.GetString("RatedTables", string.Empty).Split(Convert.ToChar("\n"))));
+        GUISettingss.relaxMode = PlayerPrefs.GetInt("RelaxMode", 0) == 1;
+        GUISettingss.fastRender = PlayerPrefs.GetInt("FasterRender", 0) == 1;
+        GUISettingss.showInstructions = PlayerPrefs.GetInt("ShowInstructions", 1) == 1;
+        GUISettingss.ratedTables = PlayerPrefs.GetString("RatedTables", string.Empty).Split(Convert.ToChar("\n"));
         theemail = PlayerPrefs.GetString("Email", string.Empty);
         thecode = PlayerPrefs.GetString("KeyCode", string.Empty);
         yield return new WaitForSeconds(1);
@@ -308,9 +307,4 @@ public class PlayIntroSound : MonoBehaviour
         }
         GUI.skin.label.alignment = TextAnchor.UpperLeft;
     }
-
-    public virtual void Main ()
-    {
-    }
-
 }

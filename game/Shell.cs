@@ -7,9 +7,6 @@ using System;
 public class Shell : MonoBehaviour
 {   		
 	
-	public Shell()
-	{
-		}		
 public static Process shellp(string filename, string arguments) 
 {
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using System;
 using UnityEngine;
 [Serializable]
 public class StoreIntro : MonoBehaviour
@@ -29,10 +28,10 @@ public class StoreIntro : MonoBehaviour
         GUISettingss.tableScores = new UnityScript.Lang.Array(PlayerPrefs.GetString("TableScores").Split(Convert.ToChar("�")));
         GUISettingss.tableName = PlayerPrefs.GetString("TableName", "001 - Stars");
         GUISettingss.tableType = PlayerPrefs.GetInt("TableType", PinballTable.ORIGINAL_TYPE);
-        GUISettingss.relaxMode = ((PlayerPrefs.GetInt("RelaxMode", 0) != 1) ? 0 : 1) != 0;
-        GUISettingss.fastRender = ((PlayerPrefs.GetInt("FasterRender", 0) != 1) ? 0 : 1) != 0;
-        GUISettingss.showInstructions = ((PlayerPrefs.GetInt("ShowInstructions", 1) != 1) ? 0 : 1) != 0;
-        GUISettingss.ratedTables = (UnityScript.Lang.Array)(((string[])PlayerPrefs.GetString("RatedTables", string.Empty).Split(Convert.ToChar("\n"))));
+        GUISettingss.relaxMode = PlayerPrefs.GetInt("RelaxMode", 0) == 1;
+        GUISettingss.fastRender = PlayerPrefs.GetInt("FasterRender", 0) == 1;
+        GUISettingss.showInstructions = PlayerPrefs.GetInt("ShowInstructions", 1) == 1;
+        GUISettingss.ratedTables = PlayerPrefs.GetString("RatedTables", string.Empty).Split(Convert.ToChar("\n"));
         GUISettingss.lite = lite;
         yield return new WaitForSeconds(1);
         GUIAbout.unlocked = !(lite);
@@ -52,9 +51,4 @@ public class StoreIntro : MonoBehaviour
         int h = GUISettingss.widthLimit * Screen.height / Screen.width;
         GUI.Box(new Rect(w / 2 - 300, h / 2 - 200, 600, 400), MyVideoTexture);
     }
-
-    public virtual void Main ()
-    {
-    }
-
 }

@@ -42,7 +42,7 @@ public class VortexControl : MonoBehaviour
             if (other.gameObject.name.Contains("Ball"))
             {
                 // Balls at or below 0.4 world height are ignored.
-                if (!((other.transform.position.y <= 0.4f)))
+                if (other.transform.position.y > 0.4f)
                 {
                     centerVect = myTransform.position - other.transform.position;
                     // Only the horizontal pull is kept, so a ball at any height is drawn level

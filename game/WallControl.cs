@@ -617,7 +617,4 @@ public class WallControl : MonoBehaviour
 	private float theVolume;
 	private UnityEngine.ContactPoint contact;
 	private float impactvel;
-	public virtual void Main()
-	{
-	}
 }

@@ -21,6 +21,4 @@ public class WallSound : MonoBehaviour
 		myAudio.pitch = volAndPt[1];
 		myAudio.PlayOneShot(mySound, volAndPt[0]);
    }
-   
-   public virtual void Main() {}
 }

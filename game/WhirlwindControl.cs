@@ -152,6 +152,4 @@ public class WhirlwindControl : MonoBehaviour
 			}
 		}		
    }
-      
-   public virtual void Main() {}
 }
