@@ -239,13 +239,13 @@ public virtual void OnGUI() {
 	// Each type is a one-item SelectionGrid, offset by its index. When not clicked it returns the
 	// passed value, so 1 + (tableType - 1) leaves tableType unchanged. A click returns 0, which
 	// maps to 1. Together the three grids act as one radio group.
-	tableType       = 1 + GUI.SelectionGrid(new Rect( limitedWidth * 0.5f - 400 , limitedHeight*0.5f - 80 , 120 , 60 ), tableType -1 , new string[] { tableTypes[1] }, 1);
+	tableType       = PinballTable.ONLINE_TYPE + GUI.SelectionGrid(new Rect( limitedWidth * 0.5f - 400 , limitedHeight*0.5f - 80 , 120 , 60 ), tableType - PinballTable.ONLINE_TYPE , new string[] { tableTypes[1] }, 1);
 	GUI.enabled = true;
 	GUI.skin = skinbottom;
 	GUI.enabled = customTableList.Length > 0;
 	// The same offset trick applies here. The group is disabled when there are no custom tables,
 	// so Custom can never be selected with an empty list.
-	tableType       = 2 + GUI.SelectionGrid(new Rect( limitedWidth * 0.5f - 400 , limitedHeight*0.5f - 20 , 120 , 60 ), tableType - 2, new string[] {tableTypes[2] }, 1);
+	tableType       = PinballTable.CUSTOM_TYPE + GUI.SelectionGrid(new Rect( limitedWidth * 0.5f - 400 , limitedHeight*0.5f - 20 , 120 , 60 ), tableType - PinballTable.CUSTOM_TYPE, new string[] {tableTypes[2] }, 1);
 	GUI.enabled = true;
 	GUI.skin = skinrest;
 	// Drawing Table Image

@@ -47,7 +47,7 @@ public class LevelControl : MonoBehaviour
 
 	void Start ()
 	{
-		Debug.Log("Initilaize Setting Variables......");
+		Debug.Log("Initialize Setting Variables......");
         GUISettingss.selectedObjects = new Array();
         GUISettingss.floorMatrix = new int[288];
         GUISettingss.isSaving = false;
@@ -65,7 +65,7 @@ public class LevelControl : MonoBehaviour
         GUISettingss.elementType = 0;
         GUISettingss.ballsAvailable = GUISettingss.maxBalls;
         GUISettingss.tableIndex = 0;
-        Debug.Log("Initilaize static Variables......");
+        Debug.Log("Initialize static Variables......");
         isReadyToPlay = false;
         GUIGame.obstaclesIDs = new Array();
         lifeBalls = new Array();

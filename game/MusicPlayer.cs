@@ -290,7 +290,7 @@ public class MusicPlayer : MonoBehaviour
 	return found;
 	}
 	
-	public IEnumerator SaveSong ()//routine to save downloaded songs in a secOsure way
+	public IEnumerator SaveSong ()//routine to save downloaded songs in a secure way
 	{
 		while(!www.isDone) 
 		{

@@ -23,7 +23,7 @@ public class Target2Control : MonoBehaviour
 	private Vector3 origPos;		//the original position
 	private Rigidbody theBall;
 	private AudioSource myAudio;	//the audiosource
-	private long myScore=180L;		//the points frevwarded
+	private long myScore=180L;		//the points rewarded
 	
 	// Use this for initialization
 	public virtual void Start ()

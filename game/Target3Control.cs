@@ -18,7 +18,7 @@ public class Target3Control : MonoBehaviour
 	private float maxAngle;			//in last interval, it verifies max rotate right
 	private MeshFilter myFilter;	//the target mesh filter
 	private bool canAct=true;		//the type two switch, to check others col
-	private long myScore=200L;		//the points frevwarded
+	private long myScore=200L;		//the points rewarded
 	private Vector3 pushVect;		//the other body push vector
 	
 	public virtual void Awake()

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityScript.Lang;
 
-[System.Serializable][UnityEngine.AddComponentMenu("Elements/Specific/WallControl")]
+[System.Serializable][AddComponentMenu("Elements/Specific/WallControl")]
 public class WallControl : MonoBehaviour
 {
 	public virtual IEnumerator Start()
@@ -579,15 +579,15 @@ public class WallControl : MonoBehaviour
 	/// Two points that set the short filler's corner. They are compared in world space and placed
 	/// in local space.
 	/// </summary>
-	public UnityEngine.Transform[] refPoints;
-	public UnityEngine.Transform[] meshPoints;
+	public Transform[] refPoints;
+	public Transform[] meshPoints;
 	/// <summary>
 	/// At least three points: [0] and [1] are the ends, [2] sets the push direction in the aligned
 	/// case.
 	/// </summary>
-	public UnityEngine.Transform[] refPointsExt;
-	public UnityEngine.Transform[] meshPointsExt;
-	public UnityEngine.Material[] spaceMaterials;
+	public Transform[] refPointsExt;
+	public Transform[] meshPointsExt;
+	public Material[] spaceMaterials;
 	public float wallHeight;
 	/// <summary>
 	/// Scales the aligned extended push. secOffset is the fixed extra push used by the special
@@ -615,6 +615,6 @@ public class WallControl : MonoBehaviour
 	private string[] nameArr;
 	private int myIndex;
 	private float theVolume;
-	private UnityEngine.ContactPoint contact;
+	private ContactPoint contact;
 	private float impactvel;
 }
