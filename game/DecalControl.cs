@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
-using Boo.Lang;
 using UnityScript.Lang;
 
 [Serializable]

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using Boo.Lang.Runtime;
 [Serializable]
 public class PlayIntroSound : MonoBehaviour
 {

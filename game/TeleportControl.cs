@@ -58,7 +58,7 @@ public class TeleportControl : MonoBehaviour
 		else{
 		isToClear=true;
 		for(i=0;i<balls.length;i++)
-		if(Boo.Lang.Runtime.RuntimeServices.ToBool(balls[i]))					//if a ball is available
+		if(balls[i] as Rigidbody)					//if a ball is available
 		{
 			isToClear=false;													//set to not be cleared
 			// The ball's state is kept in its name as "name-state"; the ball's own name must
@@ -75,7 +75,7 @@ public class TeleportControl : MonoBehaviour
 			if(Vector3.Distance((balls[i] as Rigidbody).transform.localPosition,expulsionPoint)<0.3f)	//if the distance between ball and center is lower than a tolerance
 			{
 				ballState=1;
-				(balls[i] as Rigidbody).name=Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(ballName[0],"-"),(ballState.ToString()));	//set ball to next state
+				(balls[i] as Rigidbody).name=ballName[0]+"-"+ballState;	//set ball to next state
 			}	
 			}
 			else if(ballState==1)	//if the ball is near the quater of the expulsion
@@ -87,7 +87,7 @@ public class TeleportControl : MonoBehaviour
 				ballState=2;
 				myAudio.pitch=Random.Range(0.85f,1.15f);
 				myAudio.PlayOneShot(exitSound,GUISettingss.volumeFX);
-				(balls[i] as Rigidbody).name=Boo.Lang.Runtime.RuntimeServices.op_Addition(Boo.Lang.Runtime.RuntimeServices.op_Addition(ballName[0],"-"),(ballState.ToString()));	//set ball to next state
+				(balls[i] as Rigidbody).name=ballName[0]+"-"+ballState;	//set ball to next state
 			}	
 			}
 			else{		//if the final state was reached
@@ -140,7 +140,7 @@ public class TeleportControl : MonoBehaviour
 		ball=theBall;
 		ballState=0;
 		ball.transform.parent=myTransform;
-		ball.name=Boo.Lang.Runtime.RuntimeServices.op_Addition(ball.name,Boo.Lang.Runtime.RuntimeServices.op_Addition("-",ballState.ToString()));
+		ball.name=ball.name+"-"+ballState;
 		balls.Add(ball);	//store it in array
 	}
 }

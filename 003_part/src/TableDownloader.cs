@@ -4,7 +4,6 @@ using UnityEngine;
 using System.Collections;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
-using Boo.Lang;
 
 [System.Serializable]
 public class TableDownloader : MonoBehaviour {

@@ -1,5 +1,5 @@
 // Stand-in of the script runtime the scripts were compiled against: UnityScript's growable Array and
-// built-ins, and the Boo runtime helpers.
+// built-ins.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,26 +54,5 @@ namespace UnityScript.Lang
 			return m.Success ? float.Parse(m.Value, CultureInfo.InvariantCulture) : float.NaN;
 		}
 		public static float parseFloat(int i) { return i; }
-	}
-}
-
-namespace Boo.Lang.Runtime
-{
-	public static class RuntimeServices
-	{
-		// null, false, 0 and destroyed engine objects are false.
-		public static bool ToBool(object o)
-		{
-			if (o == null) return false;
-			if (o is bool) return (bool)o;
-			if (o is UnityEngine.Object) return (UnityEngine.Object)o;
-			if (o is int) return (int)o != 0;
-			if (o is float) return (float)o != 0;
-			if (o is double) return (double)o != 0;
-			if (o is string) return ((string)o).Length > 0;
-			return true;
-		}
-
-		public static string op_Addition(string a, string b) { return a + b; }
 	}
 }
