@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class TubeRendering
 {
-	float constRaduis = 0.7f;
+	float constRadius = 0.7f;
 	int crossSegments = 12;
 	List<TubeVertex> myVertices;
 	List<TubeVertex> myVertices2;
@@ -29,7 +29,7 @@ public class TubeRendering
 		myVertices = new List<TubeVertex>();
 		myVertices2 = new List<TubeVertex>();
 		crossPoints = new Vector3[crossSegments];
-		float angleinc = 6.2831855f /crossSegments;
+		float angleinc = 2 * Mathf.PI /crossSegments;
 		for (c=0;c<crossSegments;c++)
 			crossPoints[c] = new Vector3(Mathf.Cos(angleinc *c),Mathf.Sin(angleinc *c),0);
 		
@@ -40,13 +40,13 @@ public class TubeRendering
 	public void AddPoint(Vector3 pos, Quaternion rot)
 	{
         pos.y += 0.5f;
-		myVertices.Add(new TubeVertex(pos, rot, constRaduis));
+		myVertices.Add(new TubeVertex(pos, rot, constRadius));
 	}
 
 	public void AddPoint2(Vector3 pos, Quaternion rot)
 	{
         pos.y += 0.5f;
-		myVertices2.Insert(0,new TubeVertex(pos, rot, constRaduis));
+		myVertices2.Insert(0,new TubeVertex(pos, rot, constRadius));
 	}
 	
 	public void ResetAll()
