@@ -95,16 +95,16 @@ public class GUIEditor : MonoBehaviour
 			yield break;
 		}
 		tableDownloader.GetLocalDecal(decalIndex);
-		if (tableDownloader.retTexture2 == null)
+		if (tableDownloader.decalTexture == null)
 		{
 			StartCoroutine(tableDownloader.DownloadDecal(decalIndex));
 			while (!tableDownloader.isDecalLoaded && !tableDownloader.errorLoading)
 				yield return null;
 		}
-		if (tableDownloader.retTexture2 == null)
+		if (tableDownloader.decalTexture == null)
 			yield break;
 		Destroy(decalControl.decalImg);
-		decalControl.SetDecalImage((Texture2D)Instantiate(tableDownloader.retTexture2));
+		decalControl.SetDecalImage((Texture2D)Instantiate(tableDownloader.decalTexture));
 		StartCoroutine(decalControl.PrepareForUpdate());
 	}
 

@@ -610,10 +610,10 @@ public class LevelControl : MonoBehaviour
     public IEnumerator LoadDecal()
     {
         GUISettingss.isDecalLoading = true;
-        // GetLocalDecal leaves retTexture2 null when no local copy exists, which sends control to
+        // GetLocalDecal leaves decalTexture null when no local copy exists, which sends control to
         // the download path.
         tableDownloader.GetLocalDecal(decalIndex);
-        if (tableDownloader.retTexture2 == null)
+        if (tableDownloader.decalTexture == null)
         {
             StartCoroutine(tableDownloader.DownloadDecal(decalIndex));
             while (!tableDownloader.isDecalLoaded)
@@ -632,19 +632,19 @@ public class LevelControl : MonoBehaviour
             else
             {
                 Destroy(decalControl.decalImg);
-                if (tableDownloader.retTexture2 == null)
+                if (tableDownloader.decalTexture == null)
                     yield break;
                 // A copy is handed over, so destroying decalImg on the next load does not destroy
                 // the downloader's texture.
-                decalControl.SetDecalImage((Texture2D)Instantiate(tableDownloader.retTexture2));
+                decalControl.SetDecalImage((Texture2D)Instantiate(tableDownloader.decalTexture));
             }
         }
         else
         {
             Destroy(decalControl.decalImg);
-            if (tableDownloader.retTexture2 == null)
+            if (tableDownloader.decalTexture == null)
                 yield break;
-            decalControl.SetDecalImage((Texture2D)Instantiate(tableDownloader.retTexture2));
+            decalControl.SetDecalImage((Texture2D)Instantiate(tableDownloader.decalTexture));
         }
 
         StartCoroutine(decalControl.PrepareForUpdate());

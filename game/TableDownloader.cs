@@ -14,22 +14,22 @@ public class TableDownloader : MonoBehaviour {
 	public bool isListLoaded;
 	public bool errorLoading;
 	public int numOfdecals = 1;
-	public Texture2D retTexture;
-	public Texture2D retTexture2;
+	public Texture2D thumbnailTexture;
+	public Texture2D decalTexture;
 	public int decalNumber;
 	public Texture2D noDecalImg;
 
-	string servername = "http://www.pinball-tables.example/Pinball/tables/tables.txt";
+	string tableListURL = "http://www.pinball-tables.example/Pinball/tables/tables.txt";
 	string tablePath = "http://www.pinball-tables.example/Pinball/tables/";
 	
-	string decalServer = "http://www.pinball-tables.example/Pinball/artwork/artwork.txt";
+	string decalCountURL = "http://www.pinball-tables.example/Pinball/artwork/artwork.txt";
 	string decalPath = "http://www.pinball-tables.example/Pinball/artwork/";
 	string localDecalPath;
 	
 	WWW table;
 	bool isOffline;
 	WWW decalIMG;
-	string nameAux;
+	string fileName;
 	string[] indexes;
 	int i;
 	
@@ -47,7 +47,7 @@ public class TableDownloader : MonoBehaviour {
 	{
 		errorLoading=false;
 		isDecalLoaded = false;
-		WWW page = new WWW(decalServer);
+		WWW page = new WWW(decalCountURL);
 		yield return page;
 		if(!string.IsNullOrEmpty(page.error))
 		{
@@ -100,7 +100,7 @@ public class TableDownloader : MonoBehaviour {
 	{ 
 		isListLoaded = false;
 		errorLoading=false;
-		WWW page = new WWW(servername);
+		WWW page = new WWW(tableListURL);
 		yield return page;
 		if(!string.IsNullOrEmpty(page.error))
 		{
@@ -142,93 +142,93 @@ public class TableDownloader : MonoBehaviour {
 	{
 		// Frees the previous thumbnail texture before replacing it, since Unity textures are not
 		// released by dropping the reference.
-		Destroy(retTexture);
-		retTexture=null;
-		nameAux = "TN";
+		Destroy(thumbnailTexture);
+		thumbnailTexture=null;
+		fileName = "TN";
 		// Pads the index to three digits: 7 gives "TN007.png", 42 gives "TN042.png", 100 and above
 		// are left as they are.
-		if (decalIndex<100) nameAux = nameAux+"0";
-		if (decalIndex<10) nameAux = nameAux+"0";
-		nameAux = nameAux + decalIndex + ".png";
+		if (decalIndex<100) fileName = fileName+"0";
+		if (decalIndex<10) fileName = fileName+"0";
+		fileName = fileName + decalIndex + ".png";
 		
 		errorLoading=false;
 		isDecalLoaded = false;
-		decalIMG = new WWW(decalPath+nameAux);
+		decalIMG = new WWW(decalPath+fileName);
 		yield return decalIMG;
 		
 		if(!string.IsNullOrEmpty(decalIMG.error))
 		{
 			Debug.Log(decalIMG.error);
-			retTexture=null;
+			thumbnailTexture=null;
 			errorLoading=true;
 			yield break;
 		}
 		if (decalIMG.text.Contains("<head>") || decalIMG.text.Contains("<HEAD>")) {
 			Debug.Log("Error downloading thumbnail from the server");
-			retTexture=null;
+			thumbnailTexture=null;
 			errorLoading=true;
 			yield break;
 		}
-		retTexture = decalIMG.texture;
+		thumbnailTexture = decalIMG.texture;
 		// Saves the raw download under the same name so the offline path can load it later.
 		Directory.CreateDirectory(localDecalPath);
-		File.WriteAllBytes(localDecalPath+"/"+nameAux,decalIMG.bytes);
+		File.WriteAllBytes(localDecalPath+"/"+fileName,decalIMG.bytes);
 		isDecalLoaded = true;
 	}
 	
 	public IEnumerator DownloadDecal(int decalIndex)
 	{
-		Destroy(retTexture2);
-		retTexture2=null;
-		nameAux = "AW";
-		if (decalIndex<100) nameAux = nameAux + "0";
-		if (decalIndex<10) nameAux = nameAux + "0";
-		nameAux = nameAux + decalIndex + ".png";
+		Destroy(decalTexture);
+		decalTexture=null;
+		fileName = "AW";
+		if (decalIndex<100) fileName = fileName + "0";
+		if (decalIndex<10) fileName = fileName + "0";
+		fileName = fileName + decalIndex + ".png";
 		
 		errorLoading=false;
 		isDecalLoaded = false;
-		decalIMG = new WWW(decalPath+nameAux);
+		decalIMG = new WWW(decalPath+fileName);
 		yield return decalIMG;
 		
 		if(!string.IsNullOrEmpty(decalIMG.error))
 		{
 			Debug.Log(decalIMG.error);
-			retTexture2=null;
+			decalTexture=null;
 			errorLoading=true;
 			yield break;
 		}
 		if (decalIMG.text.Contains("<head>") || decalIMG.text.Contains("<HEAD>")) {
 			Debug.Log("Error downloading decal from the server");
-			retTexture2=null;
+			decalTexture=null;
 			errorLoading=true;
 			yield break;
 		}
-		retTexture2 = decalIMG.texture;
+		decalTexture = decalIMG.texture;
 		Directory.CreateDirectory(localDecalPath);
-		File.WriteAllBytes(localDecalPath+"/"+nameAux,decalIMG.bytes);
+		File.WriteAllBytes(localDecalPath+"/"+fileName,decalIMG.bytes);
 		isDecalLoaded = true;
 	}
 	
 	public void GetLocalThumbNail(int decalIndex)
 	{
-		Destroy(retTexture);
-		retTexture=null;
-		// Index 0 always means no decal and returns a copy of noDecalImg, so destroying retTexture
+		Destroy(thumbnailTexture);
+		thumbnailTexture=null;
+		// Index 0 always means no decal and returns a copy of noDecalImg, so destroying thumbnailTexture
 		// later never destroys the shared asset.
 		if (decalIndex==0) {
-			retTexture=(Texture2D)UnityEngine.Object.Instantiate(noDecalImg);
+			thumbnailTexture=(Texture2D)UnityEngine.Object.Instantiate(noDecalImg);
 			isDecalLoaded = true;
 			errorLoading=false;
 			return;
 		}
-		nameAux = "TN";
+		fileName = "TN";
 		// Offline, decalIndex is a position in indexes from MakeLocalList, not the decal number
 		// itself.
-		if (isOffline) nameAux = nameAux + indexes[decalIndex]+".png";
+		if (isOffline) fileName = fileName + indexes[decalIndex]+".png";
 		else {
-			if (decalIndex<100) nameAux = nameAux+"0";
-			if (decalIndex<10) nameAux = nameAux+"0";
-			nameAux = nameAux + decalIndex + ".png";
+			if (decalIndex<100) fileName = fileName+"0";
+			if (decalIndex<10) fileName = fileName+"0";
+			fileName = fileName + decalIndex + ".png";
 		}
 		
 		errorLoading=false;
@@ -238,21 +238,21 @@ public class TableDownloader : MonoBehaviour {
 		{
 			// The initial size is only a placeholder; LoadImage resizes the texture to the stored
 			// image.
-			retTexture = new Texture2D(64,128, TextureFormat.ARGB32, false);
-			retTexture.LoadImage(File.ReadAllBytes(localDecalPath+"/"+nameAux));
+			thumbnailTexture = new Texture2D(64,128, TextureFormat.ARGB32, false);
+			thumbnailTexture.LoadImage(File.ReadAllBytes(localDecalPath+"/"+fileName));
 			isDecalLoaded = true;
 		}
 		catch(Exception)
 		{
-			retTexture = null;
+			thumbnailTexture = null;
 			errorLoading = true;
 		}
 	}
 	
 	public void GetLocalDecal(int decalIndex)
 	{
-		Destroy(retTexture2);
-		retTexture2=null;
+		Destroy(decalTexture);
+		decalTexture=null;
 		errorLoading=false;
 		isDecalLoaded = false;
 		
@@ -260,26 +260,26 @@ public class TableDownloader : MonoBehaviour {
 		{
 			// A decal with no local copy (offline, an index past the stored ones) counts as
 			// missing, like a file that cannot be read.
-			nameAux = "AW";
+			fileName = "AW";
 			if (isOffline) {
 				// Offline, decalNumber is recovered from the file name, so position 3 may map to decal
 				// 12 if files are missing.
 				decalNumber = int.Parse(indexes[decalIndex]);
-				nameAux = nameAux + indexes[decalIndex]+".png";
+				fileName = fileName + indexes[decalIndex]+".png";
 			}
 			else {
-				if (decalIndex<100) nameAux = nameAux + "0";
-				if (decalIndex<10) nameAux = nameAux + "0";
-				nameAux = nameAux + decalIndex + ".png";
+				if (decalIndex<100) fileName = fileName + "0";
+				if (decalIndex<10) fileName = fileName + "0";
+				fileName = fileName + decalIndex + ".png";
 				decalNumber = decalIndex;
 			}
-			retTexture2=new Texture2D(512,1024, TextureFormat.ARGB32, false);
-			retTexture2.LoadImage(File.ReadAllBytes(localDecalPath+"/"+nameAux));
+			decalTexture=new Texture2D(512,1024, TextureFormat.ARGB32, false);
+			decalTexture.LoadImage(File.ReadAllBytes(localDecalPath+"/"+fileName));
 			isDecalLoaded = true;
 		}
 		catch(Exception)
 		{
-			retTexture2=null;
+			decalTexture=null;
 			errorLoading=true;
 		}
 	}
